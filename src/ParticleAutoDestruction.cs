@@ -1,0 +1,29 @@
+using UnityEngine;
+
+
+/// <summary>
+/// Сode destroys the particle system when it ends
+/// </summary>
+public class ParticleAutoDestruction : MonoBehaviour {
+	ParticleSystem[] particleSystems;
+
+	void Start(){
+		particleSystems = GetComponentsInChildren<ParticleSystem> ();
+	}
+
+	/// <summary>
+	/// Destroys the object once every child system reports stopped. With no child systems the flag
+	/// stays true, so the object is destroyed on its first Update.
+	/// </summary>
+	void Update () {
+		bool flag = true;
+		foreach (var p in particleSystems) {
+			if (!p.isStopped) {
+				flag = false;
+			}
+		}
+		if (flag) {
+			Destroy (gameObject);
+		}
+	}
+}
