@@ -1,5 +1,4 @@
 using UnityEngine;
-using RalbeTor.Foundation.Modules;
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine.UI;

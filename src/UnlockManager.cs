@@ -29,6 +29,7 @@ public class UnlockManager {
 		UnLockVideo,	//视频解锁
 		UnLockIap,	//购买解锁
 		UnLockAds,  //观看广告
+		MiniStore,
 	}
 
 	public enum UnLockTime

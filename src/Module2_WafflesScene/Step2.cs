@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using PathologicalGames;
 using Module2_WafflesScene;
 
 namespace Module2_WafflesScene

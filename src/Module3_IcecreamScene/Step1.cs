@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Linq;
 using DG.Tweening;
-using uSpineEditor;
 
 namespace Module3_IcecreamScene
 {

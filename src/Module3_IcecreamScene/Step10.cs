@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Linq;
 using DG.Tweening;
-using uSpineEditor;
 
 namespace Module3_IcecreamScene
 {

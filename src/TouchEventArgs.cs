@@ -1,0 +1,6 @@
+/// <summary>
+/// Argument of TouchEventHandler; it carries nothing.
+/// </summary>
+public class TouchEventArgs
+{
+}
