@@ -1,10 +1,10 @@
-using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
 /// The Unity player's part for the launch: the first scene holds a GameObject with LaunchScene.
-/// Frames run until the home scene is requested or 15 simulated seconds have passed.
+/// Frames run until the home scene is requested or 15 simulated seconds have passed. The log,
+/// scene loads included, goes to the console.
 /// </summary>
 public static class Program
 {
@@ -12,18 +12,10 @@ public static class Program
     {
         Host.AddScene("LaunchScene", () => new GameObject("LaunchScene").AddComponent<LaunchScene>(), 0);
         SceneManager.LoadScene("LaunchScene");
-        int printed = 0;
-        while (true)
+        while (!Host.Loaded.Contains(MySceneManager.HomeScene) && Time.time < 15f)
         {
-            for (; printed < Host.Loaded.Count; printed++)
-            {
-                Console.WriteLine("[scene] " + Host.Loaded[printed] + " at " + Time.time.ToString("0.00") + " s");
-            }
-            if (Host.Loaded.Contains(MySceneManager.HomeScene) || Time.time >= 15f)
-            {
-                break;
-            }
             Host.Frame();
         }
+        Debug.Log("[player] stopped at " + Time.time.ToString("0.00") + " s");
     }
 }

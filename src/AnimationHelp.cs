@@ -10,7 +10,8 @@ public class AnimationHelp : MonoBehaviour
 {
     public List<string> frames = new List<string>();
     public bool loop;
-    public float frameTime = 0.1f;
+
+    const float FrameTime = 0.1f;
 
     public System.Action finishCallback;
 
@@ -60,11 +61,11 @@ public class AnimationHelp : MonoBehaviour
             return;
         }
         m_timer += Time.deltaTime;
-        if (m_timer < frameTime)
+        if (m_timer < FrameTime)
         {
             return;
         }
-        m_timer -= frameTime;
+        m_timer -= FrameTime;
         m_frame++;
         if (m_frame >= frames.Count)
         {

@@ -19,7 +19,7 @@ public class ExitPopUp : MonoBehaviour
     public void OnClickYES(GameObject go, UnityEngine.EventSystems.PointerEventData eventData)
     {
         AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_click_button, 1, 0, true);
-        //Application.Quit(); // waits for Application.Quit in the engine stand-in
+        Application.Quit();
     }
 
     public void OnClickNO(GameObject go, UnityEngine.EventSystems.PointerEventData eventData)

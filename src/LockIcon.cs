@@ -174,7 +174,7 @@ public class LockIcon : MonoBehaviour
         }
 
         // A missing RewardAds prefab shows the same no-connection alert as being offline.
-        var obj = UnityEngine.Resources.Load<RectTransform>("RewardAds");
+        var obj = UnityEngine.Resources.Load<RectTransform>(AppConfigs.Product_Name + "/Prefab/RewardAds");
         if (obj)
         {
             var node = Instantiate<RectTransform>(obj);

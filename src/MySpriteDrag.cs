@@ -13,7 +13,8 @@ public class MySpriteDrag : MonoBehaviour
     public event System.Action<MySpriteDrag> OnTweenBackAction;
 
     public bool releaseAutoBack = true;
-    public float backDuration = 0.3f;
+
+    const float BackDuration = 0.3f;
 
     Vector3 m_backPosition;
     Quaternion m_defaultRotation;
@@ -110,7 +111,7 @@ public class MySpriteDrag : MonoBehaviour
     void TweenBack()
     {
         transform.DOKill();
-        transform.DOMove(m_backPosition, backDuration).OnComplete(() =>
+        transform.DOMove(m_backPosition, BackDuration).OnComplete(() =>
         {
             if (OnTweenBackAction != null)
             {

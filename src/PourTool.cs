@@ -3,7 +3,7 @@ using DG.Tweening;
 
 /// <summary>
 /// A pouring tool. DoPourIngredient runs onPourBegin, moves the tool to target + targetOffset and
-/// tilts it, runs onPouring, pours for pourDuration, runs onPourFinish, tilts back, runs
+/// tilts it, runs onPouring, pours for 3 s, runs onPourFinish, tilts back, runs
 /// onPourFinishRotate and then onPourEnd. It does not re-enable the drag. With autoMoveout the
 /// tool slides out to the right after the pour; the steps move the other tools themselves.
 /// </summary>
@@ -23,11 +23,15 @@ public class PourTool : MonoBehaviour
     public GameObject target;
     public Vector3 targetOffset;
 
-    public float moveDuration = 0.5f;
+    /// <summary>
+    /// The tilt while pouring (degrees about z); a tool that turns itself in onPouring has 0.
+    /// </summary>
     public float pourAngle = 45f;
-    public float rotateDuration = 0.5f;
-    public float pourDuration = 3f;
     public bool autoMoveout;
+
+    const float MoveDuration = 0.5f;
+    const float RotateDuration = 0.5f;
+    const float PourDuration = 3f;
 
     public void DoPourIngredient()
     {
@@ -39,9 +43,9 @@ public class PourTool : MonoBehaviour
         Sequence seq = DOTween.Sequence();
         if (target != null)
         {
-            seq.Append(transform.DOMove(target.transform.position + targetOffset, moveDuration));
+            seq.Append(transform.DOMove(target.transform.position + targetOffset, MoveDuration));
         }
-        seq.Append(transform.DOLocalRotate(rotation + new Vector3(0, 0, pourAngle), rotateDuration));
+        seq.Append(transform.DOLocalRotate(rotation + new Vector3(0, 0, pourAngle), RotateDuration));
         seq.AppendCallback(() =>
         {
             if (onPouring != null)
@@ -49,7 +53,7 @@ public class PourTool : MonoBehaviour
                 onPouring();
             }
         });
-        seq.AppendInterval(pourDuration);
+        seq.AppendInterval(PourDuration);
         seq.AppendCallback(() =>
         {
             if (onPourFinish != null)
@@ -57,9 +61,9 @@ public class PourTool : MonoBehaviour
                 onPourFinish();
             }
             // Tilted back from where the callbacks left it, so their own turns stay undone by them.
-            transform.DOLocalRotate(transform.localEulerAngles - new Vector3(0, 0, pourAngle), rotateDuration);
+            transform.DOLocalRotate(transform.localEulerAngles - new Vector3(0, 0, pourAngle), RotateDuration);
         });
-        seq.AppendInterval(rotateDuration);
+        seq.AppendInterval(RotateDuration);
         seq.AppendCallback(() =>
         {
             if (onPourFinishRotate != null)

@@ -10,7 +10,7 @@ public class PutLogic : HoverLogic
 
     internal void OnDrop(MySpriteDrag drag)
     {
-        if (isActiveAndEnabled && drag.gameObject != gameObject && IsUnder(drag.HitPoint))
+        if (drag.gameObject != gameObject && IsUnder(drag.HitPoint))
         {
             Hover(drag.gameObject);
         }

@@ -10,14 +10,17 @@ public class ScaleEffect : MonoBehaviour
     public float duration = 0.3f;
 
     private Vector3 m_originalScale = Vector3.one;
-
-    private void Awake()
-    {
-        m_originalScale = transform.localScale;
-    }
+    private bool m_hasScale;
 
     public void Show()
     {
+        // Taken at the first show: a UIEffect on the same object may hold the scale at zero
+        // until its own show has ended.
+        if (!m_hasScale)
+        {
+            m_originalScale = transform.localScale;
+            m_hasScale = true;
+        }
         transform.DOKill();
         transform.localScale = m_originalScale;
         Sequence seq = DOTween.Sequence();

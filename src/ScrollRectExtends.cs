@@ -363,7 +363,7 @@ public class ScrollRectExtends : ScrollRect
     }
 
     //消失
-    public void DisappearFunc(bool isdestroy = true)
+    public void DisappearFunc(bool isdestroy = false)
     {
         bool isdragEnable = dragEnable;
         dragEnable = false;

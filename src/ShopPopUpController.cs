@@ -18,7 +18,7 @@ public class ShopPopUpController : PurchaseController
 
     public static void ShowShop(Transform parent)
     {
-        GameObject shopLayer = GameObject.Instantiate(Resources.Load("Prefab/ShopLayer")) as GameObject;
+        GameObject shopLayer = GameObject.Instantiate(Resources.Load(AppConfigs.Product_Name + "/Prefab/ShopLayer")) as GameObject;
         shopLayer.transform.SetParent(parent, false);
     }
 

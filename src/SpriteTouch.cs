@@ -9,10 +9,8 @@ public class SpriteTouch : MonoBehaviour
 {
     public UnityEvent onClick = new UnityEvent();
 
-    /// <summary>
-    /// Screen pixels the mouse may move between press and release; more is a drag, not a tap.
-    /// </summary>
-    public float moveThreshold = 20f;
+    // Screen pixels the mouse may move between press and release; more is a drag, not a tap.
+    const float MoveThreshold = 20f;
 
     bool m_isPressed;
     Vector3 m_pressPosition;
@@ -32,7 +30,7 @@ public class SpriteTouch : MonoBehaviour
         if (m_isPressed && Input.GetMouseButtonUp(0))
         {
             m_isPressed = false;
-            if ((Input.mousePosition - m_pressPosition).magnitude <= moveThreshold && IsTouched())
+            if ((Input.mousePosition - m_pressPosition).magnitude <= MoveThreshold && IsTouched())
             {
                 onClick.Invoke();
             }

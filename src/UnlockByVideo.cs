@@ -123,7 +123,7 @@ public class UnlockByVideo : PurchaseController
             return;
         }
 
-        var obj = UnityEngine.Resources.Load<RectTransform>("RewardAds");
+        var obj = UnityEngine.Resources.Load<RectTransform>(AppConfigs.Product_Name + "/Prefab/RewardAds");
         if (obj)
         {
             var node = Instantiate<RectTransform>(obj);

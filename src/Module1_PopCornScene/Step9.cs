@@ -252,10 +252,10 @@ namespace Module1_PopCornScene
 
             if (menuLayer)
             {
-                menuLayer.ResetFinish(MenuLayer.sprincles20g);
-                menuLayer.ResetFinish(MenuLayer.candies50g);
-                menuLayer.ResetFinish(MenuLayer.syrup10g);
-                menuLayer.ResetFinish(MenuLayer.fruits50g);
+                menuLayer.ResetFinish(MenuLayer.sprincles30g);
+                menuLayer.ResetFinish(MenuLayer.candies30g);
+                menuLayer.ResetFinish(MenuLayer.syrup20g);
+                menuLayer.ResetFinish(MenuLayer.fruits30g);
             }
 
             m_isFirstCreateCandy = true;

@@ -416,7 +416,6 @@ namespace Module4_FrappuccinoScene
             m_BakeProcess = 0;
             progressSlider.GetComponent<Slider>().normalizedValue = 0;
             m_sliderRight.SetActive(false);
-            m_isBakeFinish = false;
             m_isBakeStep0 = false;
             m_isBakeStep1 = false;
             m_isBakeStep2 = false;

@@ -108,7 +108,11 @@ public class PluginManager : MonoBehaviour
 
     private IEnumerator NetworkCheck(Action<bool> callback)
     {
-        yield return null;
+        int frame = Time.frameCount;
+        while (Time.frameCount == frame)
+        {
+            yield return null;
+        }
         callback(netAvailable);
     }
 

@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class PaintCompleteChecker : MonoBehaviour
 {
-    public int gridSize = 32;
+    private const int GridSize = 32;
 
     private ScribbleCheckData m_checkData;
     private bool[] m_covered;
@@ -28,7 +28,7 @@ public class PaintCompleteChecker : MonoBehaviour
         get
         {
             int total = 0;
-            for (int i = 0; i < gridSize * gridSize; i++)
+            for (int i = 0; i < GridSize * GridSize; i++)
             {
                 if (IsChecked(i))
                 {
@@ -41,7 +41,7 @@ public class PaintCompleteChecker : MonoBehaviour
 
     public void Reset()
     {
-        m_covered = new bool[gridSize * gridSize];
+        m_covered = new bool[GridSize * GridSize];
         m_coveredCount = 0;
     }
 
@@ -65,13 +65,13 @@ public class PaintCompleteChecker : MonoBehaviour
         Vector2 point = Camera.main.ScreenToWorldPoint(screenPos);
         Rect rect = painter.WorldRect();
         float radius = painter.BrushRadius();
-        for (int i = 0; i < gridSize * gridSize; i++)
+        for (int i = 0; i < GridSize * GridSize; i++)
         {
             if (m_covered[i] || !IsChecked(i))
             {
                 continue;
             }
-            Vector2 centre = new Vector2(rect.x + CellCentre(i % gridSize) * rect.width, rect.y + CellCentre(i / gridSize) * rect.height);
+            Vector2 centre = new Vector2(rect.x + CellCentre(i % GridSize) * rect.width, rect.y + CellCentre(i / GridSize) * rect.height);
             if ((centre - point).sqrMagnitude <= radius * radius)
             {
                 m_covered[i] = true;
@@ -82,7 +82,7 @@ public class PaintCompleteChecker : MonoBehaviour
 
     private float CellCentre(int index)
     {
-        return (index + 0.5f) / gridSize;
+        return (index + 0.5f) / GridSize;
     }
 
     private bool IsChecked(int i)
@@ -91,7 +91,7 @@ public class PaintCompleteChecker : MonoBehaviour
         {
             return true;
         }
-        Vector2 p = new Vector2(CellCentre(i % gridSize), CellCentre(i / gridSize));
+        Vector2 p = new Vector2(CellCentre(i % GridSize), CellCentre(i / GridSize));
         foreach (Rect area in m_checkData.areas)
         {
             if (area.Contains(p))

@@ -10,7 +10,6 @@ using UnityEngine;
 public class RenderTexturePainter : MonoBehaviour
 {
     public Vector2 canvasSize;
-    public float brushScale = 1f;
 
     private Texture2D m_sourceTexture;
     private Texture m_penTex;
@@ -111,7 +110,7 @@ public class RenderTexturePainter : MonoBehaviour
     internal float BrushRadius()
     {
         float penWidth = m_penTex != null ? m_penTex.width : 100f;
-        return penWidth / 200f * brushScale * Mathf.Abs(transform.lossyScale.x);
+        return penWidth / 200f * Mathf.Abs(transform.lossyScale.x);
     }
 
     private Vector2 CanvasLocalSize()

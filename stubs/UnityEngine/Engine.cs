@@ -122,8 +122,9 @@ namespace UnityEngine
             }
         }
 
-        // Runs Awake/OnEnable or OnDisable through the part of the hierarchy whose state changed.
-        internal static void ActiveChanged(GameObject go, bool nowActive)
+        // Runs Awake/OnEnable or OnDisable through the part of the hierarchy whose state changed;
+        // destroying disables an object that is still active.
+        internal static void ActiveChanged(GameObject go, bool nowActive, bool destroying = false)
         {
             if (go.m_isAsset || go.m_destroyed)
             {
@@ -131,7 +132,7 @@ namespace UnityEngine
             }
             foreach (Component c in go.m_components.ToArray())
             {
-                if (!(c is MonoBehaviour mb) || mb.m_destroyed || go.activeInHierarchy != nowActive)
+                if (!(c is MonoBehaviour mb) || mb.m_destroyed || (!destroying && go.activeInHierarchy != nowActive))
                 {
                     continue;
                 }
@@ -159,7 +160,7 @@ namespace UnityEngine
             {
                 if (child.gameObject.m_activeSelf)
                 {
-                    ActiveChanged(child.gameObject, nowActive);
+                    ActiveChanged(child.gameObject, nowActive, destroying);
                 }
             }
         }
@@ -372,7 +373,7 @@ namespace UnityEngine
             {
                 if (go.activeInHierarchy)
                 {
-                    ActiveChanged(go, false);
+                    ActiveChanged(go, false, true);
                 }
                 DestroyTree(go);
                 Transform p = go.transform.m_parent;

@@ -71,7 +71,9 @@ namespace Game.Tests
             Assert.False(Btn(ui, "Btn_Start").activeSelf);
             Host.Run(0.6f);
             Assert.True(Btn(ui, "Btn_Start").activeSelf && Btn(ui, "Btn_Policy").activeSelf);
+            Assert.True(logo.transform.localScale.x > 1f);
             Host.Run(0.6f);
+            Assert.Equal(1f, logo.transform.localScale.x, 3);
             GameObject start = Btn(ui, "Btn_Start");
             Click(start);
             Click(start);
@@ -102,6 +104,7 @@ namespace Game.Tests
             }
             ExitPopUp exit = Assert.Single(UnityEngine.Object.FindObjectsOfType<ExitPopUp>());
             Assert.Same(canvas, exit.transform.parent);
+            Assert.Contains("Application.Quit", LaunchTests.Logged(() => Click(exit.btnYES.gameObject)));
             Click(exit.btnNo.gameObject);
             Host.Run(0.4f);
             Assert.True(exit == null);
@@ -232,9 +235,10 @@ namespace Game.Tests
             string[] events = { GameUIManager.EVENT_CLICK_NEXT_BTN, GameUIManager.EVENT_CLICK_RESET_BTN, GameUIManager.EVENT_CLICK_EAT_BTN,
                 GameUIManager.EVENT_CLICK_EATAGAIN_BTN, GameUIManager.EVENT_CLICK_START_BTN, GameUIManager.EVENT_CLICK_MENU_BTN };
             List<string> got = new List<string>();
-            foreach (string e in events)
+            Action[] listeners = events.Select(e => (Action)(() => got.Add(e))).ToArray();
+            for (int i = 0; i < events.Length; i++)
             {
-                Messenger.AddListener(e, () => got.Add(e));
+                Messenger.AddListener(events[i], listeners[i]);
             }
             foreach (string name in names)
             {
@@ -243,6 +247,10 @@ namespace Game.Tests
                 Host.Run(0.45f);
                 Click(Btn(ui, name));
                 Host.Run(0.1f);
+            }
+            for (int i = 0; i < events.Length; i++)
+            {
+                Messenger.RemoveListener(events[i], listeners[i]);
             }
             Assert.Equal(events, got);
             Assert.Equal(x + 2, Btn(ui, "Btn_Next").transform.position.x, 3);

@@ -191,6 +191,11 @@ namespace Game.Tests
             Assert.True(rm.Requeset(rm.m_utils[1], 0, false));
             Assert.Null(canvas.GetComponentInChildren<MiniShopLayer>());
             Assert.True(video.isLocked);
+            video.unlockType = Type.UnLockVideo;
+            RewardAds.NextResultSkipped = false;
+            rm.Requeset(rm.m_utils[1]);
+            Host.Frame();
+            Assert.False(video.isLocked);
             UnlockManager.instance.setFoodUnlocked(true);
             Assert.Empty(Scroll(3, Type.UnLockVideo, Content.UnlockFood).m_rewardList);
         }

@@ -307,11 +307,10 @@ namespace Game.Tests
         {
             GameObject pot = Sprite("pot", new Vector3(3, 0, 0), Vector2.one);
             MySpriteDrag spoon = Tool("Spoon", Vector3.zero);
-            spoon.gameObject.AddComponent<MixLogic>().OnHoverOutEvent += go => Assert.Equal("Spoon", go.name);
             float mixed = 0;
-            int outs = 0;
+            List<string> outs = new List<string>();
             pot.AddComponent<MixLogic>().OnHoverEvent += go => mixed += Time.deltaTime;
-            spoon.GetComponent<MixLogic>().OnHoverOutEvent += go => outs++;
+            spoon.gameObject.AddComponent<MixLogic>().OnHoverOutEvent += go => outs.Add(go.name);
             Host.Frame();
 
             Press(Vector3.zero);
@@ -319,7 +318,7 @@ namespace Game.Tests
             Host.Run(0.5f);
             Assert.InRange(mixed, 0.45f, 0.6f);
             MoveTo(new Vector3(1, 0, 0));
-            Assert.Equal(1, outs);
+            Assert.Equal(new[] { "Spoon" }, outs);
             float before = mixed;
             Host.Run(0.5f);
             Assert.Equal(before, mixed);
@@ -362,11 +361,12 @@ namespace Game.Tests
             Assert.False(eat.popcorn.activeSelf);
 
             float[] at = { -0.75f, -0.25f, 0.25f, 0.75f };
-            foreach (Vector3 bite in at.SelectMany(x => at.Select(y => new Vector3(x, y, 0))))
+            Vector3[] bites = at.SelectMany(x => at.Select(y => new Vector3(x, y, 0))).ToArray();
+            foreach (Vector3 bite in bites)
             {
-                if (bite.x > 0 && bite.y > -0.5f)
+                if (bite == bites[8])
                 {
-                    Assert.InRange(checker.Progress, 0.4f, 0.89f);
+                    Assert.InRange(checker.Progress, 0.4f, 0.7f);
                 }
                 Host.MouseMove(Host.ScreenPoint(bite));
                 Host.MouseDown();
