@@ -186,16 +186,16 @@ namespace Module5_HotdogScene
 			// again.
 			if (menuLayer != null)
 			{
-				menuLayer.ResetFinish(MenuLayer.sprincles20g);
-				menuLayer.ResetFinish(MenuLayer.candies50g);
+				menuLayer.ResetFinish(MenuLayer.veggies50g);
+				menuLayer.ResetFinish(MenuLayer.cheese30g);
 				menuLayer.ResetFinish(MenuLayer.syrup10g);
-				menuLayer.ResetFinish(MenuLayer.fruits50g);
+				menuLayer.ResetFinish(MenuLayer.meats50g);
 			}
 
 			// These flags are restored so that the next selections report to the menu layer again.
 			m_isFirstSelectSyrup = true;
 			m_isFirstSelectCandy = true;
-			m_isFirstCreateFruits = true;
+			m_isFirstSelectFruits = true;
 			m_isFirstSelectSprincle = true;
 
 			m_SelectSyrup = 1;

@@ -108,11 +108,7 @@ public class PluginManager : MonoBehaviour
 
     private IEnumerator NetworkCheck(Action<bool> callback)
     {
-        int frame = Time.frameCount;
-        while (Time.frameCount == frame)
-        {
-            yield return null;
-        }
+        yield return null;
         callback(netAvailable);
     }
 

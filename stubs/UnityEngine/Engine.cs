@@ -34,18 +34,22 @@ namespace UnityEngine
 
         internal static void Clear()
         {
-            // Like quitting the player: every object gets its OnDisable and OnDestroy.
-            foreach (GameObject go in s_objects.ToArray())
+            // Like quitting the player: every object gets its OnDisable and OnDestroy, also those
+            // that such a call creates.
+            for (int pass = 0; pass < 3 && s_objects.Count > 0; pass++)
             {
-                if (!go.m_destroyed && go.transform.m_parent == null)
+                foreach (GameObject go in s_objects.ToArray())
                 {
-                    try
+                    if (!go.m_destroyed && go.transform.m_parent == null)
                     {
-                        DestroyNow(go);
-                    }
-                    catch (Exception e)
-                    {
-                        Debug.LogException(e);
+                        try
+                        {
+                            DestroyNow(go);
+                        }
+                        catch (Exception e)
+                        {
+                            Debug.LogException(e);
+                        }
                     }
                 }
             }
@@ -280,6 +284,7 @@ namespace UnityEngine
                     co.m_endOfFrame = true;
                 }
                 co.m_wait = y;
+                co.m_frame = Time.frameCount;
                 return;
             }
             co.m_done = true;
@@ -289,6 +294,10 @@ namespace UnityEngine
         private static bool Ready(Coroutine co)
         {
             object w = co.m_wait;
+            if (!co.m_endOfFrame && co.m_frame == Time.frameCount)
+            {
+                return false;
+            }
             if (w is WaitForSeconds)
             {
                 return Time.time >= co.m_resumeAt - 0.00001f;

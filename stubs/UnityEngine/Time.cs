@@ -71,6 +71,7 @@ namespace UnityEngine
         internal readonly System.Collections.Generic.Stack<IEnumerator> m_stack = new System.Collections.Generic.Stack<IEnumerator>();
         internal object m_wait;
         internal float m_resumeAt;
+        internal int m_frame;
         internal bool m_endOfFrame;
         internal bool m_done;
     }

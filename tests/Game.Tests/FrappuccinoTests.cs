@@ -396,10 +396,10 @@ namespace Game.Tests
             step.OnIceBowlClick();
             Host.Run(2);
             step.OnFruitBowlClick();
-            Host.Run(5.4f);
+            Host.Run(4);
             Assert.False(step.icebowl.activeSelf);
             Assert.Equal(0, m_nexts());
-            Host.Run(2);
+            Host.Run(1.5f);
             Next(8);
             Assert.Equal((3, 2), (Step<Step9>(9).fruitType, Step<Step9>(9).iceType));
             Assert.Equal(step.fruitbowl.transform.Find("pos6").position, step.fruitbowl.transform.Find("fruit6").position);
@@ -544,7 +544,7 @@ namespace Game.Tests
             {
                 Assert.Equal(i >= 3, Ticked("powderfoodcoloring30g") && step.powder4.activeSelf);
                 Drag(order[i], step.cup);
-                Host.Run(4.6f);
+                Host.Run(5.5f);
             }
             Assert.True(Ticked("sprincles30g"));
             Next(13);

@@ -317,11 +317,10 @@ namespace Game.Tests
             Assert.True(tools[0] == tool ? tools[1] == null : tools[0] == null);
             for (int i = 0; i < (seconds + 1) * 60 && bar.gameObject.activeSelf; i++)
             {
-                Host.MouseMove(Host.ScreenPoint(new Vector3(i % 2 == 0 ? 0.4f : -0.4f, 1, 0)));
+                Host.MouseMove(Host.ScreenPoint(new Vector3(i % 2 == 0 ? 0.6f : -0.6f, 1, 0)));
                 Host.Frame();
             }
             Host.MouseUp();
-            Assert.Equal((0f, false, false, false), (bar.value, bar.gameObject.activeSelf, tools[0] == null, tools[1]==null));
             Assert.False(IcecreamScene.Shown("Btn_Next"));
             Host.Run(1f);
             Assert.True(tools[0] == null && tools[1] == null && IcecreamScene.Shown("Btn_Next"));

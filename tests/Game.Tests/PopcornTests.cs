@@ -340,13 +340,13 @@ namespace Game.Tests
             Assert.True(next.cornType == 2 && next.machineType == 1 && next.gameObject.activeSelf);
         }
 
-        [Fact]
-        public void Step5BakesTwentySecondsOfSwitchedOnTimeThenMachine1GoesToStep6()
+        // Step5 with the objects of both machines: slider, switches, lids, drawer, hat and bowl.
+        static Step5 Oven(int cornType, int machineType)
         {
             PopcornScene.Build();
             Step5 s = PopcornScene.Step<Step5>();
-            s.cornType = 3;
-            s.machineType = 1;
+            s.cornType = cornType;
+            s.machineType = machineType;
             Transform t = s.transform;
             s.progressSlider = PopcornScene.Obj("Progress", t, typeof(Slider));
             foreach (string star in new[] { "Star1", "Star2", "Star3" })
@@ -355,13 +355,29 @@ namespace Game.Tests
             }
             s.switchOn = PopcornScene.Obj("On", t);
             s.switchOff = PopcornScene.Obj("Off", t);
+            s.switchOn2 = PopcornScene.Obj("On2", t);
+            s.switchOff2 = PopcornScene.Obj("Off2", t);
             s.machine1 = PopcornScene.Obj("Machine1", t);
             s.machine2 = PopcornScene.Obj("Machine2", t);
+            PopcornScene.Obj("hatPos", s.machine2.transform).transform.position = new Vector3(0, 2, 0);
             s.cover1 = PopcornScene.Obj("Cover1", t);
             s.cover2 = PopcornScene.Obj("Cover2", t);
             s.drawer1 = PopcornScene.Obj("Drawer", t);
-            GameObject corn = PopcornScene.Sprite("corn", PopcornScene.Obj("mask", s.drawer1.transform).transform);
+            PopcornScene.Sprite("corn", PopcornScene.Obj("mask", s.drawer1.transform).transform);
+            s.cover = PopcornScene.Obj("Cover", t);
+            PopcornScene.Obj("popcorn", s.cover.transform);
+            s.bowl = PopcornScene.Obj("Bowl", t);
+            s.food = PopcornScene.Sprite("Food", s.bowl.transform, 0, -1);
+            PopcornScene.Sprite("1", s.food.transform);
             PopcornScene.Go(s);
+            return s;
+        }
+
+        [Fact]
+        public void Step5BakesTwentySecondsOfSwitchedOnTimeThenMachine1GoesToStep6()
+        {
+            Step5 s = Oven(3, 1);
+            Transform corn = s.drawer1.transform.Find("mask/corn");
             s.TurnOn();
             Host.Run(10f);
             s.TurnOff();
@@ -369,7 +385,7 @@ namespace Game.Tests
             Host.Run(5f);
             s.TurnOn();
             Host.Run(9.9f);
-            Assert.True(s.progressSlider.activeSelf && corn.transform.localPosition.y > 0.3f);
+            Assert.True(s.progressSlider.activeSelf && corn.localPosition.y > 0.3f);
             Host.Run(0.2f);
             Assert.True(!s.progressSlider.activeSelf && s.switchOff.activeSelf);
             Assert.False(PopcornScene.Shown("Btn_Next"));
@@ -378,6 +394,23 @@ namespace Game.Tests
             PopcornScene.Click("Btn_Next");
             Assert.Equal(3, PopcornScene.Step<Step6>().cornType);
             Assert.True(PopcornScene.Step<Step6>().gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void Step5Machine2PopsUnderItsHatAndGoesToStep7WithTheCornForStep8()
+        {
+            Step5 s = Oven(0, 2);
+            Assert.Equal(30, s.cover.transform.Find("popcorn").childCount);
+            Host.Run(1f);
+            Assert.True(Vector3.Distance(s.cover.transform.position, new Vector3(0, 2, 0)) < 0.01f);
+            s.TurnOn2();
+            Host.Run(20.1f);
+            Assert.True(!s.progressSlider.activeSelf && s.switchOff2.activeSelf && s.food.transform.localPosition.y > -0.5f);
+            Host.Run(2f);
+            Assert.True(PopcornScene.Shown("Btn_Next"));
+            PopcornScene.Click("Btn_Next");
+            Assert.Equal(0, PopcornScene.Step<Step8>().cornType);
+            Assert.True(PopcornScene.Step<Step7>().gameObject.activeSelf);
         }
 
         [Fact]

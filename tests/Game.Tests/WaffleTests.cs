@@ -500,5 +500,119 @@ namespace Game.Tests
             Now(9);
             Assert.Equal(1, step9.SelectMakerNum);
         }
+
+        static GameObject Slider(GameObject parent, params string[] marks)
+        {
+            GameObject go = WaffleScene.Obj("Slider", parent, typeof(Slider));
+            Array.ForEach(marks, n => WaffleScene.Obj(n, go));
+            return go;
+        }
+
+        // A paintable sprite: painter and checker over its square.
+        static GameObject Paint(string name, GameObject parent, float x, float y, float size)
+        {
+            GameObject go = WaffleScene.Spr(name, parent, x, y, size, typeof(CutLogic), typeof(RenderTexturePainter), typeof(PaintCompleteChecker));
+            go.GetComponent<RenderTexturePainter>().canvasSize = Vector2.one * size;
+            return go;
+        }
+
+        // Mould 4 shrinks the hint to 0.35 and skips the line cutting.
+        [Theory]
+        [InlineData(1, 1f, 10)]
+        [InlineData(4, 0.35f, 11)]
+        public void Step9TrimsTheEdgeWithTheCutterAndGoesOnByMould(int mould, float k, int nextStep)
+        {
+            WaffleScene.Module();
+            Step9 step = WaffleScene.Step<Step9>(9);
+            GameObject s = S[9];
+            step.cutter = WaffleScene.Tool("Cutter", s, -4, 2, typeof(CutLogic), typeof(AnimationHelp));
+            step.waffle = WaffleScene.Spr("Waffle", s, 0, 0);
+            step.edge = WaffleScene.Spr("Edge", s, 0, 0);
+            step.hint1 = Paint("hint1", s, 0, 0, 2);
+            step.progressSlider = Slider(s, "Star1", "Star2", "Star3");
+            step.SelectMakerNum = mould;
+            Step10 step10 = WaffleScene.Step<Step10>(10);
+            Step11 step11 = WaffleScene.Step<Step11>(11);
+            Func<int> nexts = WaffleScene.Count(GameUIManager.EVENT_SHOW_NEXT_BTN);
+            WaffleScene.Begin(9);
+
+            WaffleScene.Drag(step.cutter, WaffleScene.Line(WaffleScene.At(-k, -k / 2), WaffleScene.At(k, -k / 2), 20));
+            Assert.InRange(step.hint1.GetComponent<PaintCompleteChecker>().Progress, 0.4f, 0.6f);
+            Assert.Equal(0, nexts());
+            WaffleScene.Drag(step.cutter, WaffleScene.Line(WaffleScene.At(-k, k / 2), WaffleScene.At(k, k / 2), 20));
+            Assert.Equal(1, nexts());
+            Assert.False(step.hint1.activeSelf);
+            Host.Run(1f);
+            Assert.True(step.cutter.transform.position.x > 5);
+            WaffleScene.Next();
+            Now(nextStep);
+            Assert.Equal(new[] { mould, mould }, new[] { step10.SelectMakerNum, step11.SelectMakerNum });
+        }
+
+        [Fact]
+        public void Step10CutsAlongEachLineAndEveryPieceMovesOff()
+        {
+            WaffleScene.Module();
+            Step10 step = WaffleScene.Step<Step10>(10);
+            GameObject s = S[10];
+            step.cutter = WaffleScene.Tool("Cutter", s, -4, 3, typeof(CutLogic));
+            step.scroll = WaffleScene.Obj("Scroll", s, typeof(SpriteRenderer), typeof(AnimationHelp));
+            step.hint2 = WaffleScene.Obj("hint2", s);
+            step.waffle2 = WaffleScene.Obj("waffle2", s);
+            step.waffle2.SetActive(false);
+            Vector3[] at = { WaffleScene.At(-1.5f, 1), WaffleScene.At(1.5f, 1), WaffleScene.At(1.5f, -1), WaffleScene.At(-1.5f, -1) };
+            for (int i = 0; i < 4; i++)
+            {
+                Paint("line" + (i + 1), step.hint2, at[i].x, at[i].y, 1);
+                WaffleScene.Obj("piece" + (i + 1), step.waffle2);
+                WaffleScene.Obj("pos" + (i + 1), step.waffle2).transform.position = at[i] * 3;
+            }
+            step.SelectMakerNum = 2;
+            Func<int> nexts = WaffleScene.Count(GameUIManager.EVENT_SHOW_NEXT_BTN);
+            WaffleScene.Begin(10);
+            Assert.True(step.waffle2.activeSelf);
+
+            Func<int, Vector3[]> cut = i => WaffleScene.Line(at[i] - WaffleScene.At(0.5f, 0), at[i] + WaffleScene.At(0.5f, 0), 10);
+            WaffleScene.Drag(step.cutter, cut(0).Concat(cut(2)).ToArray());
+            Assert.False(step.hint2.transform.Find("line1").gameObject.activeSelf);
+            Assert.Equal(Vector3.zero, step.waffle2.transform.Find("piece1").position);
+            WaffleScene.Drag(step.cutter, cut(1).Concat(cut(3)).ToArray());
+            Host.Run(1f);
+            Assert.Equal(at.Select(p => p * 3), Enumerable.Range(1, 4).Select(i => step.waffle2.transform.Find("piece" + i).position));
+            Assert.Equal(1, nexts());
+            WaffleScene.Next();
+            Now(11);
+        }
+
+        [Fact]
+        public void Step11PicksAStickAndPutsItInTheWaffle()
+        {
+            WaffleScene.Module();
+            Step11 step = WaffleScene.Step<Step11>(11);
+            GameObject s = S[11];
+            step.waffle1 = WaffleScene.Spr("waffle1", s, 0, 1, 2, typeof(PutLogic));
+            WaffleScene.Obj("pos", step.waffle1).transform.position = WaffleScene.At(0, 0.5f);
+            step.waffle1.SetActive(false);
+            step.stick = WaffleScene.Tool("Stick", s, 4, 1);
+            step.stick.transform.Find("trigger").localPosition = WaffleScene.At(0, 0.4f);
+            step.stickScroll = WaffleScene.Tray("StickScroll", s, -3, "item", "1", "2");
+            step.SelectMakerNum = 1;
+            Step13 step13 = WaffleScene.Step<Step13>(13);
+            Func<int> nexts = WaffleScene.Count(GameUIManager.EVENT_SHOW_NEXT_BTN);
+            WaffleScene.Begin(11);
+            Assert.True(step.waffle1.activeSelf);
+
+            WaffleScene.Tap(WaffleScene.At(-1, -3));
+            Host.Run(2.1f);
+            Assert.Equal(WaffleScene.At(4, 1), step.stick.transform.position);
+            WaffleScene.Drag(step.stick, WaffleScene.At(0, 0.6f));
+            Host.Run(2.1f);
+            Assert.Equal(1, nexts());
+            Assert.Equal(WaffleScene.At(0, 0.1f), step.stick.transform.position);
+            Assert.False(step.stickScroll.activeSelf);
+            WaffleScene.Next();
+            Now(12);
+            Assert.Equal(new[] { 1, 2 }, new[] { step13.SelectMakerNum, step13.stickType });
+        }
     }
 }
