@@ -84,7 +84,7 @@ namespace Game.Tests
 
         public static GameObject Item(GameObject tray, int i, string touchPath)
         {
-            return tray.transform.Find("ViewPoint/Content/" + i + "/" + touchPath).gameObject;
+            return tray.transform.Find(("ViewPoint/Content/" + i + "/" + touchPath).TrimEnd('/')).gameObject;
         }
 
         public static void Build()
@@ -455,11 +455,18 @@ namespace Game.Tests
             s.vegetable = HotdogScene.Pair("Vegetable", t);
             s.painter = HotdogScene.Tool("Painter", t, 4, -1);
             s.stickScroll = HotdogScene.Tray("Sauces", t, 3, "item");
+            s.stickScroll.AddComponent<RewardManager>();
+            LockIcon icon = HotdogScene.Obj("rewardIcon", HotdogScene.Item(s.stickScroll, 2, ""), 0, 0, 0, typeof(LockIcon)).GetComponent<LockIcon>();
+            icon.isLocked = true;
+            icon.unlockType = UnlockManager.UnLockType.UnLockIap;
             Step7 next = HotdogScene.Step<Step7>();
             next.sausage = HotdogScene.Spr("Sausage", next.gameObject);
             HotdogScene.Go(s);
             Host.Run(1f);
             Assert.Equal(new[] { P + "decoration/box/down/11_13.png", P + "decoration/box/on/12.png", P + "decoration/meat/2.png" }, new[] { HotdogScene.Url(s.box), HotdogScene.Url(s.boxfront), HotdogScene.Url(s.meat, "1") });
+            // A locked sauce goes to its lock, not to the painter.
+            HotdogScene.Tap(HotdogScene.Item(s.stickScroll, 2, "item").transform.position);
+            Assert.Null(s.hotdog.GetComponent<RenderTexturePainter>().penTex);
             HotdogScene.Tap(HotdogScene.Item(s.stickScroll, 3, "item").transform.position);
             Host.Run(2.1f);
             Assert.Equal(P + "decoration/sauce2/3.png", HotdogScene.Url(s.painter));

@@ -168,7 +168,7 @@ namespace Game.Tests
             return go;
         }
 
-        // Spoon and drawer of the serving steps; the spoon goes onto the target twice.
+        // Lets the spoon slide in, then pours it onto the target twice.
         public static void PourTwice(GameObject spoon, GameObject target)
         {
             Host.Run(0.9f);
@@ -527,8 +527,11 @@ namespace Game.Tests
             }
             Assert.Equal(1 + 1 + 7, s.deco.transform.childCount);
             Assert.EndsWith("dec/candy/1.png", s.deco.transform.GetChild(0).GetComponent<DynamicAsset>().url);
+            Console.Error.WriteLine("DBG before " + string.Join(",", s.toggleList.Select(x => x.isOn + "/" + x.enabled)) + " trays " + string.Join(",", trays.Select(x => x.activeSelf + "/" + (x == null))));
             Host.Pointer(s.toggleList[0].gameObject, PointerEvent.Click);
+            Console.Error.WriteLine("DBG after " + string.Join(",", s.toggleList.Select(x => x.isOn + "/" + x.enabled)) + " trays " + string.Join(",", trays.Select(x => x.activeSelf + "/" + (x == null))));
             Host.Run(1.3f);
+            Console.Error.WriteLine("DBG later " + string.Join(",", s.toggleList.Select(x => x.isOn + "/" + x.enabled)) + " trays " + string.Join(",", trays.Select(x => x.activeSelf + "/" + (x == null))));
             Assert.True(s.syrupScroll.activeInHierarchy);
             PopcornScene.Click("Btn_Reset");
             Host.Frame();
