@@ -527,12 +527,8 @@ namespace Game.Tests
             }
             Assert.Equal(1 + 1 + 7, s.deco.transform.childCount);
             Assert.EndsWith("dec/candy/1.png", s.deco.transform.GetChild(0).GetComponent<DynamicAsset>().url);
-            Console.Error.WriteLine("DBG before " + string.Join(",", s.toggleList.Select(x => x.isOn + "/" + x.enabled)) + " trays " + string.Join(",", trays.Select(x => x.activeSelf + "/" + (x == null))));
             Host.Pointer(s.toggleList[0].gameObject, PointerEvent.Click);
-            Console.Error.WriteLine("DBG after " + string.Join(",", s.toggleList.Select(x => x.isOn + "/" + x.enabled)) + " trays " + string.Join(",", trays.Select(x => x.activeSelf + "/" + (x == null))));
             Host.Run(1.3f);
-            Console.Error.WriteLine("DBG chain " + s.gameObject.activeInHierarchy + s.syrupScroll.transform.parent.name + s.syrupScroll.transform.parent.gameObject.activeInHierarchy + " " + PopcornScene.Ctrl.gameObject.activeInHierarchy);
-            Console.Error.WriteLine("DBG later " + string.Join(",", s.toggleList.Select(x => x.isOn + "/" + x.enabled)) + " trays " + string.Join(",", trays.Select(x => x.activeSelf + "/" + (x == null))));
             Assert.True(s.syrupScroll.activeInHierarchy);
             PopcornScene.Click("Btn_Reset");
             Host.Frame();
