@@ -21,6 +21,7 @@ public class MySpriteDrag : MonoBehaviour
     Vector3 m_defaultScale;
     Vector3 m_offset;
     bool m_isDragging;
+    Tween m_backTween;
 
     internal bool isDragging
     {
@@ -110,8 +111,12 @@ public class MySpriteDrag : MonoBehaviour
 
     void TweenBack()
     {
-        transform.DOKill();
-        transform.DOMove(m_backPosition, BackDuration).OnComplete(() =>
+        // Only the previous return stops: a slide-out that the step started on the tool runs on.
+        if (m_backTween != null)
+        {
+            m_backTween.Kill();
+        }
+        m_backTween = transform.DOMove(m_backPosition, BackDuration).OnComplete(() =>
         {
             if (OnTweenBackAction != null)
             {

@@ -41,15 +41,12 @@ namespace UnityEngine
 
         public static int targetFrameRate { get; set; } = -1;
 
-        public static event Action quitting;
-
         static Application()
         {
             Host.Resetting += () =>
             {
                 internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
                 targetFrameRate = -1;
-                quitting = null;
             };
         }
 
@@ -59,11 +56,10 @@ namespace UnityEngine
             Host.Urls.Add(url);
         }
 
-        // The player does not stop: the call is printed and raises quitting.
+        // The player does not stop: the call is printed.
         public static void Quit()
         {
             Console.WriteLine("Application.Quit");
-            quitting?.Invoke();
         }
     }
 

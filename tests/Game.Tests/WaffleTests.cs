@@ -5,6 +5,7 @@ using Module2_WafflesScene;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.WaffleScene;
 
 namespace Game.Tests
 {
@@ -13,6 +14,8 @@ namespace Game.Tests
     {
         public static GameObject[] Steps;
         public static MenuLayer Menu;
+        // Times Next was shown.
+        public static int Shown;
 
         public class Jump : StepBase
         {
@@ -30,6 +33,8 @@ namespace Game.Tests
             Array.ForEach(Steps, s => s.SetActive(s == Steps[0]));
             Steps[0].AddComponent<Jump>();
             Menu = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("galvivex/Prefab/MenuLayer")).GetComponent<MenuLayer>();
+            Shown = 0;
+            Messenger.AddListener(GameUIManager.EVENT_SHOW_NEXT_BTN, () => Shown++);
             WaffleController ctrl = root.AddComponent<WaffleController>();
             typeof(ModuleBase).GetField("menuLayer", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ctrl, Menu);
             return ctrl;
@@ -91,7 +96,7 @@ namespace Game.Tests
                 GameObject item = Obj(items[i], content);
                 item.transform.position = At(2 * i - 3, y);
                 Spr(part, item, 2 * i - 3, y, 1, typeof(SpriteTouch));
-                Obj("right", item, typeof(SpriteRenderer), typeof(DynamicAsset)).SetActive(false);
+                Art("right", item).SetActive(false);
             }
             return tray;
         }
@@ -101,8 +106,8 @@ namespace Game.Tests
             return new Vector3(x, y, 0);
         }
 
-        // Presses on the tool, moves through the points one frame each, holds a frame, releases.
-        public static void Drag(GameObject tool, params Vector3[] path)
+        // Presses on the tool and moves through the points one frame each, still holding.
+        public static void Hold(GameObject tool, params Vector3[] path)
         {
             Host.MouseMove(Host.ScreenPoint(tool.transform.position));
             Host.MouseDown();
@@ -112,9 +117,21 @@ namespace Game.Tests
                 Host.MouseMove(Host.ScreenPoint(p));
                 Host.Frame();
             }
+        }
+
+        // Holds, waits a frame and releases.
+        public static void Drag(GameObject tool, params Vector3[] path)
+        {
+            Hold(tool, path);
             Host.Frame();
             Host.MouseUp();
             Host.Frame();
+        }
+
+        // A sprite with loadable art and no collider.
+        public static GameObject Art(string name, GameObject parent)
+        {
+            return Obj(name, parent, typeof(SpriteRenderer), typeof(DynamicAsset));
         }
 
         public static Vector3[] Line(Vector3 a, Vector3 b, int n)
@@ -151,7 +168,7 @@ namespace Game.Tests
 
     public class WaffleTests : EngineTest
     {
-        static GameObject[] S => WaffleScene.Steps;
+        static GameObject[] S => Steps;
 
         // Step i is the active one, alone.
         static void Now(int i)
@@ -162,22 +179,23 @@ namespace Game.Tests
         [Fact]
         public void ControllerShowsStep0TheTenRowsAndTheButtonsAndUnlocksLiftTheScreenLock()
         {
-            GameObject ui = WaffleScene.Obj("GameUI", null, typeof(GameUIManager));
-            GameObject[] buttons = new[] { "Btn_Home", "Btn_Menu", "Btn_Shop" }.Select(n => WaffleScene.Obj(n, ui, typeof(Image))).ToArray();
+            GameObject ui = Obj("GameUI", null, typeof(GameUIManager));
+            GameObject[] buttons = new[] { "Btn_Home", "Btn_Menu", "Btn_Shop" }.Select(n => Obj(n, ui, typeof(Image))).ToArray();
             Array.ForEach(buttons, b => b.SetActive(false));
-            WaffleController ctrl = WaffleScene.Module();
-            Image lockImage = WaffleScene.Obj("ScreenLock", null, typeof(Image)).GetComponent<Image>();
+            WaffleController ctrl = Module();
+            Image lockImage = Obj("ScreenLock", null, typeof(Image)).GetComponent<Image>();
             typeof(ModuleBase).GetField("ScreenLock", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ctrl, lockImage.gameObject);
-            WaffleScene.Begin(0);
+            S[5].SetActive(true);
+            Begin(0);
 
             Now(0);
             Assert.True(GameData.instance.isShowAd);
             Assert.Equal(new[] { "sugar10g", "eggsx2", "flour300g", "water300ml", "butter40g", "salt10g", "fruits50g", "syrup10g", "sprincles20g", "candies50g" },
-                WaffleScene.Menu.ingredientsGroup.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name));
-            Assert.False(WaffleScene.Menu.gameObject.activeSelf);
+                Menu.ingredientsGroup.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name));
+            Assert.False(Menu.gameObject.activeSelf);
             Assert.All(buttons, b => Assert.True(b.activeSelf));
             Messenger.DispatchEvent("EVENT_CLICK_MENU_BTN");
-            Assert.True(WaffleScene.Menu.gameObject.activeSelf);
+            Assert.True(Menu.gameObject.activeSelf);
 
             Messenger.DispatchEvent("event_unlock_decoration", 1);
             Assert.True(lockImage.enabled);
@@ -188,39 +206,38 @@ namespace Game.Tests
         [Fact]
         public void Step1CracksTwoEggsAndPoursSugarThenGoesOnWithoutNext()
         {
-            WaffleScene.Module();
-            Step1 step = WaffleScene.Step<Step1>(1);
+            Module();
+            Step1 step = Step<Step1>(1);
             GameObject s = S[1];
-            step.bowl = WaffleScene.Spr("Bowl", s, 0, -1, 2, typeof(PourLogic), typeof(Container));
-            step.egg1 = WaffleScene.Tool("Egg1", s, -4, 2, typeof(AnimationHelp));
-            step.egg2 = WaffleScene.Tool("Egg2", s, -4, -2, typeof(AnimationHelp));
-            step.sugar = WaffleScene.Spr("Sugar", s, 4, -2);
-            step.spoon = WaffleScene.Tool("Spoon", s, 4, 2, typeof(PourTool));
-            WaffleScene.Obj("sugar", step.spoon, typeof(SpriteRenderer));
-            Container next = WaffleScene.Obj("Bowl", S[2], typeof(Container)).GetComponent<Container>();
-            Func<int> nexts = WaffleScene.Count(GameUIManager.EVENT_SHOW_NEXT_BTN);
-            WaffleScene.Begin(1);
+            step.bowl = Spr("Bowl", s, 0, -1, 2, typeof(PourLogic), typeof(Container));
+            step.egg1 = Tool("Egg1", s, -4, 2, typeof(AnimationHelp));
+            step.egg2 = Tool("Egg2", s, -4, -2, typeof(AnimationHelp));
+            step.sugar = Spr("Sugar", s, 4, -2);
+            step.spoon = Tool("Spoon", s, 4, 2, typeof(PourTool));
+            Obj("sugar", step.spoon, typeof(SpriteRenderer));
+            Container next = Obj("Bowl", S[2], typeof(Container)).GetComponent<Container>();
+            Begin(1);
 
-            WaffleScene.Drag(step.egg1, WaffleScene.At(0, -1));
+            Drag(step.egg1, At(0, -1));
             // The second egg waits while the first is on the crack spot.
-            WaffleScene.Drag(step.egg2, WaffleScene.At(0, -1));
+            Drag(step.egg2, At(0, -1));
             Host.Run(0.5f);
             step.CrackEgg1();
             Host.Run(3f);
             Assert.True(step.egg1 == null);
-            WaffleScene.Drag(step.egg2, WaffleScene.At(0, -1));
+            Drag(step.egg2, At(0, -1));
             Host.Run(0.5f);
             step.CrackEgg2();
             Host.Run(3f);
-            Assert.True(WaffleScene.Ticked("eggsx2"));
-            Assert.False(WaffleScene.Ticked("sugar10g"));
+            Assert.True(Ticked("eggsx2"));
+            Assert.False(Ticked("sugar10g"));
             Now(1);
 
-            WaffleScene.Drag(step.spoon, WaffleScene.At(0, -1));
+            Drag(step.spoon, At(0, -1));
             Host.Run(4.5f);
-            Assert.True(WaffleScene.Ticked("sugar10g"));
+            Assert.True(Ticked("sugar10g"));
             Now(2);
-            Assert.Equal(0, nexts());
+            Assert.Equal(0, Shown);
             string egg = "galvivex/2Waffle_Pops/2-6/bowl_egg.png";
             Assert.Equal(new[] { egg, egg, "galvivex/2Waffle_Pops/2-6/bowl_sugar.png" }, next.m_foodTextureArr);
             Assert.Equal(new[] { new Vector2(0, -0.1f), new Vector2(-0.2f, -0.1f), new Vector2(0, -0.1f) }, next.m_foodTexturePos);
@@ -229,33 +246,32 @@ namespace Game.Tests
         [Fact]
         public void Step2PoursFlourInTheSieveAndTwoShakesFillTheBowlForStep3()
         {
-            WaffleScene.Module();
-            Step2 step = WaffleScene.Step<Step2>(2);
+            Module();
+            Step2 step = Step<Step2>(2);
             GameObject s = S[2];
-            step.spoon = WaffleScene.Tool("Spoon", s, 4, 2, typeof(PourTool));
-            step.flour = WaffleScene.Spr("Flour", s, 4, -2);
-            step.sieve = WaffleScene.Spr("Sieve", s, 0, 1, 2, typeof(PourLogic), typeof(Container), typeof(FlourFall));
-            step.bowl = WaffleScene.Spr("Bowl", s, 0, -2, 2, typeof(Container));
-            Container next = WaffleScene.Obj("Bowl", S[3], typeof(Container)).GetComponent<Container>();
-            Func<int> nexts = WaffleScene.Count(GameUIManager.EVENT_SHOW_NEXT_BTN);
-            WaffleScene.Begin(2);
+            step.spoon = Tool("Spoon", s, 4, 2, typeof(PourTool));
+            step.flour = Spr("Flour", s, 4, -2);
+            step.sieve = Spr("Sieve", s, 0, 1, 2, typeof(PourLogic), typeof(Container), typeof(FlourFall));
+            step.bowl = Spr("Bowl", s, 0, -2, 2, typeof(Container));
+            Container next = Obj("Bowl", S[3], typeof(Container)).GetComponent<Container>();
+            Begin(2);
 
             // The sieve shakes only once the flour is in it.
             step.OnShakeSieve();
-            WaffleScene.Drag(step.spoon, WaffleScene.At(0, 1));
+            Drag(step.spoon, At(0, 1));
             Host.Run(4.5f);
             Assert.True(step.flour == null);
             step.OnShakeSieve();
             step.OnShakeSieve();
             Host.Run(4f);
-            Assert.Equal(0, nexts());
+            Assert.Equal(0, Shown);
             step.OnShakeSieve();
             Host.Run(4.5f);
             Assert.True(step.sieve == null);
-            Assert.True(WaffleScene.Ticked("flour300g"));
-            Assert.Equal(1, nexts());
+            Assert.True(Ticked("flour300g"));
+            Assert.Equal(1, Shown);
 
-            WaffleScene.Next();
+            Next();
             Now(3);
             Assert.Same(step.bowl.GetComponent<Container>().m_foodTextureArr, next.m_foodTextureArr);
             Assert.Equal(new[] { "galvivex/2Waffle_Pops/2-6/bowl_flour.png", "galvivex/2Waffle_Pops/2-6/bowl_flour.png" }, next.m_foodTextureArr);
@@ -264,7 +280,7 @@ namespace Game.Tests
 
         static CanvasScaler Canvas(GameObject parent)
         {
-            GameObject go = WaffleScene.Obj("Canvas", parent, typeof(RectTransform), typeof(CanvasScaler));
+            GameObject go = Obj("Canvas", parent, typeof(RectTransform), typeof(CanvasScaler));
             go.transform.localScale = Vector3.one * 0.01f;
             go.GetComponent<RectTransform>().sizeDelta = new Vector2(800, 600);
             return go.GetComponent<CanvasScaler>();
@@ -273,22 +289,21 @@ namespace Game.Tests
         [Fact]
         public void Step3PoursSaltAndWaterAndCracksTheButterFourTimes()
         {
-            WaffleScene.Module();
-            Step3 step = WaffleScene.Step<Step3>(3);
+            Module();
+            Step3 step = Step<Step3>(3);
             GameObject s = S[3];
             step.referenceCanvas = Canvas(s);
-            step.bowl = WaffleScene.Spr("Bowl", s, 0, -1, 2, typeof(PourLogic), typeof(Container));
-            step.salt = WaffleScene.Tool("Salt", s, -4, 2, typeof(PourTool));
-            WaffleScene.Obj("shadow", step.salt, typeof(SpriteRenderer));
-            step.kettle = WaffleScene.Tool("Kettle", s, 4, 2, typeof(PourTool));
-            step.butter = WaffleScene.Tool("Butter", s, -4, -2);
-            step.plate = WaffleScene.Spr("Plate", s, 4, -2);
-            Func<int> nexts = WaffleScene.Count(GameUIManager.EVENT_SHOW_NEXT_BTN);
-            WaffleScene.Begin(3);
+            step.bowl = Spr("Bowl", s, 0, -1, 2, typeof(PourLogic), typeof(Container));
+            step.salt = Tool("Salt", s, -4, 2, typeof(PourTool));
+            Obj("shadow", step.salt, typeof(SpriteRenderer));
+            step.kettle = Tool("Kettle", s, 4, 2, typeof(PourTool));
+            step.butter = Tool("Butter", s, -4, -2);
+            step.plate = Spr("Plate", s, 4, -2);
+            Begin(3);
 
-            WaffleScene.Drag(step.salt, WaffleScene.At(0, -1));
-            WaffleScene.Drag(step.kettle, WaffleScene.At(0, -1));
-            WaffleScene.Drag(step.butter, WaffleScene.At(0, -1));
+            Drag(step.salt, At(0, -1));
+            Drag(step.kettle, At(0, -1));
+            Drag(step.butter, At(0, -1));
             Host.Run(0.6f);
             for (int i = 0; i < 4; i++)
             {
@@ -298,9 +313,9 @@ namespace Game.Tests
             }
             Host.Run(3f);
             Assert.True(step.butter == null);
-            Assert.Equal(new[] { true, true, true }, new[] { "salt10g", "water300ml", "butter40g" }.Select(WaffleScene.Ticked));
-            Assert.Equal(1, nexts());
-            WaffleScene.Next();
+            Assert.Equal(new[] { true, true, true }, new[] { "salt10g", "water300ml", "butter40g" }.Select(Ticked));
+            Assert.Equal(1, Shown);
+            Next();
             Now(4);
         }
 
@@ -310,22 +325,20 @@ namespace Game.Tests
         [InlineData("ElecBlender", 12f, true)]
         public void Step4MixesTheBatterWithTheChosenToolForItsTime(string tool, float seconds, bool stillCounts)
         {
-            WaffleScene.Module();
-            Step4 step = WaffleScene.Step<Step4>(4);
+            Module();
+            Step4 step = Step<Step4>(4);
             GameObject s = S[4];
-            step.bowl = WaffleScene.Spr("Bowl", s, 0, 0, 3, typeof(PourLogic), typeof(Container));
-            step.normalBlender = WaffleScene.Tool("NormalBlender", s, -4, 2, typeof(MixLogic));
-            step.elecBlender = WaffleScene.Tool("ElecBlender", s, 4, 2, typeof(MixLogic));
-            WaffleScene.Obj("CreamBit", step.normalBlender, typeof(Particle2DSystem));
-            WaffleScene.Obj("CreamBit", step.elecBlender, typeof(Particle2DSystem));
-            WaffleScene.Obj("mixer", step.elecBlender, typeof(SpriteRenderer), typeof(DynamicAsset), typeof(AnimationHelp));
-            step.m_normalshadow = WaffleScene.Obj("shadow1", s, typeof(SpriteRenderer));
-            step.m_elecshadow = WaffleScene.Obj("shadow2", s, typeof(SpriteRenderer));
-            step.progressSlider = WaffleScene.Obj("Slider", s, typeof(Slider));
-            Array.ForEach(new[] { "Star1", "Star2", "Star3" }, n => WaffleScene.Obj(n, step.progressSlider));
+            step.bowl = Spr("Bowl", s, 0, 0, 3, typeof(PourLogic), typeof(Container));
+            step.normalBlender = Tool("NormalBlender", s, -4, 2, typeof(MixLogic));
+            step.elecBlender = Tool("ElecBlender", s, 4, 2, typeof(MixLogic));
+            Obj("CreamBit", step.normalBlender, typeof(Particle2DSystem));
+            Obj("CreamBit", step.elecBlender, typeof(Particle2DSystem));
+            Obj("mixer", step.elecBlender, typeof(SpriteRenderer), typeof(DynamicAsset), typeof(AnimationHelp));
+            step.m_normalshadow = Obj("shadow1", s, typeof(SpriteRenderer));
+            step.m_elecshadow = Obj("shadow2", s, typeof(SpriteRenderer));
+            step.progressSlider = Slider(s, "Star1", "Star2", "Star3");
             Slider slider = step.progressSlider.GetComponent<Slider>();
-            Func<int> nexts = WaffleScene.Count(GameUIManager.EVENT_SHOW_NEXT_BTN);
-            WaffleScene.Begin(4);
+            Begin(4);
             GameObject used = tool == "NormalBlender" ? step.normalBlender : step.elecBlender;
             GameObject other = tool == "NormalBlender" ? step.elecBlender : step.normalBlender;
 
@@ -333,7 +346,7 @@ namespace Game.Tests
             Host.MouseDown();
             Host.Frame();
             int frame = 0;
-            Action stir = () => { Host.MouseMove(Host.ScreenPoint(WaffleScene.At(frame++ % 2 * 0.6f, 0))); Host.Frame(); };
+            Action stir = () => { Host.MouseMove(Host.ScreenPoint(At(frame++ % 2 * 0.6f, 0))); Host.Frame(); };
             for (int i = 0; i < 60 * seconds / 2; i++)
             {
                 stir();
@@ -342,7 +355,7 @@ namespace Game.Tests
             Assert.True(other == null);
             Host.Run(1f);
             Assert.Equal(stillCounts, slider.value > 0.55f);
-            while (nexts() == 0 && frame < 60 * seconds * 2)
+            while (Shown == 0 && frame < 60 * seconds * 2)
             {
                 stir();
             }
@@ -350,26 +363,25 @@ namespace Game.Tests
             float left = frame / 60f + (stillCounts ? 1 : 0) - seconds - 0.8f;
             Assert.InRange(left, 0f, 0.1f);
             Assert.True(used == null);
-            WaffleScene.Next();
+            Next();
             Now(5);
         }
 
         [Fact]
         public void Step5PickedMouldIsHandedToStep6()
         {
-            WaffleScene.Module();
-            Step5 step = WaffleScene.Step<Step5>(5);
-            step.makerScroll = WaffleScene.Tray("MakerScroll", S[5], 0, "maker", "1", "2", "3", "4");
-            Step6 step6 = WaffleScene.Step<Step6>(6);
-            Func<int> nexts = WaffleScene.Count(GameUIManager.EVENT_SHOW_NEXT_BTN);
-            WaffleScene.Begin(5);
+            Module();
+            Step5 step = Step<Step5>(5);
+            step.makerScroll = Tray("MakerScroll", S[5], 0, "maker", "1", "2", "3", "4");
+            Step6 step6 = Step<Step6>(6);
+            Begin(5);
 
-            WaffleScene.Tap(WaffleScene.At(-1, 0));
-            WaffleScene.Tap(WaffleScene.At(3, 0));
+            Tap(At(-1, 0));
+            Tap(At(3, 0));
             Transform content = step.makerScroll.transform.Find("ViewPoint/Content");
             Assert.Equal(new[] { false, false, false, true }, content.Cast<Transform>().Select(t => t.Find("right").gameObject.activeSelf));
-            Assert.Equal(1, nexts());
-            WaffleScene.Next();
+            Assert.Equal(1, Shown);
+            Next();
             Now(6);
             Assert.Equal(4, step6.SelectMakerNum);
         }
@@ -377,16 +389,16 @@ namespace Game.Tests
         // Step6's maker with its "oil" layer, the two butters and the plate.
         static Step6 Grease()
         {
-            Step6 step = WaffleScene.Step<Step6>(6);
+            Step6 step = Step<Step6>(6);
             GameObject s = S[6];
             step.referenceCanvas = Canvas(s);
-            step.maker = WaffleScene.Spr("Maker", s, 0, 0, 3, typeof(PourLogic));
-            WaffleScene.Obj("oil", step.maker, typeof(SpriteRenderer), typeof(DynamicAsset)).SetActive(false);
-            step.solidButter = WaffleScene.Tool("SolidButter", s, -4, 2, typeof(AnimationHelp));
-            step.liquidButter = WaffleScene.Tool("LiquidButter", s, 4, 2, typeof(PourTool));
-            WaffleScene.Obj("shadow", step.liquidButter, typeof(SpriteRenderer));
-            WaffleScene.Obj("spray", step.liquidButter).SetActive(false);
-            step.plate = WaffleScene.Spr("Plate", s, -4, -2);
+            step.maker = Spr("Maker", s, 0, 0, 3, typeof(PourLogic));
+            Art("oil", step.maker).SetActive(false);
+            step.solidButter = Tool("SolidButter", s, -4, 2, typeof(AnimationHelp));
+            step.liquidButter = Tool("LiquidButter", s, 4, 2, typeof(PourTool));
+            Obj("shadow", step.liquidButter, typeof(SpriteRenderer));
+            Obj("spray", step.liquidButter).SetActive(false);
+            step.plate = Spr("Plate", s, -4, -2);
             step.SelectMakerNum = 3;
             return step;
         }
@@ -396,22 +408,21 @@ namespace Game.Tests
         [InlineData("LiquidButter", 4f)]
         public void Step6GreasesTheMakerWithEitherButterAndHandsTheMouldOn(string tool, float seconds)
         {
-            WaffleScene.Module();
+            Module();
             Step6 step = Grease();
-            Step7 step7 = WaffleScene.Step<Step7>(7);
-            Func<int> nexts = WaffleScene.Count(GameUIManager.EVENT_SHOW_NEXT_BTN);
-            WaffleScene.Begin(6);
+            Step7 step7 = Step<Step7>(7);
+            Begin(6);
             GameObject used = tool == "SolidButter" ? step.solidButter : step.liquidButter;
 
-            WaffleScene.Drag(used, WaffleScene.At(0, 0));
+            Drag(used, At(0, 0));
             Host.Run(seconds - 0.2f);
-            Assert.Equal(0, nexts());
+            Assert.Equal(0, Shown);
             Host.Run(0.3f);
-            Assert.Equal(1, nexts());
+            Assert.Equal(1, Shown);
             Assert.NotNull(step.maker.GetComponentInChildren<Particle2DSystem>());
             Assert.Equal(tool == "LiquidButter", step.maker.transform.Find("oil").gameObject.activeSelf);
             Assert.True(tool == "SolidButter" ? step.liquidButter == null : step.solidButter.transform.position.x > 5);
-            WaffleScene.Next();
+            Next();
             Now(7);
             Assert.Equal(3, step7.SelectMakerNum);
         }
@@ -419,41 +430,40 @@ namespace Game.Tests
         [Fact]
         public void Step7SpoonsTheBatterTwiceAndHandsTheMouldOn()
         {
-            WaffleScene.Module();
-            Step7 step = WaffleScene.Step<Step7>(7);
+            Module();
+            Step7 step = Step<Step7>(7);
             GameObject s = S[7];
-            step.maker = WaffleScene.Spr("Maker", s, 0, 0, 3, typeof(PourLogic));
-            WaffleScene.Obj("oil", step.maker, typeof(SpriteRenderer), typeof(DynamicAsset));
-            step.spoon = WaffleScene.Tool("Spoon", s, 4, 2, typeof(PourTool));
-            WaffleScene.Obj("batter", step.spoon, typeof(SpriteRenderer));
-            step.bowl = WaffleScene.Spr("Bowl", s, 4, -2);
-            step.mixture1 = WaffleScene.Obj("mixture1", s, typeof(SpriteRenderer));
-            step.mixture2 = WaffleScene.Obj("mixture2", s, typeof(SpriteRenderer));
+            step.maker = Spr("Maker", s, 0, 0, 3, typeof(PourLogic));
+            Art("oil", step.maker);
+            step.spoon = Tool("Spoon", s, 4, 2, typeof(PourTool));
+            Obj("batter", step.spoon, typeof(SpriteRenderer));
+            step.bowl = Spr("Bowl", s, 4, -2);
+            step.mixture1 = Obj("mixture1", s, typeof(SpriteRenderer));
+            step.mixture2 = Obj("mixture2", s, typeof(SpriteRenderer));
             step.mixture1.SetActive(false);
             step.mixture2.SetActive(false);
-            GameObject[] pos = Enumerable.Range(1, 4).Select(i => WaffleScene.Obj("pos" + i, s)).ToArray();
-            pos[1].transform.position = WaffleScene.At(-0.5f, 0);
-            pos[3].transform.position = WaffleScene.At(0.5f, 0);
+            GameObject[] pos = Enumerable.Range(1, 4).Select(i => Obj("pos" + i, s)).ToArray();
+            pos[1].transform.position = At(-0.5f, 0);
+            pos[3].transform.position = At(0.5f, 0);
             step.pos1 = pos[0];
             step.pos2 = pos[1];
             step.pos3 = pos[2];
             step.pos4 = pos[3];
             step.SelectMakerNum = 2;
-            Step8 step8 = WaffleScene.Step<Step8>(8);
-            Func<int> nexts = WaffleScene.Count(GameUIManager.EVENT_SHOW_NEXT_BTN);
-            WaffleScene.Begin(7);
+            Step8 step8 = Step<Step8>(8);
+            Begin(7);
 
-            WaffleScene.Drag(step.spoon, WaffleScene.At(0, 0));
+            Drag(step.spoon, At(0, 0));
             Host.Run(5f);
-            Assert.Equal(WaffleScene.At(4, 2), step.spoon.transform.position);
+            Assert.Equal(At(4, 2), step.spoon.transform.position);
             Assert.True(step.mixture1.activeSelf);
             Assert.False(step.mixture2.activeSelf);
-            WaffleScene.Drag(step.spoon, WaffleScene.At(0, 0));
+            Drag(step.spoon, At(0, 0));
             Host.Run(5.5f);
-            Assert.True(nexts() > 0);
+            Assert.True(Shown > 0);
             Assert.Equal(pos[3].transform.position, step.mixture2.transform.position);
             Assert.True(step.spoon.transform.position.x > 9);
-            WaffleScene.Next();
+            Next();
             Now(8);
             Assert.Equal(2, step8.SelectMakerNum);
         }
@@ -461,22 +471,20 @@ namespace Game.Tests
         [Fact]
         public void Step8ClosesBakesTenSecondsWhileSwitchedOnAndOpens()
         {
-            WaffleScene.Module();
-            Step8 step = WaffleScene.Step<Step8>(8);
+            Module();
+            Step8 step = Step<Step8>(8);
             GameObject s = S[8];
             foreach (string n in new[] { "maker", "makerbefore", "makefinish", "waffle", "cover", "switchOn", "switchOff", "indicatelight", "finishlight" })
             {
-                typeof(Step8).GetField(n).SetValue(step, WaffleScene.Spr(n, s, 0, 0));
+                typeof(Step8).GetField(n).SetValue(step, Spr(n, s, 0, 0));
             }
-            WaffleScene.Obj("oil", step.makerbefore, typeof(SpriteRenderer), typeof(DynamicAsset));
-            WaffleScene.Obj("edge", step.waffle, typeof(SpriteRenderer), typeof(DynamicAsset));
+            Art("oil", step.makerbefore);
+            Art("edge", step.waffle);
             step.waffle.SetActive(false);
-            step.progressSlider = WaffleScene.Obj("Slider", s, typeof(Slider));
-            Array.ForEach(new[] { "Star1", "Star2", "Right" }, n => WaffleScene.Obj(n, step.progressSlider));
+            step.progressSlider = Slider(s, "Star1", "Star2", "Right");
             step.SelectMakerNum = 1;
-            Step9 step9 = WaffleScene.Step<Step9>(9);
-            Func<int> nexts = WaffleScene.Count(GameUIManager.EVENT_SHOW_NEXT_BTN);
-            WaffleScene.Begin(8);
+            Step9 step9 = Step<Step9>(9);
+            Begin(8);
 
             step.Cover();
             Host.Run(0.2f);
@@ -495,23 +503,23 @@ namespace Game.Tests
             Host.Run(1f);
             Assert.True(step.waffle.activeSelf);
             Assert.False(step.cover.activeSelf);
-            Assert.Equal(1, nexts());
-            WaffleScene.Next();
+            Assert.Equal(1, Shown);
+            Next();
             Now(9);
             Assert.Equal(1, step9.SelectMakerNum);
         }
 
         static GameObject Slider(GameObject parent, params string[] marks)
         {
-            GameObject go = WaffleScene.Obj("Slider", parent, typeof(Slider));
-            Array.ForEach(marks, n => WaffleScene.Obj(n, go));
+            GameObject go = Obj("Slider", parent, typeof(Slider));
+            Array.ForEach(marks, n => Obj(n, go));
             return go;
         }
 
         // A paintable sprite: painter and checker over its square.
         static GameObject Paint(string name, GameObject parent, float x, float y, float size)
         {
-            GameObject go = WaffleScene.Spr(name, parent, x, y, size, typeof(CutLogic), typeof(RenderTexturePainter), typeof(PaintCompleteChecker));
+            GameObject go = Spr(name, parent, x, y, size, typeof(CutLogic), typeof(RenderTexturePainter), typeof(PaintCompleteChecker));
             go.GetComponent<RenderTexturePainter>().canvasSize = Vector2.one * size;
             return go;
         }
@@ -522,29 +530,28 @@ namespace Game.Tests
         [InlineData(4, 0.35f, 11)]
         public void Step9TrimsTheEdgeWithTheCutterAndGoesOnByMould(int mould, float k, int nextStep)
         {
-            WaffleScene.Module();
-            Step9 step = WaffleScene.Step<Step9>(9);
+            Module();
+            Step9 step = Step<Step9>(9);
             GameObject s = S[9];
-            step.cutter = WaffleScene.Tool("Cutter", s, -4, 2, typeof(CutLogic), typeof(AnimationHelp));
-            step.waffle = WaffleScene.Spr("Waffle", s, 0, 0);
-            step.edge = WaffleScene.Spr("Edge", s, 0, 0);
+            step.cutter = Tool("Cutter", s, -4, 2, typeof(CutLogic), typeof(AnimationHelp));
+            step.waffle = Spr("Waffle", s, 0, 0);
+            step.edge = Spr("Edge", s, 0, 0);
             step.hint1 = Paint("hint1", s, 0, 0, 2);
             step.progressSlider = Slider(s, "Star1", "Star2", "Star3");
             step.SelectMakerNum = mould;
-            Step10 step10 = WaffleScene.Step<Step10>(10);
-            Step11 step11 = WaffleScene.Step<Step11>(11);
-            Func<int> nexts = WaffleScene.Count(GameUIManager.EVENT_SHOW_NEXT_BTN);
-            WaffleScene.Begin(9);
+            Step10 step10 = Step<Step10>(10);
+            Step11 step11 = Step<Step11>(11);
+            Begin(9);
 
-            WaffleScene.Drag(step.cutter, WaffleScene.Line(WaffleScene.At(-k, -k / 2), WaffleScene.At(k, -k / 2), 20));
+            Drag(step.cutter, Line(At(-k, -k / 2), At(k, -k / 2), 20));
             Assert.InRange(step.hint1.GetComponent<PaintCompleteChecker>().Progress, 0.4f, 0.6f);
-            Assert.Equal(0, nexts());
-            WaffleScene.Drag(step.cutter, WaffleScene.Line(WaffleScene.At(-k, k / 2), WaffleScene.At(k, k / 2), 20));
-            Assert.Equal(1, nexts());
+            Assert.Equal(0, Shown);
+            Drag(step.cutter, Line(At(-k, k / 2), At(k, k / 2), 20));
+            Assert.Equal(1, Shown);
             Assert.False(step.hint1.activeSelf);
             Host.Run(1f);
             Assert.True(step.cutter.transform.position.x > 5);
-            WaffleScene.Next();
+            Next();
             Now(nextStep);
             Assert.Equal(new[] { mould, mould }, new[] { step10.SelectMakerNum, step11.SelectMakerNum });
         }
@@ -552,67 +559,277 @@ namespace Game.Tests
         [Fact]
         public void Step10CutsAlongEachLineAndEveryPieceMovesOff()
         {
-            WaffleScene.Module();
-            Step10 step = WaffleScene.Step<Step10>(10);
+            Module();
+            Step10 step = Step<Step10>(10);
             GameObject s = S[10];
-            step.cutter = WaffleScene.Tool("Cutter", s, -4, 3, typeof(CutLogic));
-            step.scroll = WaffleScene.Obj("Scroll", s, typeof(SpriteRenderer), typeof(AnimationHelp));
-            step.hint2 = WaffleScene.Obj("hint2", s);
-            step.waffle2 = WaffleScene.Obj("waffle2", s);
+            step.cutter = Tool("Cutter", s, -4, 3, typeof(CutLogic));
+            step.scroll = Obj("Scroll", s, typeof(SpriteRenderer), typeof(AnimationHelp));
+            step.hint2 = Obj("hint2", s);
+            step.waffle2 = Obj("waffle2", s);
             step.waffle2.SetActive(false);
-            Vector3[] at = { WaffleScene.At(-1.5f, 1), WaffleScene.At(1.5f, 1), WaffleScene.At(1.5f, -1), WaffleScene.At(-1.5f, -1) };
+            Vector3[] at = { At(-1.5f, 1), At(1.5f, 1), At(1.5f, -1), At(-1.5f, -1) };
             for (int i = 0; i < 4; i++)
             {
                 Paint("line" + (i + 1), step.hint2, at[i].x, at[i].y, 1);
-                WaffleScene.Obj("piece" + (i + 1), step.waffle2);
-                WaffleScene.Obj("pos" + (i + 1), step.waffle2).transform.position = at[i] * 3;
+                Obj("piece" + (i + 1), step.waffle2);
+                Obj("pos" + (i + 1), step.waffle2).transform.position = at[i] * 3;
             }
             step.SelectMakerNum = 2;
-            Func<int> nexts = WaffleScene.Count(GameUIManager.EVENT_SHOW_NEXT_BTN);
-            WaffleScene.Begin(10);
+            Begin(10);
             Assert.True(step.waffle2.activeSelf);
 
-            Func<int, Vector3[]> cut = i => WaffleScene.Line(at[i] - WaffleScene.At(0.5f, 0), at[i] + WaffleScene.At(0.5f, 0), 10);
-            WaffleScene.Drag(step.cutter, cut(0).Concat(cut(2)).ToArray());
+            Func<int, Vector3[]> cut = i => Line(at[i] - At(0.5f, 0), at[i] + At(0.5f, 0), 10);
+            Drag(step.cutter, cut(0).Concat(cut(2)).ToArray());
             Assert.False(step.hint2.transform.Find("line1").gameObject.activeSelf);
             Assert.Equal(Vector3.zero, step.waffle2.transform.Find("piece1").position);
-            WaffleScene.Drag(step.cutter, cut(1).Concat(cut(3)).ToArray());
+            // Released at once after the last line: the cutter's slide-out still ends the step.
+            Drag(step.cutter, cut(1).Concat(cut(3)).ToArray());
             Host.Run(1f);
             Assert.Equal(at.Select(p => p * 3), Enumerable.Range(1, 4).Select(i => step.waffle2.transform.Find("piece" + i).position));
-            Assert.Equal(1, nexts());
-            WaffleScene.Next();
+            Assert.Equal(1, Shown);
+            Next();
             Now(11);
         }
 
         [Fact]
         public void Step11PicksAStickAndPutsItInTheWaffle()
         {
-            WaffleScene.Module();
-            Step11 step = WaffleScene.Step<Step11>(11);
+            Module();
+            Step11 step = Step<Step11>(11);
             GameObject s = S[11];
-            step.waffle1 = WaffleScene.Spr("waffle1", s, 0, 1, 2, typeof(PutLogic));
-            WaffleScene.Obj("pos", step.waffle1).transform.position = WaffleScene.At(0, 0.5f);
+            step.waffle1 = Spr("waffle1", s, 0, 1, 2, typeof(PutLogic));
+            Obj("pos", step.waffle1).transform.position = At(0, 0.5f);
             step.waffle1.SetActive(false);
-            step.stick = WaffleScene.Tool("Stick", s, 4, 1);
-            step.stick.transform.Find("trigger").localPosition = WaffleScene.At(0, 0.4f);
-            step.stickScroll = WaffleScene.Tray("StickScroll", s, -3, "item", "1", "2");
+            step.stick = Tool("Stick", s, 4, 1);
+            step.stick.transform.Find("trigger").localPosition = At(0, 0.4f);
+            step.stickScroll = Tray("StickScroll", s, -3, "item", "1", "2");
             step.SelectMakerNum = 1;
-            Step13 step13 = WaffleScene.Step<Step13>(13);
-            Func<int> nexts = WaffleScene.Count(GameUIManager.EVENT_SHOW_NEXT_BTN);
-            WaffleScene.Begin(11);
+            Step13 step13 = Step<Step13>(13);
+            Begin(11);
             Assert.True(step.waffle1.activeSelf);
 
-            WaffleScene.Tap(WaffleScene.At(-1, -3));
+            Tap(At(-1, -3));
             Host.Run(2.1f);
-            Assert.Equal(WaffleScene.At(4, 1), step.stick.transform.position);
-            WaffleScene.Drag(step.stick, WaffleScene.At(0, 0.6f));
+            Assert.Equal(At(4, 1), step.stick.transform.position);
+            Drag(step.stick, At(0, 0.6f));
             Host.Run(2.1f);
-            Assert.Equal(1, nexts());
-            Assert.Equal(WaffleScene.At(0, 0.1f), step.stick.transform.position);
+            Assert.Equal(1, Shown);
+            Assert.True((At(0, 0.1f) - step.stick.transform.position).magnitude < 0.001f);
             Assert.False(step.stickScroll.activeSelf);
-            WaffleScene.Next();
+            Next();
             Now(12);
             Assert.Equal(new[] { 1, 2 }, new[] { step13.SelectMakerNum, step13.stickType });
+        }
+
+        [Fact]
+        public void Step12PicksAChocolateCracksItInFourAndStirsItWithTheHeatOn()
+        {
+            Module();
+            Step12 step = Step<Step12>(12);
+            GameObject s = S[12];
+            step.chocolateScroll = Tray("ChocolateScroll", s, -3, "item", "1", "2");
+            step.chocolate = Spr("Chocolate", s, -3, 1, 1, typeof(SpriteTouch));
+            GameObject crack = Obj("crack", step.chocolate);
+            Array.ForEach(new[] { "1", "2", "3", "4" }, n => Art(n, crack));
+            crack.SetActive(false);
+            Obj("trigger", step.chocolate);
+            step.pot = Spr("Pot", s, 2, 0, 2, typeof(MixLogic), typeof(Container));
+            step.fire = Art("Fire", s);
+            step.spoon = Tool("Spoon", s, 5, 2, typeof(MixLogic));
+            step.spoon.SetActive(false);
+            step.switchOn = Obj("On", s);
+            step.switchOff = Obj("Off", s);
+            step.progressSlider = Slider(s, "Star1", "Star2", "Star3");
+            Step13 step13 = Step<Step13>(13);
+            Begin(12);
+
+            Tap(At(-1, -3));
+            Host.Run(1.3f);
+            Assert.True(step.chocolate.activeSelf);
+            // The heat stays off until the four pieces are in the pot.
+            step.TurnOn();
+            Assert.False(step.spoon.activeSelf);
+            for (int i = 0; i < 4; i++)
+            {
+                step.CrackBlackChocolate(step.chocolate);
+                step.CrackBlackChocolate(step.chocolate);
+                Host.Run(2.1f);
+            }
+            Assert.True(step.chocolate == null);
+            Assert.Equal(4, step.pot.transform.childCount);
+            step.TurnOn();
+            Host.Run(1f);
+            Hold(step.spoon, At(2, 0));
+            Host.Run(8f);
+            step.TurnOff();
+            Host.Run(2f);
+            Assert.InRange(step.progressSlider.GetComponent<Slider>().value, 0.49f, 0.51f);
+            step.TurnOn();
+            Host.Run(8.1f);
+            Host.MouseUp();
+            Host.Run(1f);
+            Assert.True(step.spoon == null);
+            Assert.Equal(1, Shown);
+            Next();
+            Now(13);
+            Assert.Equal(2, step13.chocolateType);
+        }
+
+        // A waffle with its chocolate and syrup layers.
+        static GameObject Waffle(string name, GameObject parent)
+        {
+            GameObject go = Spr(name, parent, 0, 1, 2);
+            Art("chocolate", go);
+            Art("syrup", go);
+            Obj("pos", go);
+            go.SetActive(false);
+            return go;
+        }
+
+        [Fact]
+        public void Step13DipsTheStickInThePotAndHandsTheChoicesOn()
+        {
+            Module();
+            Step13 step = Step<Step13>(13);
+            GameObject s = S[13];
+            step.pot = Spr("Pot", s, 3, -1, 2, typeof(MixLogic), typeof(Container));
+            step.stick = Tool("Stick", s, -3, 1);
+            step.stick.transform.Find("trigger").localPosition = At(0, -1);
+            step.waffle2 = Waffle("waffle2", s);
+            SpriteRenderer chocolate = step.waffle2.transform.Find("chocolate").GetComponent<SpriteRenderer>();
+            chocolate.color = new Color(1, 1, 1, 0);
+            step.splash = Obj("Splash", s, typeof(SpriteRenderer), typeof(AnimationHelp));
+            step.SelectMakerNum = 2;
+            step.stickType = 3;
+            step.chocolateType = 1;
+            Step14 step14 = Step<Step14>(14);
+            Begin(13);
+            Assert.True(step.waffle2.activeSelf);
+
+            Drag(step.stick, At(3, 0));
+            Host.Run(4.1f);
+            Assert.Equal(1, chocolate.color.a);
+            Assert.Equal(1, Shown);
+            Next();
+            Now(14);
+            Assert.Equal(new[] { 2, 3, 1 }, new[] { step14.SelectMakerNum, step14.stickType, step14.chocolateType });
+        }
+
+        [Fact]
+        public void Step14DecoratesFromTheTraysResetsAndHandsTheSyrupOn()
+        {
+            Module();
+            Step14 step = Step<Step14>(14);
+            GameObject s = S[14];
+            step.waffle1 = Waffle("waffle1", s);
+            step.stick = Art("Stick", s);
+            step.deco = Obj("Deco", s);
+            step.toggleGroup = Obj("Toggles", s);
+            step.toggleList = Enumerable.Range(0, 4).Select(i => Obj("t" + i, step.toggleGroup, typeof(Toggle)).GetComponent<Toggle>()).ToList();
+            step.syrupScroll = Tray("Syrup", s, -3, "item", "1", "2");
+            step.candyScroll = Tray("Candy", s, -3, "item", "1", "2");
+            step.fruitsScroll = Tray("Fruits", s, -3, "item", "1");
+            step.sprincleScroll = Tray("Sprincle", s, -3, "item", "1");
+            Array.ForEach(new[] { step.candyScroll, step.fruitsScroll, step.sprincleScroll }, t => t.SetActive(false));
+            step.SelectMakerNum = 1;
+            step.stickType = 2;
+            step.chocolateType = 3;
+            Step15 step15 = Step<Step15>(15);
+            Func<int> resets = Count(GameUIManager.EVENT_SHOW_RESET_BTN);
+            Begin(14);
+            Toggle syrup = step.toggleList[0];
+            Toggle candy = step.toggleList[1];
+            Action<Toggle, bool> turn = (t, on) =>
+            {
+                t.isOn = on;
+                if (t == syrup) step.SwitchSyrup(t); else step.SwitchCandy(t);
+            };
+
+            Tap(At(-1, -3));
+            Assert.Equal(1, Shown);
+            Assert.Equal(1, resets());
+            Assert.True(Ticked("syrup10g"));
+            turn(syrup, false);
+            turn(candy, true);
+            Host.Run(1.3f);
+            Assert.False(step.syrupScroll.activeSelf);
+            Tap(At(-3, -3));
+            Tap(At(0, 1));
+            Host.Run(0.4f);
+            Tap(At(0.5f, 1));
+            Assert.Equal(2, step.deco.transform.childCount);
+            Assert.True(Ticked("candies50g"));
+
+            Messenger.DispatchEvent("EVENT_CLICK_RESET_BTN");
+            Host.Frame();
+            Assert.Equal(0, step.deco.transform.childCount);
+            Assert.False(Ticked("candies50g") || Ticked("syrup10g"));
+            // A tray turned off and on again can be picked from (S2).
+            turn(candy, false);
+            turn(syrup, true);
+            Host.Run(1.3f);
+            Tap(At(-3, -3));
+            Assert.True(Ticked("syrup10g"));
+            Assert.Equal(1, Shown);
+
+            Next();
+            Now(15);
+            Assert.False(step.toggleGroup.activeSelf);
+            Assert.Equal(new[] { 1, 2, 3, 1 }, new[] { step15.SelectMakerNum, step15.stickType, step15.chocolateType, step15.SelectSyrup });
+        }
+
+        // Eating starts after two loads without syrup, three with it.
+        [Theory]
+        [InlineData(0, 2)]
+        [InlineData(2, 3)]
+        public void Step15EatsTo90PercentEatsAgainAndNextGoesToTheChooseScene(int syrup, int loads)
+        {
+            Module();
+            Step15 step = Step<Step15>(15);
+            GameObject s = S[15];
+            step.waffle1 = Waffle("waffle1", s);
+            step.waffle2 = Waffle("waffle2", s);
+            step.waffle3 = Waffle("waffle3", s);
+            step.waffle4 = Waffle("waffle4", s);
+            step.waffle3Data = new ScribbleCheckData();
+            step.deco = Obj("Deco", s);
+            step.area = Spr("Area", s, 0, 0, 2);
+            step.finalFood = Obj("FinalFood", s, typeof(RenderTexturePainter), typeof(PaintCompleteChecker), typeof(ScreenCapture));
+            step.finalFood.SetActive(false);
+            step.finalFood.GetComponent<ScreenCapture>().width = 200;
+            step.finalFood.GetComponent<ScreenCapture>().height = 200;
+            PaintCompleteChecker checker = step.finalFood.GetComponent<PaintCompleteChecker>();
+            step.SelectMakerNum = 3;
+            step.SelectSyrup = syrup;
+            Func<int> eatAgain = Count(GameUIManager.EVENT_SHOW_EATAGAIN_BTN);
+            Begin(15);
+            Assert.True(step.waffle3.activeSelf);
+            Assert.Equal(syrup > 0, step.waffle3.transform.Find("syrup").gameObject.activeSelf);
+
+            for (int i = 1; i < loads; i++)
+            {
+                step.InitCount();
+            }
+            Assert.False(step.finalFood.activeSelf);
+            step.InitCount();
+            Assert.True(step.finalFood.activeSelf);
+            Assert.False(step.waffle3.activeSelf);
+            float[] at = { -0.75f, -0.25f, 0.25f, 0.75f };
+            foreach (Vector3 bite in at.SelectMany(x => at.Select(y => At(x, y))))
+            {
+                Tap(bite);
+            }
+            Assert.True(checker.Progress >= 0.9f);
+            Host.Run(1.1f);
+            Assert.Equal(1, eatAgain());
+            Assert.Equal(1, UnlockManager.instance.GetLvCompleteCount());
+            Messenger.DispatchEvent(GameUIManager.EVENT_CLICK_EATAGAIN_BTN);
+            Tap(At(0, 0));
+            Assert.InRange(checker.Progress, 0.01f, 0.5f);
+
+            Next();
+            Host.Frame();
+            Assert.Equal(new[] { "0_3_ChooseScene" }, Host.Loaded);
         }
     }
 }
