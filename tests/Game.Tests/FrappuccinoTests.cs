@@ -5,6 +5,7 @@ using Module4_FrappuccinoScene;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.SceneKit;
 
 namespace Game.Tests
 {
@@ -13,7 +14,6 @@ namespace Game.Tests
     {
         static readonly string[] Rows = { "water500ml", "blueberries500g", "grapes500g", "pitaya500g", "whippedcream30g", "powderfoodcoloring30g", "sprincles30g", "salt5g" };
         GameObject[] m_steps;
-        MenuLayer m_menu;
         GameObject m_lock;
         Func<int> m_nexts;
 
@@ -31,20 +31,20 @@ namespace Game.Tests
                 Type t = i == 0 ? typeof(Step0) : typeof(Step1).Assembly.GetType("Module4_FrappuccinoScene.Step" + i);
                 ((MonoBehaviour)m_steps[i].AddComponent(t)).enabled = false;
             }
-            m_menu = new GameObject("MenuLayer").AddComponent<MenuLayer>();
-            m_menu.gameObject.AddComponent<UIEffect>();
-            m_menu.gameObject.SetActive(false);
-            m_menu.btnClose = new GameObject("close").AddComponent<Image>();
-            m_menu.ingredientsGroup = new GameObject("group");
+            Menu = new GameObject("MenuLayer").AddComponent<MenuLayer>();
+            Menu.gameObject.AddComponent<UIEffect>();
+            Menu.gameObject.SetActive(false);
+            Menu.btnClose = new GameObject("close").AddComponent<Image>();
+            Menu.ingredientsGroup = new GameObject("group");
             foreach (string row in Rows)
             {
-                Obj(row, m_menu.ingredientsGroup.transform);
-                Obj("right", m_menu.ingredientsGroup.transform.Find(row));
+                Sprite(row, Menu.ingredientsGroup.transform);
+                Sprite("right", Menu.ingredientsGroup.transform.Find(row));
             }
             m_lock = new GameObject("ScreenLock");
             m_lock.AddComponent<Image>();
             FrappuccinoController c = root.AddComponent<FrappuccinoController>();
-            typeof(ModuleBase).GetField("menuLayer", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(c, m_menu);
+            typeof(ModuleBase).GetField("menuLayer", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(c, Menu);
             typeof(ModuleBase).GetField("ScreenLock", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(c, m_lock);
             m_nexts = Count(GameUIManager.EVENT_SHOW_NEXT_BTN);
         }
@@ -69,31 +69,11 @@ namespace Game.Tests
             m_steps[i].SetActive(true);
         }
 
-        bool Ticked(string row)
-        {
-            return m_menu.ingredientsGroup.transform.Find(row + "/right").gameObject.activeSelf;
-        }
-
         void Next(int expected)
         {
             Assert.True(m_nexts() > 0, "Next not shown");
             Messenger.DispatchEvent(GameUIManager.EVENT_CLICK_NEXT_BTN);
             Assert.Equal(new[] { expected }, Enumerable.Range(0, 16).Where(i => m_steps[i].activeSelf));
-        }
-
-        // A sprite with DynamicAsset (and a collider when size > 0) at a world point.
-        static GameObject Obj(string name, Transform parent, float x = 0, float y = 0, float size = 0)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.SetParent(parent, false);
-            go.transform.position = new Vector3(x, y, 0);
-            go.AddComponent<SpriteRenderer>();
-            go.AddComponent<DynamicAsset>();
-            if (size > 0)
-            {
-                go.AddComponent<BoxCollider2D>().size = Vector2.one * size;
-            }
-            return go;
         }
 
         static GameObject Kids(GameObject go, params string[] names)
@@ -103,7 +83,7 @@ namespace Game.Tests
                 Transform t = go.transform;
                 foreach (string part in name.Split('/'))
                 {
-                    t = t.Find(part) ?? Obj(part, t, t.position.x, t.position.y).transform;
+                    t = t.Find(part) ?? Sprite(part, t, t.position.x, t.position.y).transform;
                 }
             }
             return go;
@@ -111,7 +91,7 @@ namespace Game.Tests
 
         static GameObject Tool(string name, Transform parent, float x, float y)
         {
-            GameObject go = Kids(Obj(name, parent, x, y, 1), "trigger");
+            GameObject go = Kids(Sprite(name, parent, x, y, 1), "trigger");
             go.AddComponent<MySpriteDrag>();
             return go;
         }
@@ -138,30 +118,11 @@ namespace Game.Tests
             scroll.AddComponent<ScrollRectExtends>().content = content.AddComponent<RectTransform>();
             for (int i = 1; i <= 2; i++)
             {
-                GameObject item = Kids(Obj(i.ToString(), content.transform, 3 * i - 4.5f, -3), paths);
+                GameObject item = Kids(Sprite(i.ToString(), content.transform, 3 * i - 4.5f, -3), paths);
                 item.transform.Find(paths[0]).gameObject.AddComponent<BoxCollider2D>();
                 item.transform.Find(paths[0]).gameObject.AddComponent<SpriteTouch>();
             }
             return scroll;
-        }
-
-        static void Press(Vector3 world)
-        {
-            Host.MouseMove(Host.ScreenPoint(world));
-            Host.MouseDown();
-            Host.Frame();
-        }
-
-        static void Release()
-        {
-            Host.MouseUp();
-            Host.Frame();
-        }
-
-        static void Tap(GameObject go)
-        {
-            Press(go.transform.position);
-            Release();
         }
 
         static void Drag(GameObject tool, GameObject onto, float hold = 0)
@@ -173,11 +134,6 @@ namespace Game.Tests
             Release();
         }
 
-        static string Url(GameObject go, string child = null)
-        {
-            return (child == null ? go : go.transform.Find(child).gameObject).GetComponent<DynamicAsset>().url;
-        }
-
         [Fact]
         public void ControllerEntersTheModuleWithStep0AloneTheSevenRowsAndTheButtonsAndUnlockLiftsTheLock()
         {
@@ -185,11 +141,11 @@ namespace Game.Tests
             Host.Frame();
             Assert.Equal("food1.0_core_galaxyfrappuccino", typeof(ModuleManager).GetField("m_moduleId", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ModuleManager.Instance));
             Assert.Equal(new[] { 0 }, Enumerable.Range(0, 16).Where(i => m_steps[i].activeSelf));
-            Assert.Equal(Rows.Take(7), m_menu.ingredientsGroup.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name));
-            Assert.False(m_menu.gameObject.activeSelf);
+            Assert.Equal(Rows.Take(7), Menu.ingredientsGroup.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name));
+            Assert.False(Menu.gameObject.activeSelf);
             Assert.Equal((1, 1), (home(), menu()));
             Messenger.DispatchEvent(GameUIManager.EVENT_CLICK_MENU_BTN);
-            Assert.True(m_menu.gameObject.activeSelf);
+            Assert.True(Menu.gameObject.activeSelf);
             Messenger.DispatchEvent("event_unlock_food", 0);
             Assert.False(m_lock.GetComponent<Image>().enabled);
         }
@@ -199,7 +155,7 @@ namespace Game.Tests
         {
             Step1 step = Step<Step1>(1);
             step.cupScroll = Scroll(m_steps[1].transform, "anchor/item/cup", "anchor/item/cupdown", "anchor/item/top", "anchor/item/topdown");
-            step.cupPosition = Obj("pos", m_steps[1].transform, 0, 1);
+            step.cupPosition = Sprite("pos", m_steps[1].transform, 0, 1);
             Host.Frame();
             Go(1);
             Host.Run(1.5f);
@@ -217,7 +173,7 @@ namespace Game.Tests
         public void Step2PoursBlueberryThenEachFruitSlushyAsLayersAndHandsTheCupToStep10()
         {
             Step2 step = Step<Step2>(2);
-            step.cup = Kids(Obj("cup", m_steps[2].transform, 3, 0, 2), "front", "slusy1", "slusy2", "slusy3");
+            step.cup = Kids(Sprite("cup", m_steps[2].transform, 3, 0, 2), "front", "slusy1", "slusy2", "slusy3");
             step.slushy = Tool("Slushy", m_steps[2].transform, -3, 0);
             step.cup.AddComponent<PourLogic>();
             step.cupType = 4;
@@ -272,9 +228,9 @@ namespace Game.Tests
             step.referenceCanvas = new GameObject("Canvas").AddComponent<RectTransform>().gameObject.AddComponent<CanvasScaler>();
             step.kettle = Tool("Kettle", s, -4, 0);
             step.kettle.AddComponent<PourTool>();
-            step.model = Kids(Obj("model", s, 3, -1, 2), "water1", "water2", "water3", "water4");
+            step.model = Kids(Sprite("model", s, 3, -1, 2), "water1", "water2", "water3", "water4");
             step.model.AddComponent<PourLogic>();
-            step.kettlePos = Obj("kettlePos", s, -4, 0);
+            step.kettlePos = Sprite("kettlePos", s, -4, 0);
             step.iceType = 2;
             Host.Frame();
             Go(4);
@@ -301,13 +257,13 @@ namespace Game.Tests
             step.model = Kids(Tool("Model", s, -4, 0), "water1", "water2", "water3", "water4", "FreezeSnow", "ice");
             step.model.transform.Find("FreezeSnow").gameObject.AddComponent<ParticleSystem>().gameObject.SetActive(false);
             step.model.transform.Find("ice").gameObject.SetActive(false);
-            step.freezer = Obj("freezer", s, 3, 0, 2);
+            step.freezer = Sprite("freezer", s, 3, 0, 2);
             step.freezer.AddComponent<PutLogic>();
-            step.door = Kids(Obj("door", s, 5, 0), "icedoor");
-            step.switchOn = Obj("on", s);
-            step.switchOff = Obj("off", s);
-            step.closePosition = Obj("close", s, 3, 0);
-            step.openPosition = Obj("open", s, 5, 0);
+            step.door = Kids(Sprite("door", s, 5, 0), "icedoor");
+            step.switchOn = Sprite("on", s);
+            step.switchOff = Sprite("off", s);
+            step.closePosition = Sprite("close", s, 3, 0);
+            step.openPosition = Sprite("open", s, 5, 0);
             step.iceType = 3;
             Slider slider = step.progressSlider.GetComponent<Slider>();
             Host.Frame();
@@ -350,10 +306,10 @@ namespace Game.Tests
             Step6 step = Step<Step6>(6);
             Transform s = m_steps[6].transform;
             step.knife = Tool("knife", s, -4, 0);
-            step.knifePos = Obj("knifePos", s, -4, 0);
+            step.knifePos = Sprite("knifePos", s, -4, 0);
             foreach (FieldInfo f in typeof(Step6).GetFields().Where(f => f.Name.StartsWith("fruit") && f.FieldType == typeof(GameObject)))
             {
-                GameObject fruit = Kids(Obj(f.Name, s, 2, 0, 2), "line/pos1", "line/pos2");
+                GameObject fruit = Kids(Sprite(f.Name, s, 2, 0, 2), "line/pos1", "line/pos2");
                 fruit.AddComponent<CutLogic>();
                 f.SetValue(step, fruit);
             }
@@ -383,11 +339,11 @@ namespace Game.Tests
         {
             Step7 step = Step<Step7>(7);
             Transform s = m_steps[7].transform;
-            step.icebowl = Kids(Kids(Obj("icebowl", s, -3, 0), Names("ice", 4)), Names("pos", 4));
-            step.fruitbowl = Kids(Kids(Obj("fruitbowl", s, 3, 0), Names("fruit", 6)), Names("pos", 6));
-            step.kettle = Obj("kettle", s, 0, 2);
-            step.icebowlPos = Obj("icebowlPos", s, -3, 0);
-            step.fruitbowlPos = Obj("fruitbowlPos", s, 3, 0);
+            step.icebowl = Kids(Kids(Sprite("icebowl", s, -3, 0), Names("ice", 4)), Names("pos", 4));
+            step.fruitbowl = Kids(Kids(Sprite("fruitbowl", s, 3, 0), Names("fruit", 6)), Names("pos", 6));
+            step.kettle = Sprite("kettle", s, 0, 2);
+            step.icebowlPos = Sprite("icebowlPos", s, -3, 0);
+            step.fruitbowlPos = Sprite("fruitbowlPos", s, 3, 0);
             step.fruitType = 3;
             step.iceType = 2;
             Host.Frame();
@@ -410,10 +366,10 @@ namespace Game.Tests
         {
             Step8 step = Step<Step8>(8);
             Transform s = m_steps[8].transform;
-            step.machine1 = Obj("machine1", s, -3, 0);
-            step.machine2 = Obj("machine2", s, 3, 0);
-            step.right1 = Obj("right1", s);
-            step.right2 = Obj("right2", s);
+            step.machine1 = Sprite("machine1", s, -3, 0);
+            step.machine2 = Sprite("machine2", s, 3, 0);
+            step.right1 = Sprite("right1", s);
+            step.right2 = Sprite("right2", s);
             Host.Frame();
             Go(8);
             Host.Run(1);
@@ -431,8 +387,8 @@ namespace Game.Tests
             Transform s = m_steps[9].transform;
             step.progressSlider = Slider(s, "Star1", "Star2", "Star3");
             string[] cup = Names("cup/fruit", 6).Concat(Names("cup/ice", 4)).Concat(new[] { "cup/mask/food" }).ToArray();
-            step.machine1 = Kids(Kids(Obj("machine1", s, -3, 0), cup), "switch");
-            step.machine2 = Kids(Kids(Obj("machine2", s, 3, 0), cup), "handle/trigger");
+            step.machine1 = Kids(Kids(Sprite("machine1", s, -3, 0), cup), "switch");
+            step.machine2 = Kids(Kids(Sprite("machine2", s, 3, 0), cup), "handle/trigger");
             step.handle = step.machine2.transform.Find("handle").gameObject;
             step.selectMachine = 1;
             step.fruitType = 2;
@@ -470,9 +426,9 @@ namespace Game.Tests
             step.normalBlender = Kids(Tool("NormalBlender", s, -4, 0), "CreamBit");
             step.normalBlender.AddComponent<MixLogic>();
             step.normalBlender.transform.Find("CreamBit").gameObject.AddComponent<Particle2DSystem>();
-            step.bowl = Kids(Obj("bowl", s, 3, 0, 2), "front", "food");
+            step.bowl = Kids(Sprite("bowl", s, 3, 0, 2), "front", "food");
             step.bowl.AddComponent<PourLogic>();
-            step.mask = Kids(Obj("mask", s), Names("slusy", 3));
+            step.mask = Kids(Sprite("mask", s), Names("slusy", 3));
             step.progressSlider = Slider(s, "Star1", "Star2", "Star3");
             step.cupType = 4;
             step.colorArray = new[] { 1, 2, 3 };
@@ -494,8 +450,8 @@ namespace Game.Tests
             Step11 step = Step<Step11>(11);
             Transform s = m_steps[11].transform;
             step.creamPainter = Tool("Painter", s, -4, 0);
-            step.cup = Kids(Obj("cup", s, 2, 0), "front");
-            step.cream = Obj("cream", s, 2, 0);
+            step.cup = Kids(Sprite("cup", s, 2, 0), "front");
+            step.cream = Sprite("cream", s, 2, 0);
             step.cream.AddComponent<BoxCollider2D>().size = new Vector2(2, 1);
             step.cream.AddComponent<PaintLogic>();
             step.cream.AddComponent<RenderTexturePainter>().canvasSize = new Vector2(2, 1);
@@ -525,7 +481,7 @@ namespace Game.Tests
         {
             Step12 step = Step<Step12>(12);
             Transform s = m_steps[12].transform;
-            step.cup = Kids(Obj("cup", s, 2, 0, 2), "front");
+            step.cup = Kids(Sprite("cup", s, 2, 0, 2), "front");
             step.cup.AddComponent<PourLogic>();
             for (int i = 1; i <= 5; i++)
             {
@@ -533,7 +489,7 @@ namespace Game.Tests
                 powder.AddComponent<PourTool>();
                 powder.SetActive(i < 4);
                 typeof(Step12).GetField("powder" + i).SetValue(step, powder);
-                typeof(Step12).GetField("powderincup" + i).SetValue(step, Obj("in" + i, s));
+                typeof(Step12).GetField("powderincup" + i).SetValue(step, Sprite("in" + i, s));
             }
             step.cupType = 4;
             Host.Frame();
@@ -557,10 +513,10 @@ namespace Game.Tests
             Step13 step = Step<Step13>(13);
             Transform s = m_steps[13].transform;
             step.cover = Tool("Cover", s, -4, 0);
-            step.cup = Kids(Obj("cup", s, 2, 0, 2), "front");
+            step.cup = Kids(Sprite("cup", s, 2, 0, 2), "front");
             step.cup.AddComponent<PourLogic>();
-            step.pos1 = Obj("pos1", s, 2, 2);
-            step.pos2 = Obj("pos2", s, 2, 1);
+            step.pos1 = Sprite("pos1", s, 2, 2);
+            step.pos2 = Sprite("pos2", s, 2, 1);
             step.cupType = 4;
             Host.Frame();
             Go(13);
@@ -578,7 +534,7 @@ namespace Game.Tests
         {
             Step14 step = Step<Step14>(14);
             step.strawScroll = Scroll(m_steps[14].transform, "straw");
-            step.cup = Kids(Obj("cup", m_steps[14].transform, 0, 1), "front", "straw");
+            step.cup = Kids(Sprite("cup", m_steps[14].transform, 0, 1), "front", "straw");
             step.cup.transform.Find("straw").gameObject.SetActive(false);
             step.cupType = 4;
             Host.Frame();
@@ -596,13 +552,13 @@ namespace Game.Tests
         {
             Step15 step = Step<Step15>(15);
             Transform s = m_steps[15].transform;
-            step.cup = Kids(Obj("cup", s), "front", "straw");
+            step.cup = Kids(Sprite("cup", s), "front", "straw");
             foreach (Transform t in step.cup.transform)
             {
                 t.GetComponent<DynamicAsset>().onLoaded.AddListener(go => step.InitCount());
             }
-            step.drink = Obj("drink", s);
-            step.area = Obj("area", s, 0, 0, 2);
+            step.drink = Sprite("drink", s);
+            step.area = Sprite("area", s, 0, 0, 2);
             step.finalFood = new GameObject("finalFood");
             step.finalFood.SetActive(false);
             step.finalFood.AddComponent<RenderTexturePainter>();

@@ -6,6 +6,8 @@ using Module5_HotdogScene;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.HotdogScene;
+using static Game.Tests.SceneKit;
 
 namespace Game.Tests
 {
@@ -13,10 +15,6 @@ namespace Game.Tests
     // (Step0 a bare StepBase). A test wires one step's objects and goes to that step.
     static class HotdogScene
     {
-        public static HotdogController Ctrl;
-        public static GameUIManager UI;
-        public static MenuLayer Menu;
-
         // An object at world (x, y); size > 0 gives it a square collider.
         public static GameObject Obj(string name, GameObject parent, float x = 0, float y = 0, float size = 0, params Type[] types)
         {
@@ -89,83 +87,14 @@ namespace Game.Tests
 
         public static void Build()
         {
-            GameObject canvas = Obj("Canvas", null, 0, 0, 0, typeof(Canvas));
-            GameObject ui = Obj("GameUI", canvas);
-            foreach (string b in new[] { "Btn_Next", "Btn_Home", "Btn_Menu", "Btn_Shop", "Btn_Reset", "Btn_EatAgain" })
-            {
-                Obj(b, ui, 0, 0, 0, typeof(Image)).SetActive(false);
-            }
-            UI = ui.AddComponent<GameUIManager>();
-            Menu = MenuLayer.CreateMenu();
-            GameObject root = Obj("Hotdog", null);
-            root.SetActive(false);
-            Ctrl = root.AddComponent<HotdogController>();
-            BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
-            typeof(ModuleBase).GetField("menuLayer", flags).SetValue(Ctrl, Menu);
-            typeof(ModuleBase).GetField("ScreenLock", flags).SetValue(Ctrl, Obj("ScreenLock", canvas, 0, 0, 0, typeof(Image)));
-            for (int i = 0; i <= 7; i++)
-            {
-                GameObject step = Obj("Step" + i, root);
-                step.SetActive(false);
-                step.AddComponent(i == 0 ? typeof(StepBase) : typeof(Step1).Assembly.GetType("Module5_HotdogScene.Step" + i));
-            }
-            root.SetActive(true);
-            Host.Frame();
-        }
-
-        public static T Step<T>() where T : StepBase
-        {
-            return Ctrl.transform.Find(typeof(T).Name).GetComponent<T>();
-        }
-
-        // Leaves Step0 for the step under test, as goStep does.
-        public static void Go(StepBase step)
-        {
-            Ctrl.transform.Find("Step0").gameObject.SetActive(false);
-            step.gameObject.SetActive(true);
-            Host.Frame();
-        }
-
-        public static void Tap(Vector3 world)
-        {
-            Host.MouseMove(Host.ScreenPoint(world));
-            Host.MouseDown();
-            Host.Frame();
-            Host.MouseUp();
-            Host.Frame();
+            SceneKit.Build(typeof(HotdogController), typeof(Step1), 7);
         }
 
         // Presses on go, moves it onto the target, lets go and waits.
         public static void Drag(GameObject go, GameObject target, float wait)
         {
-            Host.MouseMove(Host.ScreenPoint(go.transform.position));
-            Host.MouseDown();
-            Host.Frame();
-            Host.MouseMove(Host.ScreenPoint(target.transform.position));
-            Host.Frame(2);
-            Host.MouseUp();
-            Host.Frame();
+            SceneKit.Drag(go, target);
             Host.Run(wait);
-        }
-
-        public static string Url(GameObject go, string child = null)
-        {
-            return (child == null ? go : go.transform.Find(child).gameObject).GetComponent<DynamicAsset>().url;
-        }
-
-        public static bool Shown(string button)
-        {
-            return UI.GetButton(button).activeSelf;
-        }
-
-        public static void Click(string button)
-        {
-            Host.Pointer(UI.GetButton(button), PointerEvent.Click);
-        }
-
-        public static bool Ticked(string row)
-        {
-            return Menu.ingredientsGroup.transform.Find(row + "/right").gameObject.activeSelf;
         }
 
         // Next leaves the step for the given one.
@@ -186,16 +115,16 @@ namespace Game.Tests
         {
             ModuleManager.Instance.EnterModule("food1.0_home");
             GameData.instance.isShowAd = false;
-            HotdogScene.Build();
+            Build();
             Assert.Equal("food1.0_core_hotdog", typeof(ModuleManager).GetField("m_moduleId", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ModuleManager.Instance));
             Assert.True(GameData.instance.isShowAd);
-            Assert.Equal(new[] { "Step0" }, HotdogScene.Ctrl.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name));
+            Assert.Equal(new[] { "Step0" }, Ctrl.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name));
             string[] rows = { "hotdogsx3", "breadsx3", "meats50g", "cheese30g", "veggies50g", "sauces30ml" };
-            Assert.Equal(rows, HotdogScene.Menu.ingredientsGroup.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name));
-            Assert.False(HotdogScene.Menu.gameObject.activeSelf);
-            Assert.True(HotdogScene.Shown("Btn_Home") && HotdogScene.Shown("Btn_Menu") && HotdogScene.Shown("Btn_Shop"));
-            HotdogScene.Click("Btn_Menu");
-            Assert.True(HotdogScene.Menu.gameObject.activeSelf);
+            Assert.Equal(rows, Menu.ingredientsGroup.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name));
+            Assert.False(Menu.gameObject.activeSelf);
+            Assert.True(Shown("Btn_Home") && Shown("Btn_Menu") && Shown("Btn_Shop"));
+            Click("Btn_Menu");
+            Assert.True(Menu.gameObject.activeSelf);
             Image screenLock = GameObject.Find("/Canvas/ScreenLock").GetComponent<Image>();
             Messenger.DispatchEvent("event_unlock_decoration", 1);
             Assert.True(screenLock.enabled);
@@ -210,144 +139,144 @@ namespace Game.Tests
         [Fact]
         public void Step1GrillsThreeSausagesAndPlatesThemButABurntOneGrillsAgain()
         {
-            HotdogScene.Build();
-            Step1 s = HotdogScene.Step<Step1>();
+            Build();
+            Step1 s = Step<Step1>();
             GameObject t = s.gameObject;
-            s.progressSlider = HotdogScene.Slider(t);
-            s.grill = HotdogScene.Obj("Grill", t, 0, 1, 4, typeof(PutLogic));
-            s.plate1 = HotdogScene.Spr("Plate1", t, -4, -3.5f);
-            s.plate2 = HotdogScene.Obj("Plate2", t, 5, -2, 2, typeof(PutLogic));
-            s.fire = HotdogScene.Spr("Fire", t);
+            s.progressSlider = Slider(t);
+            s.grill = Obj("Grill", t, 0, 1, 4, typeof(PutLogic));
+            s.plate1 = Spr("Plate1", t, -4, -3.5f);
+            s.plate2 = Obj("Plate2", t, 5, -2, 2, typeof(PutLogic));
+            s.fire = Spr("Fire", t);
             GameObject[] sausages = new GameObject[3];
             for (int i = 0; i < 3; i++)
             {
-                sausages[i] = HotdogScene.Spr("sausage" + (i + 1), t, 1.5f * i - 5, -3.5f, 1, typeof(MySpriteDrag));
-                typeof(Step1).GetField("pos" + (i + 1)).SetValue(s, HotdogScene.Obj("Pos" + i, t, 1.5f * i - 1.5f, 1));
-                typeof(Step1).GetField("scroll" + (i + 1)).SetValue(s, HotdogScene.Obj("Scroll" + i, t));
+                sausages[i] = Spr("sausage" + (i + 1), t, 1.5f * i - 5, -3.5f, 1, typeof(MySpriteDrag));
+                typeof(Step1).GetField("pos" + (i + 1)).SetValue(s, Obj("Pos" + i, t, 1.5f * i - 1.5f, 1));
+                typeof(Step1).GetField("scroll" + (i + 1)).SetValue(s, Obj("Scroll" + i, t));
             }
             s.sausage1 = sausages[0];
             s.sausage2 = sausages[1];
             s.sausage3 = sausages[2];
-            HotdogScene.Go(s);
+            Go(s);
             // Sausage3 first: each landing frees the next, and sausage1's starts the 10 s bake.
-            HotdogScene.Drag(sausages[0], s.grill, 1.6f);
+            Drag(sausages[0], s.grill, 1.6f);
             Assert.Equal(new Vector3(-5, -3.5f, 0), sausages[0].transform.position);
             for (int i = 2; i >= 0; i--)
             {
-                HotdogScene.Drag(sausages[i], s.grill, 1.6f);
+                Drag(sausages[i], s.grill, 1.6f);
             }
             Assert.True(s.progressSlider.activeSelf);
             Host.Run(10.3f);
             Assert.True(!s.progressSlider.activeSelf && s.plate1 == null);
-            Assert.EndsWith("make1/sausage5.png", HotdogScene.Url(sausages[2]));
-            HotdogScene.Drag(sausages[0], s.plate2, 1.6f);
-            HotdogScene.Drag(sausages[1], s.plate2, 1.6f);
+            Assert.EndsWith("make1/sausage5.png", Url(sausages[2]));
+            Drag(sausages[0], s.plate2, 1.6f);
+            Drag(sausages[1], s.plate2, 1.6f);
             // Sausage3 burns 20 s after the bake, fades out and bakes again.
             Host.Run(17f);
-            Assert.EndsWith("make1/sausage8.png", HotdogScene.Url(sausages[2]));
+            Assert.EndsWith("make1/sausage8.png", Url(sausages[2]));
             Assert.False(sausages[2].GetComponent<MySpriteDrag>().enabled);
-            Assert.EndsWith("make1/sausage5.png", HotdogScene.Url(sausages[0]));
+            Assert.EndsWith("make1/sausage5.png", Url(sausages[0]));
             Host.Run(12.2f);
-            Assert.EndsWith("make1/sausage5.png", HotdogScene.Url(sausages[2]));
+            Assert.EndsWith("make1/sausage5.png", Url(sausages[2]));
             Assert.Equal(1, sausages[2].GetComponent<SpriteRenderer>().color.a);
-            Assert.False(HotdogScene.Ticked("hotdogsx3") || HotdogScene.Shown("Btn_Next"));
-            HotdogScene.Drag(sausages[2], s.plate2, 1.6f);
+            Assert.False(Ticked("hotdogsx3") || Shown("Btn_Next"));
+            Drag(sausages[2], s.plate2, 1.6f);
             Assert.Equal(s.plate2.transform.position + new Vector3(0, -0.2f, 0), sausages[2].transform.position);
-            Assert.True(HotdogScene.Ticked("hotdogsx3"));
-            HotdogScene.NextGoesTo(s, HotdogScene.Step<Step2>());
+            Assert.True(Ticked("hotdogsx3"));
+            NextGoesTo(s, Step<Step2>());
         }
 
         [Fact]
         public void Step2CutsTheThreeRollsInTurnWithTheKnife()
         {
-            HotdogScene.Build();
-            Step2 s = HotdogScene.Step<Step2>();
+            Build();
+            Step2 s = Step<Step2>();
             GameObject t = s.gameObject;
-            s.breadPos = HotdogScene.Obj("BreadPos", t);
-            s.plate1 = HotdogScene.Obj("Plate1", t, -4, -3);
-            s.plate2 = HotdogScene.Spr("Plate2", t, 0, -1);
-            s.knife = HotdogScene.Tool("knife", t, 4, -2);
+            s.breadPos = Obj("BreadPos", t);
+            s.plate1 = Obj("Plate1", t, -4, -3);
+            s.plate2 = Spr("Plate2", t, 0, -1);
+            s.knife = Tool("knife", t, 4, -2);
             GameObject[] breads = new GameObject[3];
             for (int i = 0; i < 3; i++)
             {
-                breads[i] = HotdogScene.Spr("bread" + (i + 1), t, i == 0 ? 0 : -4, i * 1.5f, 1.2f, typeof(CutLogic));
-                GameObject line = HotdogScene.Obj("line", breads[i]);
-                HotdogScene.Obj("pos1", line, -0.5f);
-                HotdogScene.Obj("pos2", line, 0.5f);
-                HotdogScene.Obj("breadup", breads[i]);
+                breads[i] = Spr("bread" + (i + 1), t, i == 0 ? 0 : -4, i * 1.5f, 1.2f, typeof(CutLogic));
+                GameObject line = Obj("line", breads[i]);
+                Obj("pos1", line, -0.5f);
+                Obj("pos2", line, 0.5f);
+                Obj("breadup", breads[i]);
             }
             s.bread1 = breads[0];
             s.bread2 = breads[1];
             s.bread3 = breads[2];
-            HotdogScene.Go(s);
+            Go(s);
             Host.Run(1f);
             // Roll 2 is not ready before roll 1 is cut.
-            HotdogScene.Drag(s.knife, breads[1], 0.5f);
+            Drag(s.knife, breads[1], 0.5f);
             Assert.True(breads[1].transform.Find("line").gameObject.activeSelf);
             foreach (GameObject bread in breads)
             {
-                HotdogScene.Drag(s.knife, s.breadPos, 6.2f);
-                Assert.EndsWith("make2/bread2_1.png", HotdogScene.Url(bread));
+                Drag(s.knife, s.breadPos, 6.2f);
+                Assert.EndsWith("make2/bread2_1.png", Url(bread));
                 Assert.False(bread.transform.Find("line").gameObject.activeSelf || bread.transform.Find("breadup").gameObject.activeSelf);
             }
             Assert.Equal(s.plate1.transform.position + new Vector3(0, 0.4f, 0), breads[0].transform.position);
             Assert.Equal(14, s.knife.transform.position.x, 3);
-            HotdogScene.NextGoesTo(s, HotdogScene.Step<Step3>());
+            NextGoesTo(s, Step<Step3>());
         }
 
         [Fact]
         public void Step3ToastsEachRollOnTheGrillAndPlatesIt()
         {
-            HotdogScene.Build();
-            Step3 s = HotdogScene.Step<Step3>();
+            Build();
+            Step3 s = Step<Step3>();
             GameObject t = s.gameObject;
-            s.progressSlider = HotdogScene.Slider(t);
-            s.grill = HotdogScene.Obj("Grill", t, 0, 1, 3, typeof(PutLogic));
-            s.breadPos = HotdogScene.Obj("BreadPos", t, 0, 1);
-            s.plate = HotdogScene.Obj("Plate", t, 5, -2, 2, typeof(PutLogic));
-            s.fire = HotdogScene.Spr("Fire", t);
+            s.progressSlider = Slider(t);
+            s.grill = Obj("Grill", t, 0, 1, 3, typeof(PutLogic));
+            s.breadPos = Obj("BreadPos", t, 0, 1);
+            s.plate = Obj("Plate", t, 5, -2, 2, typeof(PutLogic));
+            s.fire = Spr("Fire", t);
             GameObject[] breads = new GameObject[3];
             for (int i = 0; i < 3; i++)
             {
-                breads[i] = HotdogScene.Spr("bread" + (i + 1), t, 1.5f * i - 5, -3.5f, 1, typeof(MySpriteDrag));
+                breads[i] = Spr("bread" + (i + 1), t, 1.5f * i - 5, -3.5f, 1, typeof(MySpriteDrag));
             }
             s.bread1 = breads[0];
             s.bread2 = breads[1];
             s.bread3 = breads[2];
-            HotdogScene.Go(s);
+            Go(s);
             foreach (GameObject bread in breads)
             {
-                HotdogScene.Drag(bread, s.grill, 5.5f);
-                Assert.EndsWith("make3/bread4.png", HotdogScene.Url(bread));
+                Drag(bread, s.grill, 5.5f);
+                Assert.EndsWith("make3/bread4.png", Url(bread));
                 // Still toasting: it cannot be taken off yet.
-                HotdogScene.Drag(bread, s.plate, 0.5f);
+                Drag(bread, s.plate, 0.5f);
                 Assert.Equal(s.breadPos.transform.position, bread.transform.position);
                 Host.Run(4.7f);
-                Assert.EndsWith("make3/bread6.png", HotdogScene.Url(bread));
-                HotdogScene.Drag(bread, s.plate, 1.6f);
-                Assert.EndsWith("make4/bread1.png", HotdogScene.Url(bread));
+                Assert.EndsWith("make3/bread6.png", Url(bread));
+                Drag(bread, s.plate, 1.6f);
+                Assert.EndsWith("make4/bread1.png", Url(bread));
             }
             Assert.Equal(s.plate.transform.position + new Vector3(0, 0.2f, 0), breads[2].transform.position);
-            Assert.True(HotdogScene.Ticked("breadsx3"));
-            HotdogScene.NextGoesTo(s, HotdogScene.Step<Step4>());
+            Assert.True(Ticked("breadsx3"));
+            NextGoesTo(s, Step<Step4>());
         }
 
         [Fact]
         public void Step4PutsTheSausagesIntoTheRollsInOrder()
         {
-            HotdogScene.Build();
-            Step4 s = HotdogScene.Step<Step4>();
+            Build();
+            Step4 s = Step<Step4>();
             GameObject t = s.gameObject;
-            s.breadPos = HotdogScene.Obj("BreadPos", t);
-            s.bigPlate = HotdogScene.Obj("BigPlate", t, 0, 0, 3, typeof(PutLogic));
-            s.plate1 = HotdogScene.Spr("Plate1", t, -4, 2);
-            s.plate2 = HotdogScene.Spr("Plate2", t, 4, 2);
+            s.breadPos = Obj("BreadPos", t);
+            s.bigPlate = Obj("BigPlate", t, 0, 0, 3, typeof(PutLogic));
+            s.plate1 = Spr("Plate1", t, -4, 2);
+            s.plate2 = Spr("Plate2", t, 4, 2);
             GameObject[] breads = new GameObject[3];
             GameObject[] sausages = new GameObject[3];
             for (int i = 0; i < 3; i++)
             {
-                breads[i] = HotdogScene.Spr("bread" + (i + 1), t, i == 0 ? 0 : -4, i * 1.5f, 1.2f, typeof(MySpriteDrag), typeof(PutLogic));
-                sausages[i] = HotdogScene.Spr("sausage" + (i + 1), t, 4, i * 1.5f - 1, 1, typeof(MySpriteDrag));
+                breads[i] = Spr("bread" + (i + 1), t, i == 0 ? 0 : -4, i * 1.5f, 1.2f, typeof(MySpriteDrag), typeof(PutLogic));
+                sausages[i] = Spr("sausage" + (i + 1), t, 4, i * 1.5f - 1, 1, typeof(MySpriteDrag));
             }
             s.bread1 = breads[0];
             s.bread2 = breads[1];
@@ -355,50 +284,50 @@ namespace Game.Tests
             s.sausage1 = sausages[0];
             s.sausage2 = sausages[1];
             s.sausage3 = sausages[2];
-            HotdogScene.Go(s);
+            Go(s);
             // Sausage2 waits for its roll on the plate.
-            HotdogScene.Drag(sausages[1], breads[0], 0.5f);
+            Drag(sausages[1], breads[0], 0.5f);
             Assert.Equal(new Vector3(4, 0.5f, 0), sausages[1].transform.position);
             for (int i = 0; i < 3; i++)
             {
                 if (i > 0)
                 {
-                    HotdogScene.Drag(breads[i], s.bigPlate, 2.1f);
+                    Drag(breads[i], s.bigPlate, 2.1f);
                 }
-                HotdogScene.Drag(sausages[i], breads[i], 5.5f);
+                Drag(sausages[i], breads[i], 5.5f);
                 Assert.Same(breads[i].transform, sausages[i].transform.parent);
             }
             Host.Run(1f);
             Assert.True(s.plate1 == null && s.plate2 == null);
-            HotdogScene.NextGoesTo(s, HotdogScene.Step<Step5>());
+            NextGoesTo(s, Step<Step5>());
         }
 
         [Fact]
         public void Step5PicksBoxAndToppingsFromToggledTraysResetsAndHandsThePicksOn()
         {
-            HotdogScene.Build();
-            Step5 s = HotdogScene.Step<Step5>();
+            Build();
+            Step5 s = Step<Step5>();
             GameObject t = s.gameObject;
-            s.icecream = HotdogScene.Obj("Hotdog", t, 0, 1);
-            s.deco = HotdogScene.Obj("Deco", t);
-            s.box = HotdogScene.Spr("Box", t);
-            s.boxfront = HotdogScene.Spr("BoxFront", t);
-            s.cheese = HotdogScene.Pair("Cheese", t);
-            s.meat = HotdogScene.Pair("Meat", t);
-            s.other = HotdogScene.Pair("Other", t);
+            s.icecream = Obj("Hotdog", t, 0, 1);
+            s.deco = Obj("Deco", t);
+            s.box = Spr("Box", t);
+            s.boxfront = Spr("BoxFront", t);
+            s.cheese = Pair("Cheese", t);
+            s.meat = Pair("Meat", t);
+            s.other = Pair("Other", t);
             string[] paths = { "item", "mask/item", "mask/item", "mask/item" };
-            GameObject[] trays = paths.Select((p, i) => HotdogScene.Tray("Tray" + i, t, 3, p)).ToArray();
+            GameObject[] trays = paths.Select((p, i) => Tray("Tray" + i, t, 3, p)).ToArray();
             s.syrupScroll = trays[0];
             s.candyScroll = trays[1];
             s.fruitsScroll = trays[2];
             s.sprincleScroll = trays[3];
-            s.toggleGroup = HotdogScene.Obj("Toggles", t, 0, 0, 0, typeof(ToggleGroup));
+            s.toggleGroup = Obj("Toggles", t, 0, 0, 0, typeof(ToggleGroup));
             Action<Toggle>[] switches = { s.SwitchSyrup, s.SwitchCandy, s.SwitchFruits, s.SwitchSprincle };
             s.toggleList = new List<Toggle>();
             for (int i = 0; i < 4; i++)
             {
                 trays[i].SetActive(false);
-                Toggle tog = HotdogScene.Obj("Toggle" + i, s.toggleGroup, 0, 0, 0, typeof(Toggle)).GetComponent<Toggle>();
+                Toggle tog = Obj("Toggle" + i, s.toggleGroup, 0, 0, 0, typeof(Toggle)).GetComponent<Toggle>();
                 tog.isOn = i == 0;
                 Action<Toggle> sw = switches[i];
                 tog.onValueChanged.AddListener(_ => sw(tog));
@@ -409,72 +338,72 @@ namespace Game.Tests
             {
                 Host.Pointer(s.toggleList[tray].gameObject, PointerEvent.Click);
                 Host.Run(1.3f);
-                HotdogScene.Tap(HotdogScene.Item(trays[tray], i, paths[tray]).transform.position);
+                Tap(Item(trays[tray], i, paths[tray]).transform.position);
             };
-            HotdogScene.Go(s);
+            Go(s);
             Host.Run(1.3f);
-            HotdogScene.Tap(HotdogScene.Item(trays[0], 3, "item").transform.position);
-            Assert.Equal(new[] { P + "decoration/box/down/1_9.png", P + "decoration/box/on/3.png" }, new[] { s.box, s.boxfront }.Select(g => HotdogScene.Url(g)));
-            Assert.True(HotdogScene.Shown("Btn_Next"));
+            Tap(Item(trays[0], 3, "item").transform.position);
+            Assert.Equal(new[] { P + "decoration/box/down/1_9.png", P + "decoration/box/on/3.png" }, new[] { s.box, s.boxfront }.Select(g => Url(g)));
+            Assert.True(Shown("Btn_Next"));
             string[] rows = { "cheese30g", "meats50g", "veggies50g" };
             for (int i = 1; i < 4; i++)
             {
                 pick(i, 2);
-                Assert.True(trays[i].activeSelf && !trays[i - 1].activeSelf && HotdogScene.Ticked(rows[i - 1]));
+                Assert.True(trays[i].activeSelf && !trays[i - 1].activeSelf && Ticked(rows[i - 1]));
             }
-            Assert.Equal(P + "decoration/meat/2.png", HotdogScene.Url(s.meat, "2"));
-            HotdogScene.Click("Btn_Reset");
-            Assert.Equal(P + "decoration/box/on/1.png", HotdogScene.Url(s.boxfront));
-            Assert.True(string.IsNullOrEmpty(HotdogScene.Url(s.cheese, "1")));
-            Assert.DoesNotContain(rows, HotdogScene.Ticked);
-            HotdogScene.Tap(HotdogScene.Item(trays[3], 1, "mask/item").transform.position);
+            Assert.Equal(P + "decoration/meat/2.png", Url(s.meat, "2"));
+            Click("Btn_Reset");
+            Assert.Equal(P + "decoration/box/on/1.png", Url(s.boxfront));
+            Assert.True(string.IsNullOrEmpty(Url(s.cheese, "1")));
+            Assert.DoesNotContain(rows, Ticked);
+            Tap(Item(trays[3], 1, "mask/item").transform.position);
             pick(2, 1);
             pick(0, 2);
-            Assert.True(HotdogScene.Ticked("meats50g") && HotdogScene.Ticked("veggies50g"));
-            Step6 next = HotdogScene.Step<Step6>();
-            HotdogScene.NextGoesTo(s, next);
+            Assert.True(Ticked("meats50g") && Ticked("veggies50g"));
+            Step6 next = Step<Step6>();
+            NextGoesTo(s, next);
             Assert.Equal(new[] { 2, 1, -1, 1 }, new[] { next.SelectBoxType, next.SelectMeatType, next.SelectCheeseType, next.SelectVeggieType });
         }
 
         [Fact]
         public void Step6PicksASauceAndPaintsItOnThenStep7GetsThePicksAndThePaintedHotdog()
         {
-            HotdogScene.Build();
-            Step6 s = HotdogScene.Step<Step6>();
+            Build();
+            Step6 s = Step<Step6>();
             GameObject t = s.gameObject;
             s.SelectBoxType = 12;
             s.SelectMeatType = 2;
             s.SelectCheeseType = 3;
             s.SelectVeggieType = 1;
-            s.hotdog = HotdogScene.Spr("Hotdog", t, 0, 1, 2, typeof(PaintLogic), typeof(RenderTexturePainter), typeof(PaintCompleteChecker));
+            s.hotdog = Spr("Hotdog", t, 0, 1, 2, typeof(PaintLogic), typeof(RenderTexturePainter), typeof(PaintCompleteChecker));
             s.hotdog.GetComponent<RenderTexturePainter>().canvasSize = new Vector2(2, 1);
-            s.box = HotdogScene.Spr("Box", t);
-            s.boxfront = HotdogScene.Spr("BoxFront", t);
-            s.cheese = HotdogScene.Pair("Cheese", t);
-            s.meat = HotdogScene.Pair("Meat", t);
-            s.vegetable = HotdogScene.Pair("Vegetable", t);
-            s.painter = HotdogScene.Tool("Painter", t, 4, -1);
-            s.stickScroll = HotdogScene.Tray("Sauces", t, 3, "item");
+            s.box = Spr("Box", t);
+            s.boxfront = Spr("BoxFront", t);
+            s.cheese = Pair("Cheese", t);
+            s.meat = Pair("Meat", t);
+            s.vegetable = Pair("Vegetable", t);
+            s.painter = Tool("Painter", t, 4, -1);
+            s.stickScroll = Tray("Sauces", t, 3, "item");
             s.stickScroll.AddComponent<RewardManager>();
-            LockIcon icon = HotdogScene.Obj("rewardIcon", HotdogScene.Item(s.stickScroll, 2, ""), 0, 0, 0, typeof(LockIcon)).GetComponent<LockIcon>();
+            LockIcon icon = Obj("rewardIcon", Item(s.stickScroll, 2, ""), 0, 0, 0, typeof(LockIcon)).GetComponent<LockIcon>();
             icon.isLocked = true;
             icon.unlockType = UnlockManager.UnLockType.UnLockIap;
-            Step7 next = HotdogScene.Step<Step7>();
-            next.sausage = HotdogScene.Spr("Sausage", next.gameObject);
-            HotdogScene.Go(s);
+            Step7 next = Step<Step7>();
+            next.sausage = Spr("Sausage", next.gameObject);
+            Go(s);
             Host.Run(1f);
-            Assert.Equal(new[] { P + "decoration/box/down/11_13.png", P + "decoration/box/on/12.png", P + "decoration/meat/2.png" }, new[] { HotdogScene.Url(s.box), HotdogScene.Url(s.boxfront), HotdogScene.Url(s.meat, "1") });
+            Assert.Equal(new[] { P + "decoration/box/down/11_13.png", P + "decoration/box/on/12.png", P + "decoration/meat/2.png" }, new[] { Url(s.box), Url(s.boxfront), Url(s.meat, "1") });
             // A locked sauce goes to its lock, not to the painter.
-            HotdogScene.Tap(HotdogScene.Item(s.stickScroll, 2, "item").transform.position);
+            Tap(Item(s.stickScroll, 2, "item").transform.position);
             Assert.Null(s.hotdog.GetComponent<RenderTexturePainter>().penTex);
-            HotdogScene.Tap(HotdogScene.Item(s.stickScroll, 3, "item").transform.position);
+            Tap(Item(s.stickScroll, 3, "item").transform.position);
             Host.Run(2.1f);
-            Assert.Equal(P + "decoration/sauce2/3.png", HotdogScene.Url(s.painter));
+            Assert.Equal(P + "decoration/sauce2/3.png", Url(s.painter));
             Assert.Equal("3(Clone)", s.hotdog.GetComponent<RenderTexturePainter>().penTex.name);
-            Assert.False(HotdogScene.Ticked("sauces30ml"));
-            HotdogScene.Drag(s.painter, s.hotdog, 1.1f);
-            Assert.True(HotdogScene.Ticked("sauces30ml") && s.stickScroll == null);
-            HotdogScene.NextGoesTo(s, next);
+            Assert.False(Ticked("sauces30ml"));
+            Drag(s.painter, s.hotdog, 1.1f);
+            Assert.True(Ticked("sauces30ml") && s.stickScroll == null);
+            NextGoesTo(s, next);
             Assert.Equal(new[] { 12, 2, 3, 1 }, new[] { next.SelectBoxType, next.SelectMeatType, next.SelectCheeseType, next.SelectVeggieType });
             Assert.Equal(new Vector2(200, 100), next.sausage.GetComponent<SpriteRenderer>().sprite.rect.size);
         }
@@ -482,45 +411,45 @@ namespace Game.Tests
         [Fact]
         public void Step7EatsAfterFiveLoadsTo90PercentEatsAgainAndNextLeavesForTheChooseScene()
         {
-            HotdogScene.Build();
-            Step7 s = HotdogScene.Step<Step7>();
+            Build();
+            Step7 s = Step<Step7>();
             GameObject t = s.gameObject;
             s.SelectBoxType = 10;
-            s.hotdog = HotdogScene.Spr("Hotdog", t);
-            s.sausage = HotdogScene.Spr("Sausage", s.hotdog);
-            s.deco = HotdogScene.Obj("Deco", t, 3, 3);
-            s.box = HotdogScene.Spr("Box", t);
-            s.boxfront = HotdogScene.Spr("BoxFront", t);
-            s.cheese = HotdogScene.Pair("Cheese", t);
-            s.meat = HotdogScene.Pair("Meat", t);
-            s.vegetable = HotdogScene.Pair("Vegetable", t);
-            s.area = HotdogScene.Obj("Area", t, 0, 0, 2);
-            s.finalFood = HotdogScene.Obj("FinalFood", t, 0, 0, 0, typeof(RenderTexturePainter), typeof(PaintCompleteChecker), typeof(ScreenCapture));
+            s.hotdog = Spr("Hotdog", t);
+            s.sausage = Spr("Sausage", s.hotdog);
+            s.deco = Obj("Deco", t, 3, 3);
+            s.box = Spr("Box", t);
+            s.boxfront = Spr("BoxFront", t);
+            s.cheese = Pair("Cheese", t);
+            s.meat = Pair("Meat", t);
+            s.vegetable = Pair("Vegetable", t);
+            s.area = Obj("Area", t, 0, 0, 2);
+            s.finalFood = Obj("FinalFood", t, 0, 0, 0, typeof(RenderTexturePainter), typeof(PaintCompleteChecker), typeof(ScreenCapture));
             s.finalFood.GetComponent<ScreenCapture>().width = s.finalFood.GetComponent<ScreenCapture>().height = 200;
             s.finalFood.SetActive(false);
             foreach (GameObject go in new[] { s.box, s.boxfront, s.cheese.transform.Find("1").gameObject, s.meat.transform.Find("1").gameObject, s.vegetable.transform.Find("1").gameObject })
             {
                 go.GetComponent<DynamicAsset>().onLoaded.AddListener(s.InitCount);
             }
-            HotdogScene.Go(s);
-            Assert.Equal(P + "decoration/box/down/10.png", HotdogScene.Url(s.box));
+            Go(s);
+            Assert.Equal(P + "decoration/box/down/10.png", Url(s.box));
             Assert.True(s.finalFood.activeSelf && !s.hotdog.activeSelf && !s.deco.activeSelf);
             Assert.Equal(Vector3.zero, s.deco.transform.position);
             for (int round = 0; round < 2; round++)
             {
                 for (int i = 0; i < 9; i++)
                 {
-                    HotdogScene.Tap(new Vector3(0.67f * (i % 3 - 1), 0.67f * (i / 3 - 1), 0));
+                    Tap(new Vector3(0.67f * (i % 3 - 1), 0.67f * (i / 3 - 1), 0));
                 }
-                Assert.False(HotdogScene.Shown("Btn_EatAgain"));
+                Assert.False(Shown("Btn_EatAgain"));
                 Host.Run(1.1f);
-                Assert.True(HotdogScene.Shown("Btn_Next") && HotdogScene.Shown("Btn_EatAgain"));
-                HotdogScene.Click("Btn_EatAgain");
+                Assert.True(Shown("Btn_Next") && Shown("Btn_EatAgain"));
+                Click("Btn_EatAgain");
                 Assert.Equal(0, s.finalFood.GetComponent<PaintCompleteChecker>().Progress);
                 Host.Run(0.6f);
             }
             Assert.Equal(1, UnlockManager.instance.GetLvCompleteCount());
-            HotdogScene.Click("Btn_Next");
+            Click("Btn_Next");
             Assert.Equal(new[] { "0_3_ChooseScene" }, Host.Loaded);
         }
     }

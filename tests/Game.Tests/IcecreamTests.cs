@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using static Game.Tests.IcecreamScene;
+using static Game.Tests.SceneKit;
 
 namespace Game.Tests
 {
@@ -14,118 +15,9 @@ namespace Game.Tests
     // twelve steps (Step0 a bare StepBase). A test wires one step's objects and goes to that step.
     static class IcecreamScene
     {
-        public static IcecreamController Ctrl;
-        public static GameUIManager UI;
-        public static MenuLayer Menu;
-
-        public static GameObject Obj(string name, Transform parent, params Type[] types)
-        {
-            GameObject go = new GameObject(name);
-            if (parent != null)
-            {
-                go.transform.SetParent(parent, false);
-            }
-            foreach (Type t in types)
-            {
-                go.AddComponent(t);
-            }
-            return go;
-        }
-
-        // A sprite at (x, y) that takes a url; size > 0 gives it a box collider of that size.
-        public static GameObject Sprite(string name, Transform parent, float x = 0, float y = 0, float size = 0, params Type[] types)
-        {
-            GameObject go = Obj(name, parent, typeof(SpriteRenderer), typeof(DynamicAsset));
-            go.transform.position = new Vector3(x, y, 0);
-            if (size > 0)
-            {
-                go.AddComponent<BoxCollider2D>().size = Vector2.one * size;
-            }
-            foreach (Type t in types)
-            {
-                go.AddComponent(t);
-            }
-            return go;
-        }
-
         public static void Build()
         {
-            Transform canvas = Obj("Canvas", null, typeof(Canvas)).transform;
-            GameObject ui = Obj("GameUI", canvas);
-            foreach (string b in new[] { "Btn_Next", "Btn_Home", "Btn_Menu", "Btn_Shop", "Btn_Reset", "Btn_Eat", "Btn_EatAgain" })
-            {
-                Obj(b, ui.transform, typeof(Image)).SetActive(false);
-            }
-            UI = ui.AddComponent<GameUIManager>();
-            Menu = MenuLayer.CreateMenu();
-            GameObject root = Obj("Icecream", null);
-            root.SetActive(false);
-            Ctrl = root.AddComponent<IcecreamController>();
-            BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
-            typeof(ModuleBase).GetField("menuLayer", flags).SetValue(Ctrl, Menu);
-            typeof(ModuleBase).GetField("ScreenLock", flags).SetValue(Ctrl, Obj("ScreenLock", canvas, typeof(Image)));
-            for (int i = 0; i <= 11; i++)
-            {
-                GameObject step = Obj("Step" + i, root.transform);
-                step.SetActive(false);
-                step.AddComponent(i == 0 ? typeof(StepBase) : typeof(Step1).Assembly.GetType("Module3_IcecreamScene.Step" + i));
-            }
-            root.SetActive(true);
-            Host.Frame();
-        }
-
-        public static T Step<T>() where T : StepBase
-        {
-            return Ctrl.transform.Find(typeof(T).Name).GetComponent<T>();
-        }
-
-        // Leaves Step0 for the step under test, as goStep does.
-        public static void Go(StepBase step)
-        {
-            Ctrl.transform.Find("Step0").gameObject.SetActive(false);
-            step.gameObject.SetActive(true);
-            Host.Frame();
-        }
-
-        public static GameObject Find(GameObject root, string path)
-        {
-            return root.transform.Find(path).gameObject;
-        }
-
-        public static void Tap(GameObject go)
-        {
-            Host.MouseMove(Host.ScreenPoint(go.transform.position));
-            Host.MouseDown();
-            Host.Frame();
-            Host.MouseUp();
-            Host.Frame();
-        }
-
-        // Presses on go and holds it over the target, then lets go.
-        public static void Drag(GameObject go, GameObject target)
-        {
-            Host.MouseMove(Host.ScreenPoint(go.transform.position));
-            Host.MouseDown();
-            Host.Frame();
-            Host.MouseMove(Host.ScreenPoint(target.transform.position));
-            Host.Frame(2);
-            Host.MouseUp();
-            Host.Frame();
-        }
-
-        public static bool Shown(string button)
-        {
-            return UI.GetButton(button).activeSelf;
-        }
-
-        public static void Click(string button)
-        {
-            Host.Pointer(UI.GetButton(button), PointerEvent.Click);
-        }
-
-        public static bool Ticked(string row)
-        {
-            return Menu.ingredientsGroup.transform.Find(row + "/right").gameObject.activeSelf;
+            SceneKit.Build(typeof(IcecreamController), typeof(Step1), 11, "Btn_Eat");
         }
 
         // A draggable pourer, hidden until it slides in, with its pour point "trigger" and its load "sugar".
@@ -188,11 +80,6 @@ namespace Game.Tests
         static CanvasScaler Reference(Transform parent)
         {
             return Obj("Reference", parent, typeof(RectTransform), typeof(CanvasScaler)).GetComponent<CanvasScaler>();
-        }
-
-        static string Url(GameObject go)
-        {
-            return go.GetComponent<DynamicAsset>().url;
         }
 
         [Fact]

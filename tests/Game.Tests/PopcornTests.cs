@@ -7,6 +7,8 @@ using Module1_PopCornScene;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.PopcornScene;
+using static Game.Tests.SceneKit;
 
 namespace Game.Tests
 {
@@ -14,123 +16,9 @@ namespace Game.Tests
     // (Step0 a bare StepBase). A test wires one step's objects and goes to that step.
     static class PopcornScene
     {
-        public static PopCornController Ctrl;
-        public static GameUIManager UI;
-        public static MenuLayer Menu;
-
-        public static GameObject Obj(string name, Transform parent, params Type[] types)
-        {
-            GameObject go = new GameObject(name);
-            if (parent != null)
-            {
-                go.transform.SetParent(parent, false);
-            }
-            foreach (Type t in types)
-            {
-                go.AddComponent(t);
-            }
-            return go;
-        }
-
-        // A sprite at (x, y) that takes a url; size > 0 gives it a box collider of that size.
-        public static GameObject Sprite(string name, Transform parent, float x = 0, float y = 0, float size = 0, params Type[] types)
-        {
-            GameObject go = Obj(name, parent, typeof(SpriteRenderer), typeof(DynamicAsset));
-            go.transform.position = new Vector3(x, y, 0);
-            if (size > 0)
-            {
-                go.AddComponent<BoxCollider2D>().size = Vector2.one * size;
-            }
-            foreach (Type t in types)
-            {
-                go.AddComponent(t);
-            }
-            return go;
-        }
-
         public static void Build()
         {
-            Transform canvas = Obj("Canvas", null, typeof(Canvas)).transform;
-            GameObject ui = Obj("GameUI", canvas);
-            foreach (string b in new[] { "Btn_Next", "Btn_Home", "Btn_Menu", "Btn_Shop", "Btn_Reset", "Btn_EatAgain" })
-            {
-                Obj(b, ui.transform, typeof(Image)).SetActive(false);
-            }
-            UI = ui.AddComponent<GameUIManager>();
-            Menu = MenuLayer.CreateMenu();
-            GameObject root = Obj("PopCorn", null);
-            root.SetActive(false);
-            Ctrl = root.AddComponent<PopCornController>();
-            BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
-            typeof(ModuleBase).GetField("menuLayer", flags).SetValue(Ctrl, Menu);
-            typeof(ModuleBase).GetField("ScreenLock", flags).SetValue(Ctrl, Obj("ScreenLock", canvas, typeof(Image)));
-            for (int i = 0; i <= 10; i++)
-            {
-                GameObject step = Obj("Step" + i, root.transform);
-                step.SetActive(false);
-                step.AddComponent(i == 0 ? typeof(StepBase) : typeof(Step1).Assembly.GetType("Module1_PopCornScene.Step" + i));
-            }
-            root.SetActive(true);
-            Host.Frame();
-        }
-
-        public static T Step<T>() where T : StepBase
-        {
-            return Ctrl.transform.Find(typeof(T).Name).GetComponent<T>();
-        }
-
-        // Leaves Step0 for the step under test, as goStep does.
-        public static void Go(StepBase step)
-        {
-            Ctrl.transform.Find("Step0").gameObject.SetActive(false);
-            step.gameObject.SetActive(true);
-            Host.Frame();
-        }
-
-        public static GameObject Find(GameObject root, string path)
-        {
-            return root.transform.Find(path).gameObject;
-        }
-
-        public static void Tap(Vector3 world)
-        {
-            Host.MouseMove(Host.ScreenPoint(world));
-            Host.MouseDown();
-            Host.Frame();
-            Host.MouseUp();
-            Host.Frame();
-        }
-
-        public static void Tap(GameObject go)
-        {
-            Tap(go.transform.position);
-        }
-
-        // Presses on go, moves it onto the target and lets go.
-        public static void Drag(GameObject go, GameObject target)
-        {
-            Host.MouseMove(Host.ScreenPoint(go.transform.position));
-            Host.MouseDown();
-            Host.Frame();
-            Host.MouseMove(Host.ScreenPoint(target.transform.position));
-            Host.Frame(2);
-            Host.MouseUp();
-            Host.Frame();
-        }
-
-        public static bool Shown(string button)
-        {
-            return UI.GetButton(button).activeSelf;
-        }
-
-        public static void Click(string button)
-        {
-            Host.Pointer(UI.GetButton(button), PointerEvent.Click);
-        }
-
-        public static bool Ticked(string row)
-        {
-            return Menu.ingredientsGroup.transform.Find(row + "/right").gameObject.activeSelf;
+            SceneKit.Build(typeof(PopCornController), typeof(Step1), 10);
         }
 
         // A draggable tool, hidden until it slides in, with its pour point "trigger".
@@ -186,19 +74,19 @@ namespace Game.Tests
         {
             ModuleManager.Instance.EnterModule("food1.0_home");
             GameData.instance.isShowAd = false;
-            PopcornScene.Build();
+            Build();
             Assert.Equal("food1.0_core_rainbowpopcorn", typeof(ModuleManager).GetField("m_moduleId", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ModuleManager.Instance));
             Assert.True(GameData.instance.isShowAd);
             for (int i = 0; i <= 10; i++)
             {
-                Assert.Equal(i == 0, PopcornScene.Ctrl.transform.Find("Step" + i).gameObject.activeSelf);
+                Assert.Equal(i == 0, Ctrl.transform.Find("Step" + i).gameObject.activeSelf);
             }
             string[] rows = { "cornsx3", "salt5g", "oliveoil30ml", "caramel100ml", "syrup20g", "candies30g", "fruits30g", "sprincles30g" };
-            Assert.Equal(rows, PopcornScene.Menu.ingredientsGroup.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name));
-            Assert.False(PopcornScene.Menu.gameObject.activeSelf);
-            Assert.True(PopcornScene.Shown("Btn_Home") && PopcornScene.Shown("Btn_Menu") && PopcornScene.Shown("Btn_Shop"));
-            PopcornScene.Click("Btn_Menu");
-            Assert.True(PopcornScene.Menu.gameObject.activeSelf);
+            Assert.Equal(rows, Menu.ingredientsGroup.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name));
+            Assert.False(Menu.gameObject.activeSelf);
+            Assert.True(Shown("Btn_Home") && Shown("Btn_Menu") && Shown("Btn_Shop"));
+            Click("Btn_Menu");
+            Assert.True(Menu.gameObject.activeSelf);
             Image screenLock = GameObject.Find("/Canvas/ScreenLock").GetComponent<Image>();
             foreach (string evt in new[] { AppEvent.event_unlock_food, AppEvent.event_unlock_all, AppEvent.event_unlock_omelette })
             {
@@ -211,50 +99,50 @@ namespace Game.Tests
         [Fact]
         public void Step1PicksAStyleButALockedOneGoesToItsLockAndStep2GetsTheType()
         {
-            PopcornScene.Build();
-            Step1 s = PopcornScene.Step<Step1>();
-            s.popcornScroll = PopcornScene.Tray("PopcornScroll", s.transform, 3, "bowl");
+            Build();
+            Step1 s = Step<Step1>();
+            s.popcornScroll = Tray("PopcornScroll", s.transform, 3, "bowl");
             s.popcornScroll.AddComponent<RewardManager>();
-            LockIcon icon = PopcornScene.Obj("rewardIcon", s.popcornScroll.transform.Find("ViewPoint/Content/1"), typeof(LockIcon)).GetComponent<LockIcon>();
+            LockIcon icon = Obj("rewardIcon", s.popcornScroll.transform.Find("ViewPoint/Content/1"), typeof(LockIcon)).GetComponent<LockIcon>();
             icon.isLocked = true;
             icon.unlockType = UnlockManager.UnLockType.UnLockIap;
-            PopcornScene.Go(s);
-            Func<int, GameObject> right = i => PopcornScene.Find(s.popcornScroll, "ViewPoint/Content/" + i + "/right");
-            PopcornScene.Tap(PopcornScene.Find(s.popcornScroll, "ViewPoint/Content/1/bowl"));
-            Assert.False(right(1).activeSelf || PopcornScene.Shown("Btn_Next"));
-            PopcornScene.Tap(PopcornScene.Find(s.popcornScroll, "ViewPoint/Content/0/bowl"));
-            Assert.True(right(0).activeSelf && PopcornScene.Shown("Btn_Next"));
-            PopcornScene.Tap(PopcornScene.Find(s.popcornScroll, "ViewPoint/Content/2/bowl"));
+            Go(s);
+            Func<int, GameObject> right = i => Find(s.popcornScroll, "ViewPoint/Content/" + i + "/right");
+            Tap(Find(s.popcornScroll, "ViewPoint/Content/1/bowl"));
+            Assert.False(right(1).activeSelf || Shown("Btn_Next"));
+            Tap(Find(s.popcornScroll, "ViewPoint/Content/0/bowl"));
+            Assert.True(right(0).activeSelf && Shown("Btn_Next"));
+            Tap(Find(s.popcornScroll, "ViewPoint/Content/2/bowl"));
             Assert.True(right(2).activeSelf && !right(0).activeSelf);
-            PopcornScene.Click("Btn_Next");
-            Assert.Equal(2, PopcornScene.Step<Step2>().cornType);
-            Assert.True(PopcornScene.Step<Step2>().gameObject.activeSelf && !s.gameObject.activeSelf);
+            Click("Btn_Next");
+            Assert.Equal(2, Step<Step2>().cornType);
+            Assert.True(Step<Step2>().gameObject.activeSelf && !s.gameObject.activeSelf);
         }
 
         [Fact]
         public void Step2TapsTheKernelsOfThreeCobsIntoTheBowlAndTicksTheCorns()
         {
-            PopcornScene.Build();
-            Step2 s = PopcornScene.Step<Step2>();
+            Build();
+            Step2 s = Step<Step2>();
             s.cornType = 1;
-            s.bowl = PopcornScene.Obj("Bowl", s.transform);
-            PopcornScene.Obj("niblet", s.bowl.transform);
-            s.pos1 = s.pos2 = s.pos3 = PopcornScene.Obj("Pos", s.transform);
+            s.bowl = Obj("Bowl", s.transform);
+            Obj("niblet", s.bowl.transform);
+            s.pos1 = s.pos2 = s.pos3 = Obj("Pos", s.transform);
             s.pos1.transform.position = new Vector3(0, -3, 0);
             GameObject[] cobs = new GameObject[3];
             for (int c = 0; c < 3; c++)
             {
-                cobs[c] = PopcornScene.Obj("Corn" + c, s.transform);
+                cobs[c] = Obj("Corn" + c, s.transform);
                 for (int k = 0; k < 35; k++)
                 {
-                    PopcornScene.Sprite(k.ToString(), cobs[c].transform, 0.2f * k - 3.4f, 1, 0.15f, typeof(SpriteSlider));
+                    Sprite(k.ToString(), cobs[c].transform, 0.2f * k - 3.4f, 1, 0.15f, typeof(SpriteSlider));
                 }
                 cobs[c].SetActive(c == 0);
             }
             s.corn1 = cobs[0];
             s.corn2 = cobs[1];
             s.corn3 = cobs[2];
-            PopcornScene.Go(s);
+            Go(s);
             Assert.Equal("galvivex/1Rainbow_Popcorn_cut/3/1/7.png", cobs[0].transform.GetChild(7).GetComponent<DynamicAsset>().url);
             foreach (GameObject cob in cobs)
             {
@@ -266,110 +154,110 @@ namespace Game.Tests
                     Host.Frame();
                 }
                 Host.MouseUp();
-                Assert.False(PopcornScene.Ticked("cornsx3"));
+                Assert.False(Ticked("cornsx3"));
                 Host.Run(2.4f);
             }
             Assert.Equal(105, s.bowl.transform.Find("niblet").childCount);
-            Assert.True(PopcornScene.Ticked("cornsx3") && PopcornScene.Shown("Btn_Next"));
-            PopcornScene.Click("Btn_Next");
-            Assert.Equal(1, PopcornScene.Step<Step4>().cornType);
-            Assert.True(PopcornScene.Step<Step3>().gameObject.activeSelf);
+            Assert.True(Ticked("cornsx3") && Shown("Btn_Next"));
+            Click("Btn_Next");
+            Assert.Equal(1, Step<Step4>().cornType);
+            Assert.True(Step<Step3>().gameObject.activeSelf);
         }
 
         [Fact]
         public void Step3PicksAMachineAndStep4GetsIt()
         {
-            PopcornScene.Build();
-            Step3 s = PopcornScene.Step<Step3>();
-            s.machine1 = PopcornScene.Obj("Machine1", s.transform);
-            s.machine2 = PopcornScene.Obj("Machine2", s.transform);
-            s.right1 = PopcornScene.Obj("Right1", s.transform);
-            s.right2 = PopcornScene.Obj("Right2", s.transform);
-            PopcornScene.Go(s);
+            Build();
+            Step3 s = Step<Step3>();
+            s.machine1 = Obj("Machine1", s.transform);
+            s.machine2 = Obj("Machine2", s.transform);
+            s.right1 = Obj("Right1", s.transform);
+            s.right2 = Obj("Right2", s.transform);
+            Go(s);
             Host.Run(0.8f);
             s.OnTouchMachine(s.machine1);
-            Assert.False(PopcornScene.Shown("Btn_Next"));
+            Assert.False(Shown("Btn_Next"));
             Host.Run(1.1f);
-            Assert.True(PopcornScene.Shown("Btn_Next") && s.right1.activeSelf);
+            Assert.True(Shown("Btn_Next") && s.right1.activeSelf);
             s.OnTouchMachine(s.machine2);
             Host.Run(1.1f);
             Assert.True(s.right2.activeSelf && !s.right1.activeSelf);
-            PopcornScene.Click("Btn_Next");
-            Assert.Equal(2, PopcornScene.Step<Step4>().machineType);
-            Assert.True(PopcornScene.Step<Step4>().gameObject.activeSelf);
+            Click("Btn_Next");
+            Assert.Equal(2, Step<Step4>().machineType);
+            Assert.True(Step<Step4>().gameObject.activeSelf);
         }
 
         [Fact]
         public void Step4PoursKernelsSaltOilAndCaramelThroughMachine1sDoorAndTicksThem()
         {
-            PopcornScene.Build();
-            Step4 s = PopcornScene.Step<Step4>();
+            Build();
+            Step4 s = Step<Step4>();
             s.cornType = 2;
             s.machineType = 1;
             Transform t = s.transform;
-            s.machine1 = PopcornScene.Obj("Machine1", t);
-            s.machine2 = PopcornScene.Obj("Machine2", t);
-            s.cover1 = PopcornScene.Obj("Cover1", t);
-            s.door0 = PopcornScene.Obj("Door0", t);
-            s.door1 = PopcornScene.Obj("Door1", t);
-            s.door2 = PopcornScene.Obj("Door2", t);
-            s.bucket1 = PopcornScene.Sprite("Bucket", t, 0, 0, 2, typeof(PourLogic));
-            s.bowl = PopcornScene.Tool("Bowl", t, 5, -2, true);
+            s.machine1 = Obj("Machine1", t);
+            s.machine2 = Obj("Machine2", t);
+            s.cover1 = Obj("Cover1", t);
+            s.door0 = Obj("Door0", t);
+            s.door1 = Obj("Door1", t);
+            s.door2 = Obj("Door2", t);
+            s.bucket1 = Sprite("Bucket", t, 0, 0, 2, typeof(PourLogic));
+            s.bowl = Tool("Bowl", t, 5, -2, true);
             s.food = s.bowl.transform.Find("sugar").gameObject;
-            s.salt = PopcornScene.Tool("Salt", t, 3, -3.5f, true);
-            s.olive = PopcornScene.Tool("Olive", t, 5, -3.5f, true);
-            s.caramel = PopcornScene.Tool("Caramel", t, 7, -3.5f, false);
-            PopcornScene.Go(s);
+            s.salt = Tool("Salt", t, 3, -3.5f, true);
+            s.olive = Tool("Olive", t, 5, -3.5f, true);
+            s.caramel = Tool("Caramel", t, 7, -3.5f, false);
+            Go(s);
             Assert.False(s.bowl.activeSelf);
             s.OpenDoor();
             Host.Run(4f);
             Assert.True(s.door2.activeSelf && s.bowl.activeSelf);
-            PopcornScene.Drag(s.bowl, s.bucket1);
+            Drag(s.bowl, s.bucket1);
             Host.Run(5f);
             foreach (GameObject tool in new[] { s.salt, s.olive, s.caramel })
             {
-                PopcornScene.Drag(tool, s.bucket1);
+                Drag(tool, s.bucket1);
             }
             Host.Run(5f);
-            Assert.True(PopcornScene.Ticked("salt5g") && PopcornScene.Ticked("oliveoil30ml") && PopcornScene.Ticked("caramel100ml"));
-            Assert.False(PopcornScene.Shown("Btn_Next"));
+            Assert.True(Ticked("salt5g") && Ticked("oliveoil30ml") && Ticked("caramel100ml"));
+            Assert.False(Shown("Btn_Next"));
             Host.Run(3.2f);
-            Assert.True(s.door0.activeSelf && PopcornScene.Shown("Btn_Next"));
-            PopcornScene.Click("Btn_Next");
-            Step5 next = PopcornScene.Step<Step5>();
+            Assert.True(s.door0.activeSelf && Shown("Btn_Next"));
+            Click("Btn_Next");
+            Step5 next = Step<Step5>();
             Assert.True(next.cornType == 2 && next.machineType == 1 && next.gameObject.activeSelf);
         }
 
         // Step5 with the objects of both machines: slider, switches, lids, drawer, hat and bowl.
         static Step5 Oven(int cornType, int machineType)
         {
-            PopcornScene.Build();
-            Step5 s = PopcornScene.Step<Step5>();
+            Build();
+            Step5 s = Step<Step5>();
             s.cornType = cornType;
             s.machineType = machineType;
             Transform t = s.transform;
-            s.progressSlider = PopcornScene.Obj("Progress", t, typeof(Slider));
+            s.progressSlider = Obj("Progress", t, typeof(Slider));
             foreach (string star in new[] { "Star1", "Star2", "Star3" })
             {
-                PopcornScene.Obj(star, s.progressSlider.transform);
+                Obj(star, s.progressSlider.transform);
             }
-            s.switchOn = PopcornScene.Obj("On", t);
-            s.switchOff = PopcornScene.Obj("Off", t);
-            s.switchOn2 = PopcornScene.Obj("On2", t);
-            s.switchOff2 = PopcornScene.Obj("Off2", t);
-            s.machine1 = PopcornScene.Obj("Machine1", t);
-            s.machine2 = PopcornScene.Obj("Machine2", t);
-            PopcornScene.Obj("hatPos", s.machine2.transform).transform.position = new Vector3(0, 2, 0);
-            s.cover1 = PopcornScene.Obj("Cover1", t);
-            s.cover2 = PopcornScene.Obj("Cover2", t);
-            s.drawer1 = PopcornScene.Obj("Drawer", t);
-            PopcornScene.Sprite("corn", PopcornScene.Obj("mask", s.drawer1.transform).transform);
-            s.cover = PopcornScene.Obj("Cover", t);
-            PopcornScene.Obj("popcorn", s.cover.transform);
-            s.bowl = PopcornScene.Obj("Bowl", t);
-            s.food = PopcornScene.Sprite("Food", s.bowl.transform, 0, -1);
-            PopcornScene.Sprite("1", s.food.transform);
-            PopcornScene.Go(s);
+            s.switchOn = Obj("On", t);
+            s.switchOff = Obj("Off", t);
+            s.switchOn2 = Obj("On2", t);
+            s.switchOff2 = Obj("Off2", t);
+            s.machine1 = Obj("Machine1", t);
+            s.machine2 = Obj("Machine2", t);
+            Obj("hatPos", s.machine2.transform).transform.position = new Vector3(0, 2, 0);
+            s.cover1 = Obj("Cover1", t);
+            s.cover2 = Obj("Cover2", t);
+            s.drawer1 = Obj("Drawer", t);
+            Sprite("corn", Obj("mask", s.drawer1.transform).transform);
+            s.cover = Obj("Cover", t);
+            Obj("popcorn", s.cover.transform);
+            s.bowl = Obj("Bowl", t);
+            s.food = Sprite("Food", s.bowl.transform, 0, -1);
+            Sprite("1", s.food.transform);
+            Go(s);
             return s;
         }
 
@@ -388,12 +276,12 @@ namespace Game.Tests
             Assert.True(s.progressSlider.activeSelf && corn.localPosition.y > 0.3f);
             Host.Run(0.2f);
             Assert.True(!s.progressSlider.activeSelf && s.switchOff.activeSelf);
-            Assert.False(PopcornScene.Shown("Btn_Next"));
+            Assert.False(Shown("Btn_Next"));
             Host.Run(2f);
-            Assert.True(PopcornScene.Shown("Btn_Next"));
-            PopcornScene.Click("Btn_Next");
-            Assert.Equal(3, PopcornScene.Step<Step6>().cornType);
-            Assert.True(PopcornScene.Step<Step6>().gameObject.activeSelf);
+            Assert.True(Shown("Btn_Next"));
+            Click("Btn_Next");
+            Assert.Equal(3, Step<Step6>().cornType);
+            Assert.True(Step<Step6>().gameObject.activeSelf);
         }
 
         [Fact]
@@ -407,171 +295,171 @@ namespace Game.Tests
             Host.Run(20.1f);
             Assert.True(!s.progressSlider.activeSelf && s.switchOff2.activeSelf && s.food.transform.localPosition.y > -0.5f);
             Host.Run(2f);
-            Assert.True(PopcornScene.Shown("Btn_Next"));
-            PopcornScene.Click("Btn_Next");
-            Assert.Equal(0, PopcornScene.Step<Step8>().cornType);
-            Assert.True(PopcornScene.Step<Step7>().gameObject.activeSelf);
+            Assert.True(Shown("Btn_Next"));
+            Click("Btn_Next");
+            Assert.Equal(0, Step<Step8>().cornType);
+            Assert.True(Step<Step7>().gameObject.activeSelf);
         }
 
         [Fact]
         public void Step6SpoonsThePopcornTwiceIntoTheBowl()
         {
-            PopcornScene.Build();
-            Step6 s = PopcornScene.Step<Step6>();
+            Build();
+            Step6 s = Step<Step6>();
             s.cornType = 4;
-            s.bowl = PopcornScene.Sprite("Bowl", s.transform, -3, 0, 2, typeof(PourLogic), typeof(Container));
-            s.drawer = PopcornScene.Obj("Drawer", s.transform);
-            PopcornScene.Sprite("corn", s.drawer.transform);
-            s.spoon = PopcornScene.Tool("Spoon", s.transform, 3, 0, true);
-            PopcornScene.Go(s);
-            PopcornScene.PourTwice(s.spoon, s.bowl);
+            s.bowl = Sprite("Bowl", s.transform, -3, 0, 2, typeof(PourLogic), typeof(Container));
+            s.drawer = Obj("Drawer", s.transform);
+            Sprite("corn", s.drawer.transform);
+            s.spoon = Tool("Spoon", s.transform, 3, 0, true);
+            Go(s);
+            PourTwice(s.spoon, s.bowl);
             Assert.Equal("galvivex/1Rainbow_Popcorn_cut/7/bowl4_2.png", s.bowl.transform.Find("food1").GetComponent<DynamicAsset>().url);
-            Assert.True(PopcornScene.Shown("Btn_Next"));
-            PopcornScene.Click("Btn_Next");
-            Assert.Equal(4, PopcornScene.Step<Step8>().cornType);
-            Assert.True(PopcornScene.Step<Step7>().gameObject.activeSelf);
+            Assert.True(Shown("Btn_Next"));
+            Click("Btn_Next");
+            Assert.Equal(4, Step<Step8>().cornType);
+            Assert.True(Step<Step7>().gameObject.activeSelf);
         }
 
         [Fact]
         public void Step7PicksABoxThatFliesToItsPlaceAndStep8GetsIt()
         {
-            PopcornScene.Build();
-            Step7 s = PopcornScene.Step<Step7>();
-            s.cupScroll = PopcornScene.Tray("CupScroll", s.transform, 3, "anchor/item/cup");
-            s.cupPosition = PopcornScene.Obj("CupPosition", s.transform);
+            Build();
+            Step7 s = Step<Step7>();
+            s.cupScroll = Tray("CupScroll", s.transform, 3, "anchor/item/cup");
+            s.cupPosition = Obj("CupPosition", s.transform);
             s.cupPosition.transform.position = new Vector3(0, 2, 0);
-            PopcornScene.Go(s);
-            GameObject item = PopcornScene.Find(s.cupScroll, "ViewPoint/Content/2/anchor/item");
+            Go(s);
+            GameObject item = Find(s.cupScroll, "ViewPoint/Content/2/anchor/item");
             Assert.Equal("galvivex/1Rainbow_Popcorn_cut/12/popcorn_box/icon_box/icon_box2.png", item.transform.Find("cup").GetComponent<DynamicAsset>().url);
-            PopcornScene.Tap(item.transform.Find("cup").gameObject);
+            Tap(item.transform.Find("cup").gameObject);
             Host.Run(2.1f);
             Assert.True(Vector3.Distance(s.cupPosition.transform.position, item.transform.position) < 0.01f);
-            Assert.True(PopcornScene.Shown("Btn_Next"));
-            PopcornScene.Click("Btn_Next");
+            Assert.True(Shown("Btn_Next"));
+            Click("Btn_Next");
             Assert.False(s.cupScroll.activeSelf);
-            Assert.Equal(2, PopcornScene.Step<Step8>().cupType);
-            Assert.True(PopcornScene.Step<Step8>().gameObject.activeSelf);
+            Assert.Equal(2, Step<Step8>().cupType);
+            Assert.True(Step<Step8>().gameObject.activeSelf);
         }
 
         [Fact]
         public void Step8SpoonsThePopcornTwiceIntoTheBoxAndStep9GetsCornAndBox()
         {
-            PopcornScene.Build();
-            Step8 s = PopcornScene.Step<Step8>();
+            Build();
+            Step8 s = Step<Step8>();
             s.cornType = 1;
             s.cupType = 3;
-            s.bowl = PopcornScene.Sprite("Box", s.transform, -3, 0, 2, typeof(PourLogic));
-            s.popcorn = PopcornScene.Sprite("Popcorn", s.bowl.transform, -3);
-            s.front = PopcornScene.Sprite("Front", s.bowl.transform, -3);
-            s.drawer = PopcornScene.Obj("Drawer", s.transform);
-            PopcornScene.Sprite("corn", PopcornScene.Obj("mask", s.drawer.transform).transform);
-            s.spoon = PopcornScene.Tool("Spoon", s.transform, 3, 0, true);
-            PopcornScene.Go(s);
+            s.bowl = Sprite("Box", s.transform, -3, 0, 2, typeof(PourLogic));
+            s.popcorn = Sprite("Popcorn", s.bowl.transform, -3);
+            s.front = Sprite("Front", s.bowl.transform, -3);
+            s.drawer = Obj("Drawer", s.transform);
+            Sprite("corn", Obj("mask", s.drawer.transform).transform);
+            s.spoon = Tool("Spoon", s.transform, 3, 0, true);
+            Go(s);
             Assert.Equal("galvivex/1Rainbow_Popcorn_cut/12/popcorn_box/box_3.png", s.front.GetComponent<DynamicAsset>().url);
-            PopcornScene.PourTwice(s.spoon, s.bowl);
+            PourTwice(s.spoon, s.bowl);
             Assert.Equal(1.5f, s.popcorn.transform.localPosition.y, 3);
-            Assert.True(PopcornScene.Shown("Btn_Next"));
-            PopcornScene.Click("Btn_Next");
-            Step9 next = PopcornScene.Step<Step9>();
+            Assert.True(Shown("Btn_Next"));
+            Click("Btn_Next");
+            Step9 next = Step<Step9>();
             Assert.True(next.cornType == 1 && next.SelectCupNum == 3 && next.gameObject.activeSelf);
         }
 
         [Fact]
         public void Step9DecoratesFromToggledTraysResetsAndStep10GetsThePicks()
         {
-            PopcornScene.Build();
-            Step9 s = PopcornScene.Step<Step9>();
+            Build();
+            Step9 s = Step<Step9>();
             s.cornType = 2;
             s.SelectCupNum = 1;
             Transform t = s.transform;
-            s.cup = PopcornScene.Obj("Cup", t);
-            PopcornScene.Sprite("front", s.cup.transform);
-            s.popcorn = PopcornScene.Sprite("Popcorn", t, 0, 1, 2);
-            s.area = PopcornScene.Sprite("Area", t, 0, -1.5f, 1);
-            s.syrup = PopcornScene.Sprite("Syrup", t);
-            s.deco = PopcornScene.Obj("Deco", t);
+            s.cup = Obj("Cup", t);
+            Sprite("front", s.cup.transform);
+            s.popcorn = Sprite("Popcorn", t, 0, 1, 2);
+            s.area = Sprite("Area", t, 0, -1.5f, 1);
+            s.syrup = Sprite("Syrup", t);
+            s.deco = Obj("Deco", t);
             string[] names = { "Syrup", "Candy", "Fruits", "Sprincle" };
-            GameObject[] trays = names.Select(n => PopcornScene.Tray(n + "Scroll", t, 3, "item")).ToArray();
+            GameObject[] trays = names.Select(n => Tray(n + "Scroll", t, 3, "item")).ToArray();
             s.syrupScroll = trays[0];
             s.candyScroll = trays[1];
             s.fruitsScroll = trays[2];
             s.sprincleScroll = trays[3];
-            s.toggleGroup = PopcornScene.Obj("Toggles", t, typeof(ToggleGroup));
+            s.toggleGroup = Obj("Toggles", t, typeof(ToggleGroup));
             Action<Toggle>[] switches = { s.SwitchSyrup, s.SwitchCandy, s.SwitchFruits, s.SwitchSprincle };
             s.toggleList = new List<Toggle>();
             for (int i = 0; i < 4; i++)
             {
                 trays[i].SetActive(false);
-                Toggle tog = PopcornScene.Obj(names[i], s.toggleGroup.transform, typeof(Toggle)).GetComponent<Toggle>();
+                Toggle tog = Obj(names[i], s.toggleGroup.transform, typeof(Toggle)).GetComponent<Toggle>();
                 tog.isOn = i == 0;
                 Action<Toggle> sw = switches[i];
                 tog.onValueChanged.AddListener(_ => sw(tog));
                 tog.group = s.toggleGroup.GetComponent<ToggleGroup>();
                 s.toggleList.Add(tog);
             }
-            Func<int, int, GameObject> item = (tray, i) => PopcornScene.Find(trays[tray], "ViewPoint/Content/" + i + "/item");
-            PopcornScene.Go(s);
+            Func<int, int, GameObject> item = (tray, i) => Find(trays[tray], "ViewPoint/Content/" + i + "/item");
+            Go(s);
             Host.Run(1.3f);
-            PopcornScene.Tap(item(0, 2));
+            Tap(item(0, 2));
             Assert.Equal("galvivex/1Rainbow_Popcorn_cut/dec/syrup/2.png", s.syrup.GetComponent<DynamicAsset>().url);
-            Assert.True(PopcornScene.Ticked("syrup20g") && PopcornScene.Shown("Btn_Next"));
+            Assert.True(Ticked("syrup20g") && Shown("Btn_Next"));
             string[] rows = { "candies30g", "fruits30g", "sprincles30g" };
             for (int i = 1; i < 4; i++)
             {
                 Host.Pointer(s.toggleList[i].gameObject, PointerEvent.Click);
                 Host.Run(1.3f);
                 Assert.True(trays[i].activeSelf && !trays[i - 1].activeSelf);
-                PopcornScene.Tap(item(i, 1));
-                PopcornScene.Tap(s.popcorn);
-                Assert.True(PopcornScene.Ticked(rows[i - 1]));
+                Tap(item(i, 1));
+                Tap(s.popcorn);
+                Assert.True(Ticked(rows[i - 1]));
             }
             Assert.Equal(1 + 1 + 7, s.deco.transform.childCount);
             Assert.EndsWith("dec/candy/1.png", s.deco.transform.GetChild(0).GetComponent<DynamicAsset>().url);
             Host.Pointer(s.toggleList[0].gameObject, PointerEvent.Click);
             Host.Run(1.3f);
             Assert.True(s.syrupScroll.activeInHierarchy);
-            PopcornScene.Click("Btn_Reset");
+            Click("Btn_Reset");
             Host.Frame();
             Assert.Equal(0, s.deco.transform.childCount);
             Assert.True(string.IsNullOrEmpty(s.syrup.GetComponent<DynamicAsset>().url));
-            Assert.DoesNotContain(new[] { "syrup20g" }.Concat(rows), PopcornScene.Ticked);
-            PopcornScene.Tap(item(0, 0));
+            Assert.DoesNotContain(new[] { "syrup20g" }.Concat(rows), Ticked);
+            Tap(item(0, 0));
             Host.Run(0.5f);
-            PopcornScene.Click("Btn_Next");
-            Step10 next = PopcornScene.Step<Step10>();
+            Click("Btn_Next");
+            Step10 next = Step<Step10>();
             Assert.True(next.SelectSyrup == 0 && next.cornType == 2 && next.boxType == 1 && next.gameObject.activeSelf);
         }
 
         [Fact]
         public void Step10EatsByTappingTo90PercentEatsAgainAndNextLeavesForTheChooseSceneAfterTheAd()
         {
-            PopcornScene.Build();
-            Step10 s = PopcornScene.Step<Step10>();
+            Build();
+            Step10 s = Step<Step10>();
             Transform t = s.transform;
-            s.popcorn = PopcornScene.Sprite("Popcorn", t);
-            s.front = PopcornScene.Sprite("Front", t);
-            s.syrup = PopcornScene.Sprite("Syrup", t);
-            s.deco = PopcornScene.Obj("Deco", t);
-            s.area = PopcornScene.Sprite("Area", t, 0, 0, 2);
-            s.finalFood = PopcornScene.Obj("FinalFood", t, typeof(RenderTexturePainter), typeof(PaintCompleteChecker), typeof(ScreenCapture));
+            s.popcorn = Sprite("Popcorn", t);
+            s.front = Sprite("Front", t);
+            s.syrup = Sprite("Syrup", t);
+            s.deco = Obj("Deco", t);
+            s.area = Sprite("Area", t, 0, 0, 2);
+            s.finalFood = Obj("FinalFood", t, typeof(RenderTexturePainter), typeof(PaintCompleteChecker), typeof(ScreenCapture));
             s.finalFood.GetComponent<ScreenCapture>().width = s.finalFood.GetComponent<ScreenCapture>().height = 200;
             s.finalFood.SetActive(false);
             foreach (GameObject go in new[] { s.popcorn, s.front, s.syrup })
             {
                 go.GetComponent<DynamicAsset>().onLoaded.AddListener(_ => s.InitCount());
             }
-            PopcornScene.Go(s);
+            Go(s);
             Assert.True(s.finalFood.activeSelf && !s.popcorn.activeSelf);
             for (int round = 0; round < 2; round++)
             {
                 for (int i = 0; i < 9; i++)
                 {
-                    PopcornScene.Tap(new Vector3(0.67f * (i % 3 - 1), 0.67f * (i / 3 - 1), 0));
+                    Tap(new Vector3(0.67f * (i % 3 - 1), 0.67f * (i / 3 - 1), 0));
                 }
-                Assert.False(PopcornScene.Shown("Btn_EatAgain"));
+                Assert.False(Shown("Btn_EatAgain"));
                 Host.Run(1.1f);
-                Assert.True(PopcornScene.Shown("Btn_Next") && PopcornScene.Shown("Btn_EatAgain"));
-                PopcornScene.Click("Btn_EatAgain");
+                Assert.True(Shown("Btn_Next") && Shown("Btn_EatAgain"));
+                Click("Btn_EatAgain");
                 Host.Run(0.6f);
             }
             Assert.Equal(1, UnlockManager.instance.GetLvCompleteCount());
@@ -580,7 +468,7 @@ namespace Game.Tests
             Console.SetOut(log);
             try
             {
-                PopcornScene.Click("Btn_Next");
+                Click("Btn_Next");
             }
             finally
             {
