@@ -5,10 +5,7 @@ namespace UnityEngine
     {
         internal static Camera s_main;
 
-        public bool orthographic = true;
         public float orthographicSize = 5f;
-        public Color backgroundColor = Color.black;
-        public float depth;
 
         // The first enabled camera tagged MainCamera; the stand-in makes one when a scene has none.
         public static Camera main
@@ -17,7 +14,7 @@ namespace UnityEngine
             {
                 foreach (Camera c in FindObjectsOfType<Camera>())
                 {
-                    if (c.CompareTag("MainCamera"))
+                    if (c.tag == "MainCamera")
                     {
                         return c;
                     }
@@ -34,10 +31,6 @@ namespace UnityEngine
             }
         }
 
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
-        public float aspect => (float)Screen.width / Screen.height;
-
         public Vector3 ScreenToWorldPoint(Vector3 screen)
         {
             float unit = orthographicSize * 2f / Screen.height;
@@ -50,11 +43,6 @@ namespace UnityEngine
             float unit = orthographicSize * 2f / Screen.height;
             Vector3 c = transform.position;
             return new Vector3((world.x - c.x) / unit + Screen.width / 2f, (world.y - c.y) / unit + Screen.height / 2f, world.z - c.z);
-        }
-
-        public Vector3 ScreenToViewportPoint(Vector3 screen)
-        {
-            return new Vector3(screen.x / Screen.width, screen.y / Screen.height, screen.z);
         }
     }
 }

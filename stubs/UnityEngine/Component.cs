@@ -24,13 +24,9 @@ namespace UnityEngine
             set { m_gameObject.tag = value; }
         }
 
-        public bool CompareTag(string t) => m_gameObject.CompareTag(t);
-
         public T GetComponent<T>() => m_gameObject.GetComponent<T>();
 
         public Component GetComponent(Type type) => m_gameObject.GetComponent(type);
-
-        public Component GetComponent(string type) => m_gameObject.GetComponent(type);
 
         public T[] GetComponents<T>() => m_gameObject.GetComponents<T>();
 
@@ -40,13 +36,9 @@ namespace UnityEngine
 
         public T GetComponentInParent<T>() => m_gameObject.GetComponentInParent<T>();
 
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => m_gameObject.GetComponentsInParent<T>(includeInactive);
-
         public void SendMessage(string methodName) => m_gameObject.SendMessage(methodName);
 
         public void SendMessage(string methodName, object value) => m_gameObject.SendMessage(methodName, value);
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => m_gameObject.SendMessage(methodName, value, options);
     }
 
     public class Behaviour : Component
@@ -78,8 +70,6 @@ namespace UnityEngine
         internal bool m_started;
         internal bool m_onEnableCalled;
 
-        public bool useGUILayout { get; set; }
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             return Engine.StartCoroutine(this, routine, null);
@@ -96,16 +86,6 @@ namespace UnityEngine
             return r is IEnumerator e ? Engine.StartCoroutine(this, e, methodName) : null;
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            Engine.StopCoroutines(this, c => c == routine);
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            Engine.StopCoroutines(this, c => c.m_root == routine);
-        }
-
         public void StopCoroutine(string methodName)
         {
             Engine.StopCoroutines(this, c => c.m_methodName == methodName);
@@ -118,27 +98,7 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time)
         {
-            Engine.AddInvoke(this, methodName, time, -1f);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            Engine.AddInvoke(this, methodName, time, repeatRate);
-        }
-
-        public void CancelInvoke()
-        {
-            Engine.CancelInvoke(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            Engine.CancelInvoke(this, methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Engine.IsInvoking(this, methodName);
+            Engine.AddInvoke(this, methodName, time);
         }
 
         public static void print(object message)

@@ -10,11 +10,6 @@ namespace UnityEngine
             Console.Out.WriteLine(message);
         }
 
-        public static void Log(object message, Object context)
-        {
-            Log(message);
-        }
-
         public static void LogWarning(object message)
         {
             Console.Out.WriteLine(message);

@@ -20,7 +20,7 @@ namespace UnityEngine
         private static readonly List<GameObject> s_objects = new List<GameObject>();
         private static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
         private static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
-        private static readonly List<(MonoBehaviour mb, string method, float at, float repeat)> s_invokes = new List<(MonoBehaviour, string, float, float)>();
+        private static readonly List<(MonoBehaviour mb, string method, float at)> s_invokes = new List<(MonoBehaviour, string, float)>();
         private static readonly List<(Object obj, float at)> s_destroys = new List<(Object, float)>();
         internal static readonly List<SceneData> s_scenes = new List<SceneData>();
         internal static readonly List<Action> s_pendingLoads = new List<Action>();
@@ -237,7 +237,7 @@ namespace UnityEngine
                 Debug.LogWarning("Coroutine couldn't be started because the game object '" + mb.name + "' is inactive!");
                 return null;
             }
-            Coroutine co = new Coroutine { m_owner = mb, m_root = routine, m_methodName = methodName };
+            Coroutine co = new Coroutine { m_owner = mb, m_methodName = methodName };
             co.m_stack.Push(routine);
             s_coroutines.Add(co);
             Advance(co);
@@ -331,19 +331,9 @@ namespace UnityEngine
             }
         }
 
-        internal static void AddInvoke(MonoBehaviour mb, string method, float time, float repeat)
+        internal static void AddInvoke(MonoBehaviour mb, string method, float time)
         {
-            s_invokes.Add((mb, method, Time.time + time, repeat));
-        }
-
-        internal static void CancelInvoke(MonoBehaviour mb, string method)
-        {
-            s_invokes.RemoveAll(i => i.mb == (object)mb && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour mb, string method)
-        {
-            return s_invokes.Exists(i => i.mb == (object)mb && i.method == method);
+            s_invokes.Add((mb, method, Time.time + time));
         }
 
         private static void RunInvokes()
@@ -358,10 +348,6 @@ namespace UnityEngine
                 if (inv.mb == null)
                 {
                     continue;
-                }
-                if (inv.repeat >= 0f)
-                {
-                    s_invokes.Add((inv.mb, inv.method, inv.at + Math.Max(inv.repeat, Time.Step), inv.repeat));
                 }
                 Call(inv.mb, inv.method, null);
             }

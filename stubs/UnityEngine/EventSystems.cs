@@ -66,6 +66,5 @@ namespace UnityEngine.EventSystems
         public GameObject pointerPress { get; set; }
         public GameObject pointerDrag { get; set; }
         public InputButton button { get; set; }
-        public int clickCount { get; set; } = 1;
     }
 }

@@ -75,11 +75,6 @@ namespace UnityEngine
             }
         }
 
-        public bool CompareTag(string t)
-        {
-            return tag == t;
-        }
-
         public T AddComponent<T>() where T : Component
         {
             return (T)AddComponent(typeof(T));
@@ -116,18 +111,6 @@ namespace UnityEngine
             foreach (Component c in m_components)
             {
                 if (type.IsInstanceOfType(c))
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in m_components)
-            {
-                if (c.GetType().Name == type || c.GetType().FullName == type)
                 {
                     return c;
                 }
@@ -187,16 +170,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            List<T> list = new List<T>();
-            for (Transform t = m_transform; t != null; t = t.parent)
-            {
-                list.AddRange(t.gameObject.GetComponents<T>());
-            }
-            return list.ToArray();
-        }
-
         // Unity: an absolute "/Root/child" path, a relative "a/b" path from any root, or a plain
         // name; only active objects are found.
         public static GameObject Find(string name)
@@ -236,11 +209,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value)
         {
             SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
         }
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)

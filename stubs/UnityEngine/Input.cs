@@ -21,7 +21,6 @@ namespace UnityEngine
 
         public static Vector3 mousePosition => s_mousePosition;
         public static bool multiTouchEnabled { get; set; } = true;
-        public static int touchCount => 0;
 
         public static bool GetMouseButton(int button) => button == 0 && s_button;
 
@@ -30,10 +29,6 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) => button == 0 && s_up;
 
         public static bool GetKeyDown(KeyCode key) => s_keys.Contains(key);
-
-        public static bool GetKeyUp(KeyCode key) => false;
-
-        public static bool GetKey(KeyCode key) => s_keys.Contains(key);
 
         internal static void EndFrame()
         {

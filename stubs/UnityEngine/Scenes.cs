@@ -20,8 +20,6 @@ namespace UnityEngine.SceneManagement
 
         public string name => m_data?.name;
         public int buildIndex => m_data == null ? -1 : m_data.buildIndex;
-        public bool isLoaded => m_data != null && m_data.loaded;
-        public bool IsValid() => m_data != null;
     }
 
     public static class SceneManager
@@ -98,11 +96,6 @@ namespace UnityEngine.SceneManagement
             }
             op.isDone = true;
             return op;
-        }
-
-        public static AsyncOperation UnloadSceneAsync(Scene scene)
-        {
-            return UnloadSceneAsync(scene.name);
         }
     }
 }

@@ -11,11 +11,9 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
         public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time;
         public static int frameCount { get; internal set; }
         public static float deltaTime => Step * s_timeScale;
         public static float unscaledDeltaTime => Step;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
 
         public static float timeScale
         {
@@ -50,23 +48,9 @@ namespace UnityEngine
     {
     }
 
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-
-        public object Current => null;
-
-        public bool MoveNext() => keepWaiting;
-
-        public void Reset()
-        {
-        }
-    }
-
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour m_owner;
-        internal IEnumerator m_root;
         internal string m_methodName;
         internal readonly System.Collections.Generic.Stack<IEnumerator> m_stack = new System.Collections.Generic.Stack<IEnumerator>();
         internal object m_wait;
@@ -79,8 +63,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public bool allowSceneActivation { get; set; } = true;
         public float progress => isDone ? 1f : 0.9f;
-        public int priority { get; set; }
     }
 }

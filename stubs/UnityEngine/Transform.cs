@@ -4,12 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space
-    {
-        World,
-        Self,
-    }
-
     public class Transform : Component, IEnumerable
     {
         internal readonly List<Transform> m_children = new List<Transform>();
@@ -90,12 +84,6 @@ namespace UnityEngine
 
         public Vector3 lossyScale => m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale);
 
-        public Vector3 right => rotation * Vector3.right;
-
-        public Vector3 up => rotation * Vector3.up;
-
-        public Vector3 forward => rotation * Vector3.forward;
-
         public Vector3 TransformPoint(Vector3 p)
         {
             Vector3 v = m_localPosition + m_localRotation * Vector3.Scale(m_localScale, p);
@@ -108,10 +96,6 @@ namespace UnityEngine
             v = Quaternion.Inverse(m_localRotation) * v;
             return new Vector3(Div(v.x, m_localScale.x), Div(v.y, m_localScale.y), Div(v.z, m_localScale.z));
         }
-
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
         private static float Div(float a, float b) => b == 0f ? 0f : a / b;
 
@@ -153,51 +137,14 @@ namespace UnityEngine
             }
         }
 
-        public void SetPositionAndRotation(Vector3 pos, Quaternion rot)
+        public void Rotate(Vector3 axis, float angle)
         {
-            position = pos;
-            rotation = rot;
-        }
-
-        public void Translate(Vector3 v, Space space = Space.Self)
-        {
-            position += space == Space.Self ? rotation * v : v;
-        }
-
-        public void Translate(float x, float y, float z)
-        {
-            Translate(new Vector3(x, y, z));
-        }
-
-        public void Rotate(Vector3 euler, Space space = Space.Self)
-        {
-            Quaternion q = Quaternion.Euler(euler);
-            if (space == Space.Self)
-            {
-                m_localRotation = m_localRotation * q;
-            }
-            else
-            {
-                rotation = q * rotation;
-            }
-        }
-
-        public void Rotate(Vector3 axis, float angle, Space space = Space.Self)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            if (space == Space.Self)
-            {
-                m_localRotation = m_localRotation * q;
-            }
-            else
-            {
-                rotation = q * rotation;
-            }
+            m_localRotation = m_localRotation * Quaternion.AngleAxis(angle, axis);
         }
 
         public void Rotate(float x, float y, float z)
         {
-            Rotate(new Vector3(x, y, z));
+            m_localRotation = m_localRotation * Quaternion.Euler(x, y, z);
         }
 
         public Transform GetChild(int index) => m_children[index];
@@ -224,8 +171,6 @@ namespace UnityEngine
             }
             return t;
         }
-
-        public Transform FindChild(string name) => Find(name);
 
         public bool IsChildOf(Transform p)
         {
@@ -254,14 +199,6 @@ namespace UnityEngine
 
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
-        public void DetachChildren()
-        {
-            foreach (Transform c in m_children.ToArray())
-            {
-                c.SetParent(null);
-            }
-        }
-
         public IEnumerator GetEnumerator()
         {
             return new List<Transform>(m_children).GetEnumerator();
@@ -281,30 +218,6 @@ namespace UnityEngine
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
 
-        public Vector3 anchoredPosition3D
-        {
-            get { return localPosition; }
-            set { localPosition = value; }
-        }
-
         public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            if (axis == Axis.Horizontal)
-            {
-                sizeDelta = new Vector2(size, sizeDelta.y);
-            }
-            else
-            {
-                sizeDelta = new Vector2(sizeDelta.x, size);
-            }
-        }
-
-        public enum Axis
-        {
-            Horizontal,
-            Vertical,
-        }
     }
 }
