@@ -778,11 +778,12 @@ namespace Game.Tests
             Assert.Equal(new[] { 1, 2, 3, 1 }, new[] { step15.SelectMakerNum, step15.stickType, step15.chocolateType, step15.SelectSyrup });
         }
 
-        // Eating starts after two loads without syrup, three with it.
+        // Eating starts by itself once the shown parts have loaded: the waffle's scene url, the
+        // chocolate and, when chosen, the syrup.
         [Theory]
-        [InlineData(0, 2)]
-        [InlineData(2, 3)]
-        public void Step15EatsTo90PercentEatsAgainAndNextGoesToTheChooseScene(int syrup, int loads)
+        [InlineData(0)]
+        [InlineData(2)]
+        public void Step15EatsTo90PercentEatsAgainAndNextGoesToTheChooseScene(int syrup)
         {
             Module();
             Step15 step = Step<Step15>(15);
@@ -801,17 +802,17 @@ namespace Game.Tests
             PaintCompleteChecker checker = step.finalFood.GetComponent<PaintCompleteChecker>();
             step.SelectMakerNum = 3;
             step.SelectSyrup = syrup;
+            FieldInfo url = typeof(DynamicAsset).GetField("m_url", BindingFlags.NonPublic | BindingFlags.Instance);
+            int loads = 0;
+            foreach (GameObject w in new[] { step.waffle1, step.waffle2, step.waffle3, step.waffle4 })
+            {
+                url.SetValue(w.GetComponent<DynamicAsset>(), "galvivex/2Waffle_Pops/12-14/" + w.name + ".png");
+                Array.ForEach(w.GetComponentsInChildren<DynamicAsset>(true), a => a.onLoaded.AddListener(_ => { loads++; step.InitCount(); }));
+            }
             Func<int> eatAgain = Count(GameUIManager.EVENT_SHOW_EATAGAIN_BTN);
             Begin(15);
-            Assert.True(step.waffle3.activeSelf);
-            Assert.Equal(syrup > 0, step.waffle3.transform.Find("syrup").gameObject.activeSelf);
-
-            for (int i = 1; i < loads; i++)
-            {
-                step.InitCount();
-            }
-            Assert.False(step.finalFood.activeSelf);
-            step.InitCount();
+            // A url that code set before the object started is not loaded again.
+            Assert.Equal(syrup > 0 ? 3 : 2, loads);
             Assert.True(step.finalFood.activeSelf);
             Assert.False(step.waffle3.activeSelf);
             float[] at = { -0.75f, -0.25f, 0.25f, 0.75f };
