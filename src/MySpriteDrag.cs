@@ -97,15 +97,15 @@ public class MySpriteDrag : MonoBehaviour
         {
             OnEndDragAction(this);
         }
-        if (enabled && releaseAutoBack)
-        {
-            TweenBack();
-        }
-        // Drop targets hear of the release after the return tween has started, so a handler that
-        // places the object can kill it.
+        // Drop targets hear of the release first: a handler that takes the object disables the
+        // drag or turns releaseAutoBack off, and then it does not return.
         foreach (PutLogic put in FindObjectsOfType<PutLogic>())
         {
             put.OnDrop(this);
+        }
+        if (enabled && releaseAutoBack)
+        {
+            TweenBack();
         }
     }
 

@@ -37,7 +37,7 @@ public class SpriteLoader : UnityEngine.Object
         SpriteRenderer spriteRenderer = gameObject.GetComponent<SpriteRenderer>();
         if (spriteRenderer == null)
         {
-            yield return 0;
+            yield break;
         }
 
         

@@ -84,10 +84,11 @@ namespace Module4_FrappuccinoScene
                 for (int i = 0; i < childCount; i++)
                 {
                     // The "right" check marks are cleared on every entry so a mark from an earlier
-                    // visit is not left showing.
+                    // visit is not left showing, and every mould can be picked again.
                     cupScroll.transform.Find("ViewPoint").Find("Content").GetChild(i).Find("right").gameObject.SetActive(false);
                 }
                 m_SelectCupType = -1;
+                m_prevCup = null;
                 cupScroll.GetComponent<ScrollRectExtends>().InitAllReverse();
             }
             AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_slide_sight);

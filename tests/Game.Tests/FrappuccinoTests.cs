@@ -218,6 +218,14 @@ namespace Game.Tests
             Assert.True(item.transform.Find("right").gameObject.activeSelf);
             Next(4);
             Assert.Equal(2, Step<Step4>(4).iceType);
+            // A later loop can pick the mould of the earlier one.
+            Host.Run(1.1f);
+            Go(3, 4);
+            Host.Run(4.1f);
+            Assert.False(item.transform.Find("right").gameObject.activeSelf);
+            Tap(item.transform.Find("model").gameObject);
+            Assert.True(item.transform.Find("right").gameObject.activeSelf);
+            Next(4);
         }
 
         [Fact]

@@ -392,6 +392,8 @@ namespace Game.Tests
             MonoBehaviour runner = go.GetComponent<ItemEffectBase>();
             runner.StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, "t.png", go));
             runner.StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.PersistentDataPath, "t.png", t => loaded = t));
+            // Without a SpriteRenderer the load ends quietly.
+            runner.StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.Resources, "galvivex/x", Obj("Bare", null)));
             Host.Frame(2);
             Assert.Equal(new Rect(0, 0, 4, 2), go.GetComponent<SpriteRenderer>().sprite.rect);
             Assert.Equal(2, loaded.height);

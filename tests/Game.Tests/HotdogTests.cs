@@ -180,7 +180,10 @@ namespace Game.Tests
             Assert.EndsWith("make1/sausage5.png", Url(sausages[2]));
             Assert.Equal(1, sausages[2].GetComponent<SpriteRenderer>().color.a);
             Assert.False(Ticked("hotdogsx3") || Shown("Btn_Next"));
+            // Plated just before it would burn: the plate takes it, so no return restarts its burn.
+            Host.Run(18.5f);
             Drag(sausages[2], s.plate2, 1.6f);
+            Assert.EndsWith("make1/sausage7.png", Url(sausages[2]));
             Assert.Equal(s.plate2.transform.position + new Vector3(0, -0.2f, 0), sausages[2].transform.position);
             Assert.True(Ticked("hotdogsx3"));
             NextGoesTo(s, Step<Step2>());
