@@ -129,7 +129,7 @@ public abstract class GamePageManager : BasePageManager
 
 	/// <summary>
 	/// Plays a line only on every randCount-th call. With randCount 3, calls 3, 6, 9 play after a
-	/// reset to 0. The clip always differs from the one before.
+	/// reset to 0. The clip differs from the one before unless there is only one.
 	/// </summary>
 	public void PlayRandomSound()
 	{
@@ -139,12 +139,11 @@ public abstract class GamePageManager : BasePageManager
 		else
 			return;
 
-		// Loops forever if sounds has one entry and that entry was the last one played, and
-		// Random.Range throws on an empty array.
+		// A single sound may repeat; an empty list throws.
 		while(true)
 		{
 			int index = Random.Range(0, sounds.Length);
-			if(m_soundIndex != index)
+			if(m_soundIndex != index || sounds.Length == 1)
 			{
 				m_soundIndex = index;
 				break;
@@ -165,7 +164,7 @@ public abstract class GamePageManager : BasePageManager
 		while(true)
 		{
 			int index = Random.Range(0, sounds.Length);
-			if(m_soundIndex != index)
+			if(m_soundIndex != index || sounds.Length == 1)
 			{
 				m_soundIndex = index;
 				break;

@@ -378,12 +378,14 @@ public class GameUIManager : MonoBehaviour
                 }
                 else
                 {
-                    // A new handler is added on every hide and never removed, so handlers pile up
-                    // on the UIEffect over repeated hides.
-                    uieffect.OnDisappearEnd += () =>
+                    // The handler removes itself, so handlers do not pile up over repeated hides.
+                    Action onDisappearEnd = null;
+                    onDisappearEnd = () =>
                     {
+                        uieffect.OnDisappearEnd -= onDisappearEnd;
                         btnObj.SetActive(show);
                     };
+                    uieffect.OnDisappearEnd += onDisappearEnd;
                     uieffect.Disappear();
                 }
             }
@@ -544,13 +546,12 @@ public class GameUIManager : MonoBehaviour
             seqScaleX.Append(btnObj.transform.DOScaleX(m_originalScale.x * 1.0f, 0.2f));
 
             Sequence seqScaleY = DOTween.Sequence();
-            // Y steps are scaled from the base X value, so a button with unequal base X and Y ends
-            // at the base X value on both axes.
-            seqScaleY.Append(btnObj.transform.DOScaleY(m_originalScale.x * 1.15f, 0.2f));
-            seqScaleY.Append(btnObj.transform.DOScaleY(m_originalScale.x * 0.9f, 0.2f));
-            seqScaleY.Append(btnObj.transform.DOScaleY(m_originalScale.x * 1.15f, 0.2f));
-            seqScaleY.Append(btnObj.transform.DOScaleY(m_originalScale.x * 0.9f, 0.2f));
-            seqScaleY.Append(btnObj.transform.DOScaleY(m_originalScale.x * 1.0f, 0.2f));
+            // Y steps are scaled from the base Y value.
+            seqScaleY.Append(btnObj.transform.DOScaleY(m_originalScale.y * 1.15f, 0.2f));
+            seqScaleY.Append(btnObj.transform.DOScaleY(m_originalScale.y * 0.9f, 0.2f));
+            seqScaleY.Append(btnObj.transform.DOScaleY(m_originalScale.y * 1.15f, 0.2f));
+            seqScaleY.Append(btnObj.transform.DOScaleY(m_originalScale.y * 0.9f, 0.2f));
+            seqScaleY.Append(btnObj.transform.DOScaleY(m_originalScale.y * 1.0f, 0.2f));
             seqScaleY.Play();
 
             GameObject prefab = Instantiate(Resources.Load(AppConfigs.Product_Name+"/Prefab/Win")) as GameObject;

@@ -71,13 +71,12 @@ public class ItemEffect : ItemEffectBase
 		});
 
 		Sequence mySequence2 = DOTween.Sequence ();
-		// The Y tweens scale from the X component of the original scale, so a non-uniform original
-		// scale is not preserved on Y.
-		mySequence2.Append (m_transform.DOScaleY (m_originalScale.x * 1.15f, 0.2f));
-		mySequence2.Append (m_transform.DOScaleY (m_originalScale.x * 0.9f, 0.2f));
-		mySequence2.Append (m_transform.DOScaleY (m_originalScale.x * 1.15f, 0.2f));
-		mySequence2.Append (m_transform.DOScaleY (m_originalScale.x * 0.9f, 0.2f));
-		mySequence2.Append (m_transform.DOScaleY (m_originalScale.x * 1.0f, 0.2f));
+		// The Y tweens scale from the Y component of the original scale.
+		mySequence2.Append (m_transform.DOScaleY (m_originalScale.y * 1.15f, 0.2f));
+		mySequence2.Append (m_transform.DOScaleY (m_originalScale.y * 0.9f, 0.2f));
+		mySequence2.Append (m_transform.DOScaleY (m_originalScale.y * 1.15f, 0.2f));
+		mySequence2.Append (m_transform.DOScaleY (m_originalScale.y * 0.9f, 0.2f));
+		mySequence2.Append (m_transform.DOScaleY (m_originalScale.y * 1.0f, 0.2f));
 
 		mySequence2.Play ();
 

@@ -94,6 +94,7 @@ public class MenuLayer : MonoBehaviour
     {
         // Hide every row first, so rows from the prefab or an earlier call stay hidden unless
         // named again.
+        ingredientDict.Clear();
         foreach (Transform item in ingredientsGroup.transform)
         {
             item.gameObject.SetActive(false);

@@ -80,8 +80,8 @@ public class PopupLayer : MonoBehaviour
 
     public void OnClickYES(GameObject go, UnityEngine.EventSystems.PointerEventData eventData)
     {
-        // While the component is disabled, a click neither calls back nor closes.
-        if (base.enabled)
+        // While the component is disabled or closing, a click neither calls back nor closes.
+        if (base.enabled && btnClickEnable)
         {
             AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_click_button, 1, 0, true);
             if (OnCallBack != null)
@@ -94,7 +94,7 @@ public class PopupLayer : MonoBehaviour
 
     public void OnClickNO(GameObject go, UnityEngine.EventSystems.PointerEventData eventData)
     {
-        if (base.enabled)
+        if (base.enabled && btnClickEnable)
         {
             AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_click_button, 1, 0, true);
             if (OnCallBack != null)

@@ -504,7 +504,10 @@ public class ScrollRectExtends : ScrollRect
                 m_firstSetDistance = false;
             }
 
-            decelerationRate = Mathf.Pow(1f / (1f - m_distanceS / velocity.x / Time.unscaledTime), 1f / Time.unscaledTime);
+            if (velocity.x != 0)
+            {
+                decelerationRate = Mathf.Pow(1f / (1f - m_distanceS / velocity.x / Time.unscaledDeltaTime), 1f / Time.unscaledDeltaTime);
+            }
 
             decelerationRate = decelerationRate;
         }

@@ -77,7 +77,7 @@ public class SpriteLoader : UnityEngine.Object
             // Suspends the coroutine until the request finishes.
             yield return www;
 
-            if (www.isDone)
+            if (www.isDone && string.IsNullOrEmpty(www.error))
             {
                 // A non-readable texture cannot be read back on the CPU, e.g. with GetPixels.
                 Texture2D _tex = www.textureNonReadable;
@@ -131,7 +131,7 @@ public class SpriteLoader : UnityEngine.Object
 
             yield return www;
 
-            if (www.isDone)
+            if (www.isDone && string.IsNullOrEmpty(www.error))
             {
 
                 // In the WWW branch only, the current sprite and its texture are destroyed before
@@ -159,7 +159,7 @@ public class SpriteLoader : UnityEngine.Object
     }
 
     /// <summary>
-    /// In the Resources branch the callback gets null when nothing is found at url.
+    /// The callback gets null when nothing is found at url or the request fails.
     /// </summary>
     static public IEnumerator LoadTexture(ResourceType type, string url, Action<Texture2D> callBack = null)
     {
@@ -193,7 +193,7 @@ public class SpriteLoader : UnityEngine.Object
 
             if (www.isDone)
             {
-                Texture2D texture = www.textureNonReadable;
+                Texture2D texture = string.IsNullOrEmpty(www.error) ? www.textureNonReadable : null;
 
 
                 if (callBack != null)

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -206,6 +207,34 @@ namespace Game.Tests
             Assert.Equal(new[] { "1_1_PopCornScene" }, Host.Loaded);
         }
 
+        [Fact]
+        public void AnIntegerSnapScrollAtRestKeepsAFiniteRate()
+        {
+            GameObject go = Obj("Scroll", Obj("Canvas", null, typeof(Canvas)).transform, typeof(RectTransform));
+            ScrollRectExtends scroll = go.AddComponent<ScrollRectExtends>();
+            scroll.isIntegerRect = true;
+            Transform view = Obj("ViewPoint", go.transform, typeof(RectTransform)).transform;
+            scroll.content = Obj("Content", view, typeof(RectTransform)).GetComponent<RectTransform>();
+            Obj("Item", scroll.content, typeof(RectTransform)).GetComponent<RectTransform>().sizeDelta = new Vector2(200, 200);
+            Host.Frame(2);
+            Assert.False(float.IsNaN(scroll.decelerationRate));
+        }
+
+        [Fact]
+        public void ASingleVoiceLineRepeatsInsteadOfHanging()
+        {
+            HomeSceneController home = Home(out GameUIManager ui, out GameObject logo);
+            home.SetSounds(new[] { "common 1" });
+            Assert.True(Task.Run(() =>
+            {
+                for (int i = 0; i < 4; i++)
+                {
+                    home.PlayRandomSound();
+                }
+                home.PlayRandomSoundImmediately();
+            }).Wait(5000));
+        }
+
         [Theory]
         [InlineData(3, false, true, 0)]
         [InlineData(6, true, false, 0)]
@@ -325,6 +354,10 @@ namespace Game.Tests
             Assert.Equal(1f, Btn(ui, "Btn_Menu").transform.localScale.x, 3);
             Assert.True(menu.ResetFinish(MenuLayer.eggsx2));
             Assert.False(rows.Find("eggsx2/right").gameObject.activeSelf);
+            // A later Init shows a row named again and forgets the others.
+            menu.Init(new List<string> { MenuLayer.eggsx2 });
+            Assert.Equal(new[] { "eggsx2" }, rows.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name));
+            Assert.False(menu.MakeFinish(MenuLayer.salt5g));
             Click(menu.btnClose.gameObject);
             Host.Run(0.4f);
             Assert.True(menu != null && !menu.gameObject.activeSelf);
@@ -364,7 +397,10 @@ namespace Game.Tests
             Assert.False(confirm.picInfo.gameObject.activeSelf);
             Assert.StartsWith("Your suggestion", confirm.txtInfo.text);
             Assert.Equal(new Vector2(500, 450), confirm.bg.sizeDelta);
-            string log = LaunchTests.Logged(() => Click((yes ? confirm.btnYES : confirm.btnNo).gameObject));
+            GameObject btn = (yes ? confirm.btnYES : confirm.btnNo).gameObject;
+            // A second click while the popup disappears is not answered again.
+            string log = LaunchTests.Logged(() => { Click(btn); Click(btn); });
+            Assert.Single(log.Split('\n'), l => l.Contains("=confirm="));
             Assert.Equal(yes, log.Contains("Store review requested"));
             Assert.Equal(yes, UnlockManager.instance.GetRateused());
             Assert.Equal(yes ? 5 : 0, UnlockManager.instance.GetLvCompleteCount());
@@ -394,9 +430,16 @@ namespace Game.Tests
             runner.StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.PersistentDataPath, "t.png", t => loaded = t));
             // Without a SpriteRenderer the load ends quietly.
             runner.StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.Resources, "galvivex/x", Obj("Bare", null)));
+            // A missing file gives no sprite and a null texture.
+            GameObject missing = Obj("Missing", null, typeof(SpriteRenderer));
+            Texture2D none = new Texture2D(1, 1);
+            runner.StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, "none.png", missing));
+            runner.StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.PersistentDataPath, "none.png", t => none = t));
             Host.Frame(2);
             Assert.Equal(new Rect(0, 0, 4, 2), go.GetComponent<SpriteRenderer>().sprite.rect);
             Assert.Equal(2, loaded.height);
+            Assert.Null(missing.GetComponent<SpriteRenderer>().sprite);
+            Assert.Null(none);
         }
     }
 }
