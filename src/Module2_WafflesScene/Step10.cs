@@ -455,12 +455,13 @@ namespace Module2_WafflesScene {
 
             m_isMoving1 = true;
             // Releasing a piece interrupts the cutting feedback even if the cutter is still over a
-            // line.
+            // line; the next unfinished line it cuts starts it again.
             if (scroll) {
                 scroll.GetComponent<AnimationHelp>().StopAnimation();
             }
 
             AudioManager.Instance.StopMusicByPath(SoundConfig.Sound_rolling_pin);
+            m_isOnCutting = false;
             AudioManager.Instance.PlaySoundEffect(SoundConfig.Vo_uh);
 
             // The piece slides to its "posN" marker over 1 s. MovePieceEnd does not wait for this
@@ -482,6 +483,7 @@ namespace Module2_WafflesScene {
             }
 
             AudioManager.Instance.StopMusicByPath(SoundConfig.Sound_rolling_pin);
+            m_isOnCutting = false;
             AudioManager.Instance.PlaySoundEffect(SoundConfig.Vo_uh);
 
             waffle.transform.Find("piece2").DOMove(waffle.transform.Find("pos2").position, 1f);
@@ -501,6 +503,7 @@ namespace Module2_WafflesScene {
             }
 
             AudioManager.Instance.StopMusicByPath(SoundConfig.Sound_rolling_pin);
+            m_isOnCutting = false;
             AudioManager.Instance.PlaySoundEffect(SoundConfig.Vo_uh);
 
             waffle.transform.Find("piece3").DOMove(waffle.transform.Find("pos3").position, 1f);
@@ -521,6 +524,7 @@ namespace Module2_WafflesScene {
             }
 
             AudioManager.Instance.StopMusicByPath(SoundConfig.Sound_rolling_pin);
+            m_isOnCutting = false;
             AudioManager.Instance.PlaySoundEffect(SoundConfig.Vo_uh);
 
             waffle.transform.Find("piece4").DOMove(waffle.transform.Find("pos4").position, 1f);
@@ -540,6 +544,7 @@ namespace Module2_WafflesScene {
             }
 
             AudioManager.Instance.StopMusicByPath(SoundConfig.Sound_rolling_pin);
+            m_isOnCutting = false;
             AudioManager.Instance.PlaySoundEffect(SoundConfig.Vo_uh);
 
             waffle.transform.Find("piece5").DOMove(waffle.transform.Find("pos5").position, 1f);

@@ -250,8 +250,13 @@ namespace Module2_WafflesScene
 				Destroy (deco.transform.GetChild (i).gameObject);
 			}
 			// Clearing the url removes the syrup image from the waffle. Setting m_SelectSyrup back
-			// to -1 means the next step receives "no syrup" unless a new one is picked.
+			// to -1 means the next step receives "no syrup" unless a new one is picked; its tick
+			// goes and the same syrup can be picked again.
 			syrup.GetComponent<DynamicAsset> ().url = string.Empty;
+			if (m_prevSyrup != null) {
+				m_prevSyrup.transform.Find ("right").gameObject.SetActive (false);
+				m_prevSyrup = null;
+			}
 			if (menuLayer) {
 				menuLayer.ResetFinish (MenuLayer.sprincles20g);
 				menuLayer.ResetFinish (MenuLayer.candies50g);

@@ -164,7 +164,10 @@ namespace Module2_WafflesScene
             
 			waffle.SetActive(false);
 			syrup.SetActive(false);
-			deco.SetActive(false);
+			if(deco)
+			{
+				deco.SetActive(false);
+			}
 		}
 
 		private void EatFood()

@@ -771,6 +771,14 @@ namespace Game.Tests
             Tap(At(-3, -3));
             Assert.True(Ticked("syrup10g"));
             Assert.Equal(1, Shown);
+            // The same syrup picked again after a reset goes back on the waffle, ticked.
+            Transform tick = step.syrupScroll.transform.Find("ViewPoint/Content/1/right");
+            Messenger.DispatchEvent("EVENT_CLICK_RESET_BTN");
+            Host.Frame();
+            Assert.False(tick.gameObject.activeSelf);
+            Tap(At(-3, -3));
+            Assert.True(tick.gameObject.activeSelf && Ticked("syrup10g"));
+            Assert.NotEmpty(step.waffle1.transform.Find("syrup").GetComponent<DynamicAsset>().url);
 
             Next();
             Now(15);
@@ -780,10 +788,12 @@ namespace Game.Tests
 
         // Eating starts by itself once the shown parts have loaded: the waffle's scene url, the
         // chocolate and, when chosen, the syrup.
+        // A scene may hold no deco.
         [Theory]
-        [InlineData(0)]
-        [InlineData(2)]
-        public void Step15EatsTo90PercentEatsAgainAndNextGoesToTheChooseScene(int syrup)
+        [InlineData(0, true)]
+        [InlineData(2, true)]
+        [InlineData(2, false)]
+        public void Step15EatsTo90PercentEatsAgainAndNextGoesToTheChooseScene(int syrup, bool deco)
         {
             Module();
             Step15 step = Step<Step15>(15);
@@ -793,7 +803,7 @@ namespace Game.Tests
             step.waffle3 = Waffle("waffle3", s);
             step.waffle4 = Waffle("waffle4", s);
             step.waffle3Data = new ScribbleCheckData();
-            step.deco = Obj("Deco", s);
+            step.deco = deco ? Obj("Deco", s) : null;
             step.area = Spr("Area", s, 0, 0, 2);
             step.finalFood = Obj("FinalFood", s, typeof(RenderTexturePainter), typeof(PaintCompleteChecker), typeof(ScreenCapture));
             step.finalFood.SetActive(false);
