@@ -94,8 +94,15 @@ namespace Module1_PopCornScene
             finalFood.GetComponent<RenderTexturePainter>().sourceTexture = finalFood.GetComponent<ScreenCapture>().CaptureTexture2D();
             finalFood.GetComponent<RenderTexturePainter>().Init();
             popcorn.SetActive(false);
-            syrup.SetActive(false);
-            deco.SetActive(false);
+            // Syrup and deco are optional, as in Start.
+            if (syrup)
+            {
+                syrup.SetActive(false);
+            }
+            if (deco)
+            {
+                deco.SetActive(false);
+            }
         }
         void EatFood()
         {

@@ -769,14 +769,14 @@ namespace Module1_PopCornScene
                 caramel.GetComponent<DynamicAsset>().url = pathnormal;
                 AudioManager.Instance.StopMusicByPath(SoundConfig.Sound_pouring_sauce);
                 AudioManager.Instance.PlaySoundEffect(SoundConfig.Vo_it_smells_so_good);
-                m_isPourCaramelFinish = true;
                 if (menuLayer)
                 {
                     menuLayer.MakeFinish(MenuLayer.caramel100ml);
                 }
-                // Caramel checks for completion only after it has slid out, so the door never
-                // closes while the bottle is still moving.
+                // Caramel counts as finished only after it has slid out, so the door never
+                // closes while the bottle is still moving, whichever pour ends last.
                 _moveoutEndAction = () => {
+                    m_isPourCaramelFinish = true;
                     if (m_isPourSaltFinish && m_isPourOliveFinish && m_isPourCaramelFinish)
                     {
                         if (machineType == 1)

@@ -136,7 +136,7 @@ namespace Module1_PopCornScene
                 case 0:
                     
                     // Each texture is loaded under the product folder and wrapped in a sprite
-                    // pivoted at its centre. nextButtonClick destroys these sprites.
+                    // pivoted at its centre. nextButtonClick destroys these sprites and textures.
                     tex = Object.Instantiate(Resources.Load(AppConfigs.Product_Name + "/popcorn/0/1")) as Texture2D;
                     sp = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.one * 0.5f);
                     texList1.Add(sp);
@@ -1214,21 +1214,24 @@ namespace Module1_PopCornScene
         }
 
         /// <summary>
-        /// Sprites are destroyed and the lists cleared before leaving. Then cornType is passed on
-        /// to the next step for the chosen machine.
+        /// Sprites and their textures are destroyed and the lists cleared before leaving. Then
+        /// cornType is passed on to the next step for the chosen machine.
         /// </summary>
         void nextButtonClick()
         {
             for (int i = 0; i < texList1.Count; i++)
             {
+                Destroy(texList1[i].texture);
                 Destroy(texList1[i]);
             }
             for (int i = 0; i < texList2.Count; i++)
             {
+                Destroy(texList2[i].texture);
                 Destroy(texList2[i]);
             }
             for (int i = 0; i < texList3.Count; i++)
             {
+                Destroy(texList3[i].texture);
                 Destroy(texList3[i]);
             }
             texList1.Clear();

@@ -263,9 +263,14 @@ namespace Module1_PopCornScene
             m_isFirstCreateSprincle = true;
             m_isFirstSelectSyrup = true;
 
-            // Only the syrup number is cleared, because it is the only pick handed to the next
-            // step.
+            // Only the syrup pick is cleared, because it is the only pick handed to the next
+            // step; its mark goes too, so the same syrup can be picked again.
             m_SelectSyrup = -1;
+            if (m_prevSyrup != null)
+            {
+                m_prevSyrup.transform.Find("right").gameObject.SetActive(false);
+            }
+            m_prevSyrup = null;
         }
 
         void CreateSprincle()

@@ -322,7 +322,11 @@ namespace Module3_IcecreamScene
             finalFood.GetComponent<RenderTexturePainter>().sourceTexture = finalFood.GetComponent<ScreenCapture>().CaptureTexture2D();
             spoonFood.GetComponent<SpriteRenderer>().sprite = finalFood.GetComponent<ScreenCapture>().CaptureSprite();
             finalFood.GetComponent<RenderTexturePainter>().Init();
-            deco.SetActive(false);
+            // deco is optional, as in Start.
+            if (deco)
+            {
+                deco.SetActive(false);
+            }
             spoon.SetActive(true);
             m_food.SetActive(false);
         }

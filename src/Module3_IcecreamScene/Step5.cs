@@ -192,8 +192,8 @@ namespace Module3_IcecreamScene
 
         public void OnCupClick(GameObject go)
         {
-            // Tapping does nothing until a wrapper has been removed. The flag stays true after the
-            // first cup, so cups 2 and 3 rely on their own arrival order.
+            // Tapping does nothing until this cup's wrapper has been removed. The flag clears when
+            // a cup is emptied.
             if (!m_isCrackButterReady)
             {
                 return;
@@ -257,8 +257,10 @@ namespace Module3_IcecreamScene
                     {
                         AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_liquid_hit);
                         m_isCrackButter = false;
-                        // Resets the count to 0 so the next cup again needs exactly three taps.
+                        // Resets the count to 0 so the next cup again needs exactly three taps,
+                        // and waits for that cup's wrapper to come off.
                         m_crackCount = 0;
+                        m_isCrackButterReady = false;
                         // The cup's GameObject name decides what comes next: cup1 leads to cup2,
                         // cup2 leads to cup3, and cup3 ends the step. Renaming these objects
                         // breaks the chain.

@@ -191,7 +191,7 @@ namespace Module3_IcecreamScene
         }
 
         /// <summary>
-        /// Reset clears placed decorations and syrup, but keeps the current selections and
+        /// Reset clears placed decorations and syrup, but keeps the other selections and
         /// placement modes, so tapping again uses the same item.
         /// </summary>
         private void onResetButtonClick()
@@ -216,9 +216,14 @@ namespace Module3_IcecreamScene
             m_isFirstCreateFruits = true;
             m_isFirstCreateSprincle = true;
             m_isFirstSelectSyrup = true;
-            // The other kinds keep their indices. Only syrup is cleared, so Step10 receives -1
-            // unless syrup is picked again.
+            // The other kinds keep their indices. Only syrup is cleared, with its mark, so Step10
+            // receives -1 unless syrup is picked again, and the same syrup can be picked again.
             m_SelectSyrup = -1;
+            if (m_prevSyrup != null)
+            {
+                m_prevSyrup.transform.Find("right").gameObject.SetActive(false);
+            }
+            m_prevSyrup = null;
         }
 
         void CreateSprincle()

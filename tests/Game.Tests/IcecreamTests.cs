@@ -454,6 +454,9 @@ namespace Game.Tests
             Assert.Equal(0, s.deco.transform.childCount);
             Assert.True(string.IsNullOrEmpty(Url(s.syrup)));
             Assert.DoesNotContain(new[] { "syrup10g" }.Concat(rows), Ticked);
+            Assert.False(Find(trays[0], "ViewPoint/Content/2/right").activeSelf);
+            Tap(item(0, 2));
+            Assert.Equal("galvivex/1Rainbow_Popcorn_cut/dec/syrup/2.png", Url(s.syrup));
             Tap(item(0, 0));
             Host.Run(0.5f);
             Click("Btn_Next");
@@ -492,8 +495,11 @@ namespace Game.Tests
             Assert.Equal(Ctrl.transform, s.deco.transform.parent);
         }
 
-        [Fact]
-        public void Step11TearsTheStickerLiftsTheLidEatsWithTheSpoonAndNextGoesToTheChooseScene()
+        // The deco is optional: eating runs without it as well.
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void Step11TearsTheStickerLiftsTheLidEatsWithTheSpoonAndNextGoesToTheChooseScene(bool deco)
         {
             Build();
             Step11 s = Step<Step11>();
@@ -510,7 +516,7 @@ namespace Game.Tests
             GameObject icecream = Sprite("icecream", s.cup.transform);
             s.syrup = Sprite("Syrup", t);
             s.spoonFood = Sprite("SpoonFood", t);
-            s.deco = Obj("Deco", t);
+            s.deco = deco ? Obj("Deco", t) : null;
             s.finalFood = Hidden(Obj("FinalFood", t, typeof(RenderTexturePainter), typeof(PaintCompleteChecker), typeof(ScreenCapture)));
             GameObject[] bites = Enumerable.Range(1, 4).Select(i => Sprite("pos" + i, t, i % 2 == 0 ? 1 : -1, i > 2 ? -1 : 0.5f, 0.5f, typeof(PourLogic))).ToArray();
             s.pos1 = bites[0];

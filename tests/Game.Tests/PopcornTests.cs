@@ -423,6 +423,9 @@ namespace Game.Tests
             Assert.Equal(0, s.deco.transform.childCount);
             Assert.True(string.IsNullOrEmpty(s.syrup.GetComponent<DynamicAsset>().url));
             Assert.DoesNotContain(new[] { "syrup20g" }.Concat(rows), Ticked);
+            Assert.False(Find(trays[0], "ViewPoint/Content/2/right").activeSelf);
+            Tap(item(0, 2));
+            Assert.Equal("galvivex/1Rainbow_Popcorn_cut/dec/syrup/2.png", Url(s.syrup));
             Tap(item(0, 0));
             Host.Run(0.5f);
             Click("Btn_Next");
@@ -430,8 +433,11 @@ namespace Game.Tests
             Assert.True(next.SelectSyrup == 0 && next.cornType == 2 && next.boxType == 1 && next.gameObject.activeSelf);
         }
 
-        [Fact]
-        public void Step10EatsByTappingTo90PercentEatsAgainAndNextLeavesForTheChooseSceneAfterTheAd()
+        // The deco is optional: eating runs without it as well.
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void Step10EatsByTappingTo90PercentEatsAgainAndNextLeavesForTheChooseSceneAfterTheAd(bool deco)
         {
             Build();
             Step10 s = Step<Step10>();
@@ -439,7 +445,7 @@ namespace Game.Tests
             s.popcorn = Sprite("Popcorn", t);
             s.front = Sprite("Front", t);
             s.syrup = Sprite("Syrup", t);
-            s.deco = Obj("Deco", t);
+            s.deco = deco ? Obj("Deco", t) : null;
             s.area = Sprite("Area", t, 0, 0, 2);
             s.finalFood = Obj("FinalFood", t, typeof(RenderTexturePainter), typeof(PaintCompleteChecker), typeof(ScreenCapture));
             s.finalFood.GetComponent<ScreenCapture>().width = s.finalFood.GetComponent<ScreenCapture>().height = 200;
