@@ -530,8 +530,11 @@ namespace Module5_HotdogScene
                     if (fire)
                     {
                         fire.SetActive(true);
-                        // The fade loops forever in yoyo mode; nothing in this class kills it, so
-                        // the fire keeps pulsing after baking ends.
+                        // The fade loops forever in yoyo mode and the fire keeps pulsing after
+                        // baking ends; a rebake kills it and starts again from full opacity.
+                        fire.GetComponent<SpriteRenderer>().DOKill();
+                        Color fireColor = fire.GetComponent<SpriteRenderer>().color;
+                        fire.GetComponent<SpriteRenderer>().color = new Color(fireColor.r, fireColor.g, fireColor.b, 1);
                         fire.GetComponent<SpriteRenderer>().DOFade(0, 1.5f).SetLoops(-1, LoopType.Yoyo);
                     }
                     AudioManager.Instance.PlayMusic(SoundConfig.Sound_fire_loop, 1, true);

@@ -126,18 +126,22 @@ namespace Module5_HotdogScene
         }
 
         //通知：装盘
+        // Only a bun whose bake has completed is taken; a raw one returns to where it was.
         void OnPlateHover(GameObject go)
         {
             switch (go.name)
             {
                 case "bread1":
-                    MoveBread(bread1);
+                    if (m_bread1Finish)
+                        MoveBread(bread1);
                     break;
                 case "bread2":
-                    MoveBread(bread2);
+                    if (m_bread2Finish)
+                        MoveBread(bread2);
                     break;
                 case "bread3":
-                    MoveBread(bread3);
+                    if (m_bread3Finish)
+                        MoveBread(bread3);
                     break;
 
                 default:
@@ -392,9 +396,12 @@ namespace Module5_HotdogScene
                     if (fire)
                     {
                         fire.SetActive(true);
-                        // Stops the looping fade started at threshold 0. The fire object stays
+                        // Stops the looping fade started at threshold 0 and restores full
+                        // opacity, so the next bun's fade starts from 1. The fire object stays
                         // active.
                         fire.GetComponent<SpriteRenderer>().DOKill();
+                        Color fireColor = fire.GetComponent<SpriteRenderer>().color;
+                        fire.GetComponent<SpriteRenderer>().color = new Color(fireColor.r, fireColor.g, fireColor.b, 1);
                     }
                     progressSlider.SetActive(false);
 

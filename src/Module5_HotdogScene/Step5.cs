@@ -202,6 +202,15 @@ namespace Module5_HotdogScene
 			m_SelectCandy = -1;
 			m_SelectFruits = -1;
 			m_SelectSprincle = -1;
+			// The chosen items and their check marks are cleared, so any item can be picked again.
+			foreach (GameObject prev in new[] { m_prevSyrup, m_prevCandy, m_prevFruits, m_prevSprincle })
+			{
+				if (prev != null)
+				{
+					prev.transform.Find("right").gameObject.SetActive(false);
+				}
+			}
+			m_prevSyrup = m_prevCandy = m_prevFruits = m_prevSprincle = null;
 
 			// These are the images for box 1, which matches the reset value of m_SelectSyrup.
 			box.GetComponent<DynamicAsset>().url = AppConfigs.Product_Name + "/5hotdog_cut/decoration/box/down/1_9.png";

@@ -247,6 +247,9 @@ namespace Game.Tests
             s.bread2 = breads[1];
             s.bread3 = breads[2];
             Go(s);
+            // A raw roll is not plated: it goes back.
+            Drag(breads[0], s.plate, 1.6f);
+            Assert.Equal(new Vector3(-5, -3.5f, 0), breads[0].transform.position);
             foreach (GameObject bread in breads)
             {
                 Drag(bread, s.grill, 5.5f);
@@ -359,13 +362,17 @@ namespace Game.Tests
             Assert.Equal(P + "decoration/box/on/1.png", Url(s.boxfront));
             Assert.True(string.IsNullOrEmpty(Url(s.cheese, "1")));
             Assert.DoesNotContain(rows, Ticked);
+            Assert.False(Find(Item(trays[1], 2, ""), "right").activeSelf);
             Tap(Item(trays[3], 1, "mask/item").transform.position);
             pick(2, 1);
+            // The cheese picked before the reset can be picked again.
+            pick(1, 2);
+            Assert.Equal(P + "decoration/cheese/2.png", Url(s.cheese, "1"));
             pick(0, 2);
             Assert.True(Ticked("meats50g") && Ticked("veggies50g"));
             Step6 next = Step<Step6>();
             NextGoesTo(s, next);
-            Assert.Equal(new[] { 2, 1, -1, 1 }, new[] { next.SelectBoxType, next.SelectMeatType, next.SelectCheeseType, next.SelectVeggieType });
+            Assert.Equal(new[] { 2, 1, 2, 1 }, new[] { next.SelectBoxType, next.SelectMeatType, next.SelectCheeseType, next.SelectVeggieType });
         }
 
         [Fact]
