@@ -12,6 +12,8 @@ namespace Module4_FrappuccinoScene
         public GameObject cupScroll;
         private GameObject m_prevCup;
         private Vector3 m_originalScale = Vector3.one;
+        private Sequence m_bounceX;
+        private Sequence m_bounceY;
         private int m_SelectCupType = -1;
         private bool m_isSelectCup;
         bool m_isNextReady = false;
@@ -139,8 +141,11 @@ namespace Module4_FrappuccinoScene
             m_isSelectCup = true;
             AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_slushy_cup);
             Sequence s = DOTween.Sequence();
-            // Killing tweens on both the new and the previous cup stops an unfinished bounce from
-            // leaving the wrong scale behind.
+            // The last bounce, on whichever cup, is completed first so an unfinished bounce does
+            // not leave the wrong scale behind; DOKill on a transform does not reach the tweens
+            // inside a sequence.
+            m_bounceX.Kill(true);
+            m_bounceY.Kill(true);
             go.transform.DOKill();
             if (m_prevCup != null)
             {
@@ -148,7 +153,7 @@ namespace Module4_FrappuccinoScene
             }
             // The cup's current scale is captured here; the bounce below is relative to it.
             m_originalScale = go.transform.localScale;
-            Sequence ss1 = DOTween.Sequence();
+            Sequence ss1 = m_bounceX = DOTween.Sequence();
             ss1.Append(go.transform.DOScaleX(m_originalScale.x * 0.7f, 0.2f));
             ss1.Append(go.transform.DOScaleX(m_originalScale.x * 1.1f, 0.2f));
             ss1.Append(go.transform.DOScaleX(m_originalScale.x * 0.7f, 0.2f));
@@ -156,7 +161,7 @@ namespace Module4_FrappuccinoScene
             ss1.Append(go.transform.DOScaleX(m_originalScale.x * 1f, 0.2f));
             ss1.Play();
 
-            Sequence ss2 = DOTween.Sequence();
+            Sequence ss2 = m_bounceY = DOTween.Sequence();
             // The Y targets are based on the x scale, so a cup with non-uniform scale ends with
             // scale.y equal to scale.x.
             ss2.Append(go.transform.DOScaleY(m_originalScale.x * 1.15f, 0.2f));

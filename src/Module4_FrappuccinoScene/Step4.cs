@@ -198,6 +198,8 @@ namespace Module4_FrappuccinoScene
                     // so the stream looks as if it drains into the cup.
                     s.Append(go.transform.DOMove(endPos + new Vector3(0, -1.2f / (referenceCanvas.transform.localScale.y * 100), 0), 0.5f));
                     s.Join(go.transform.DOScale(new Vector3(1, 0, 1), 0.5f));
+                    // The drained drop is destroyed, so drops do not pile up over the pours.
+                    Destroy(go, 0.5f);
                 };
                 kettle.GetComponent<PourTool>().onPourFinishRotate = delegate ()
                 {

@@ -115,6 +115,10 @@ namespace Module4_FrappuccinoScene
 			fruit3_1_2.SetActive(false);
 			fruit3_2_1.SetActive(false);
 			fruit3_2_2.SetActive(false);
+			// The cut lines hidden by an earlier cut are shown again.
+			fruit2.transform.Find("line").gameObject.SetActive(true);
+			fruit3_1.transform.Find("line").gameObject.SetActive(true);
+			fruit3_2.transform.Find("line").gameObject.SetActive(true);
 
 			if (fruitType == 2) {
                 AudioManager.Instance.PlaySoundEffect(SoundConfig.Vo_now_cut_500g_dragonfruit);
@@ -317,6 +321,7 @@ namespace Module4_FrappuccinoScene
 				if(m_isCutFruit3_1Finish && m_isCutFruit3_2Finish)
 				{
 					_moveoutEndAction = () => {
+						AudioManager.Instance.PlaySoundEffect(SoundConfig.Vo_ah_ha);
 						StepEnd();
 					};
 					Moveout (knife, 0.8f);
@@ -355,8 +360,7 @@ namespace Module4_FrappuccinoScene
 				if(m_isCutFruit3_1Finish && m_isCutFruit3_2Finish)
 				{
 					_moveoutEndAction = () => {
-                        // The closing voice line plays only when fruit3_2 is the last bunch cut;
-                        // cutting fruit3_1 last ends the step without it.
+                        // The closing voice line plays whichever bunch is cut last.
                         AudioManager.Instance.PlaySoundEffect(SoundConfig.Vo_ah_ha);
                         StepEnd();
 					};

@@ -252,6 +252,9 @@ namespace Module4_FrappuccinoScene
                     m_food.GetComponent<DynamicAsset>().url ="galvivex/4galaxy_frappuccino_cut/3/blender_slushy"+fruitType+".png";
                     // Stops the looping blender shake tween started in OnTouchMachine1.
                     m_cup.transform.DOKill();
+                    // The cup goes back to its resting spot, which ResetItem records again on the
+                    // next visit.
+                    m_cup.transform.position = m_oriCupVec;
                     progressSlider.SetActive(false);
                     // Setting this before StepEnd makes every later BakeProgress call return at
                     // once, so the finish sounds and the menu report happen only once.

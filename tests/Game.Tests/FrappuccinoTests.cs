@@ -216,6 +216,14 @@ namespace Game.Tests
             Assert.False(item.transform.Find("right").gameObject.activeSelf);
             Tap(item.transform.Find("model").gameObject);
             Assert.True(item.transform.Find("right").gameObject.activeSelf);
+            // Picks made during a bounce leave both moulds at their own scale.
+            GameObject other = step.cupScroll.transform.Find("ViewPoint/Content/1").gameObject;
+            Host.Run(0.3f);
+            Tap(other.transform.Find("model").gameObject);
+            Host.Run(0.3f);
+            Tap(item.transform.Find("model").gameObject);
+            Host.Run(1.1f);
+            Assert.Equal((Vector3.one, Vector3.one), (item.transform.localScale, other.transform.localScale));
             Next(4);
             Assert.Equal(2, Step<Step4>(4).iceType);
             // A later loop can pick the mould of the earlier one.
