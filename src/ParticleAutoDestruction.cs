@@ -12,17 +12,17 @@ public class ParticleAutoDestruction : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Destroys the object once every child system reports stopped. With no child systems the flag
+	/// Destroys the object once every child system reports stopped. With no child systems allStopped
 	/// stays true, so the object is destroyed on its first Update.
 	/// </summary>
 	void Update () {
-		bool flag = true;
+		bool allStopped = true;
 		foreach (var p in particleSystems) {
 			if (!p.isStopped) {
-				flag = false;
+				allStopped = false;
 			}
 		}
-		if (flag) {
+		if (allStopped) {
 			Destroy (gameObject);
 		}
 	}
