@@ -75,11 +75,11 @@ public class RateUsPopUp : MonoBehaviour
         PopupLayer confirmPop = ConfirmPopUpController.CreateAlert();
         confirmPop.UpdateTexte("Your suggestion and comments will be taken into consideration for our next app.");
         confirmPop.UpdateSize(new Vector2(500, 450));
-        confirmPop.OnCallBack += (bool obj) =>
+        confirmPop.OnCallBack += (bool yes) =>
         {
             Debug.Log("====================confirm=========");
             // Yes records the rating and opens the review. No resets the level-complete count.
-            if (obj)
+            if (yes)
             {
                 UnlockManager.instance.SaveRateused();
                 PluginManager.Instance.internalSDk.rateUs();
