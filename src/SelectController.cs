@@ -204,13 +204,13 @@ public class SelectController : MonoBehaviour
 
 			// The Win particle is parented to the clicked item and scaled to twice its size, drawn
 			// on the UI layer at order 100 so it shows above the menu.
-			GameObject obj = Instantiate (Resources.Load (AppConfigs.Product_Name + "/" + "Prefab" + "/" + "Win")) as GameObject;
-			obj.transform.SetParent (go.transform);
-			obj.GetComponent<Particle2DSystem> ().sortingLayerName = "UI";
-			obj.GetComponent<Particle2DSystem> ().sortingOrder = 100;
-			obj.GetComponent<Particle2DSystem> ().Play ();
-			obj.GetComponent<Particle2DSystem> ().transform.localPosition = new Vector3 (0f, 0f, 0f);
-			obj.GetComponent<Particle2DSystem> ().transform.localScale = Vector3.one * 2f;
+			GameObject winParticle = Instantiate (Resources.Load (AppConfigs.Product_Name + "/" + "Prefab" + "/" + "Win")) as GameObject;
+			winParticle.transform.SetParent (go.transform);
+			winParticle.GetComponent<Particle2DSystem> ().sortingLayerName = "UI";
+			winParticle.GetComponent<Particle2DSystem> ().sortingOrder = 100;
+			winParticle.GetComponent<Particle2DSystem> ().Play ();
+			winParticle.GetComponent<Particle2DSystem> ().transform.localPosition = new Vector3 (0f, 0f, 0f);
+			winParticle.GetComponent<Particle2DSystem> ().transform.localScale = Vector3.one * 2f;
 		})
 		.AppendInterval (0.5f)
 		.AppendCallback (() => {
