@@ -24,8 +24,8 @@ public class MySceneManager : MonoBehaviour {
             // The new component's Awake sets m_instance during AddComponent, so later calls return
             // the same instance.
             if (m_instance == null) {
-                GameObject obj = new GameObject("[MySceneManager]");
-                return obj.AddComponent<MySceneManager>();
+                GameObject holder = new GameObject("[MySceneManager]");
+                return holder.AddComponent<MySceneManager>();
             } else {
                 return m_instance;
             }
