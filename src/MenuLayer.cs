@@ -127,11 +127,11 @@ public class MenuLayer : MonoBehaviour
     {
         // An unknown name changes nothing. A registered row gets its tick, the menu-button event
         // and the sound on every call, even if it is already ticked.
-        GameObject gameObject = null;
-        this.ingredientDict.TryGetValue(ingredientName, out gameObject);
-        if (gameObject)
+        GameObject row = null;
+        this.ingredientDict.TryGetValue(ingredientName, out row);
+        if (row)
         {
-            gameObject.transform.Find("right").gameObject.SetActive(true);
+            row.transform.Find("right").gameObject.SetActive(true);
             Messenger.DispatchEvent("EVENT_JUMP_MENU_BTN");
             AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_magic_effect, 1, 0, true);
             return true;
@@ -142,11 +142,11 @@ public class MenuLayer : MonoBehaviour
     public bool ResetFinish(string ingredientName)
     {
         // Clears the tick without any sound or event.
-        GameObject gameObject = null;
-        this.ingredientDict.TryGetValue(ingredientName, out gameObject);
-        if (gameObject)
+        GameObject row = null;
+        this.ingredientDict.TryGetValue(ingredientName, out row);
+        if (row)
         {
-            gameObject.transform.Find("right").gameObject.SetActive(false);
+            row.transform.Find("right").gameObject.SetActive(false);
             return true;
         }
         return false;
@@ -169,10 +169,10 @@ public class MenuLayer : MonoBehaviour
     public static MenuLayer CreateMenu()
     {
         // Each call makes a new copy under the root "/Canvas", centred at scale 1.
-        RectTransform ret = MenuLayer.MenuPopup;
-        if (ret)
+        RectTransform prefab = MenuLayer.MenuPopup;
+        if (prefab)
         {
-            RectTransform alert = (RectTransform)Object.Instantiate(ret);
+            RectTransform alert = (RectTransform)Object.Instantiate(prefab);
             alert.SetParent(GameObject.Find("/Canvas").transform, false);
             alert.localScale = Vector3.one;
             alert.localPosition = Vector3.zero;
