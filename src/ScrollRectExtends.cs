@@ -86,8 +86,7 @@ public class ScrollRectExtends : ScrollRect
         }
         if (isLooop && m_isOnValueChangedExt)
         {
-            var arg = this;
-            Type type = arg.GetType();
+            Type type = GetType();
             // Private fields of ScrollRect are only found through the base type, so the lookup
             // steps up one level.
             type = type.BaseType;
@@ -102,8 +101,8 @@ public class ScrollRectExtends : ScrollRect
 
             // Base OnDrag places content at start position + (pointer - start cursor). With cursor
             // = pointer and start = zero, the drag continues from the reset zero position.
-            fieldPointerStartLocalCursor.SetValue(arg, m_PointerStartLocalCursorExt);
-            fieldContentStartPosition.SetValue(arg, Vector2.zero);
+            fieldPointerStartLocalCursor.SetValue(this, m_PointerStartLocalCursorExt);
+            fieldContentStartPosition.SetValue(this, Vector2.zero);
 
             m_isOnValueChangedExt = false;
 
@@ -206,7 +205,7 @@ public class ScrollRectExtends : ScrollRect
         // children mid-tween. It is restored in OnComplete.
         if (isAutoEnter)
         {
-            bool isSwitch = isLooop;
+            bool wasLooping = isLooop;
             isLooop = false;
 
             // Starts 2% of the content width to the right in world units, e.g. a width of 1000
@@ -228,7 +227,7 @@ public class ScrollRectExtends : ScrollRect
 
                 m_isCurveInit = false;
 
-                isLooop = isSwitch;
+                isLooop = wasLooping;
 
                 if (OnInitEndCallBack != null)
                 {
@@ -274,7 +273,7 @@ public class ScrollRectExtends : ScrollRect
             }
 
             Sequence seqa = DOTween.Sequence();
-            bool isSwitch = isLooop;
+            bool wasLooping = isLooop;
             isLooop = false;
 
             // Example: width 800, offset 4 starts at x = 8, sweeps to -8 over 8 s, then returns to
@@ -289,7 +288,7 @@ public class ScrollRectExtends : ScrollRect
             seqa.AppendCallback(() =>
             {
                 dragEnable = isdragEnable;
-                isLooop = isSwitch;
+                isLooop = wasLooping;
 
                 if (OnInitEndCallBack != null)
                 {
@@ -327,7 +326,7 @@ public class ScrollRectExtends : ScrollRect
             }
 
             Sequence seqa = DOTween.Sequence();
-            bool isSwitch = isLooop;
+            bool wasLooping = isLooop;
             isLooop = false;
 
             // Mirror of InitAll. Example: width 800, offset -2 starts at x = -2, goes to 2 over 6
@@ -342,7 +341,7 @@ public class ScrollRectExtends : ScrollRect
             seqa.AppendCallback(() =>
             {
                 dragEnable = isdragEnable;
-                isLooop = isSwitch;
+                isLooop = wasLooping;
 
                 if (OnInitEndCallBack != null)
                 {
@@ -378,13 +377,13 @@ public class ScrollRectExtends : ScrollRect
         // the object is deactivated, and optionally destroyed, after 1 s at x = 50.
         if (isLooop)
         {
-            bool isSwitch = isLooop;
+            bool wasLooping = isLooop;
             isLooop = false;
 
             content.transform.DOMoveX(50, 1f)
                 .OnComplete(() =>
             {
-                isLooop = isSwitch;
+                isLooop = wasLooping;
                 dragEnable = isdragEnable;
                 this.gameObject.SetActive(false);
 
@@ -553,11 +552,11 @@ public class ScrollRectExtends : ScrollRect
     /// </summary>
     private void LockInit()
     {
-        RewardManager script = gameObject.GetComponent<RewardManager>();
+        RewardManager rewardManager = gameObject.GetComponent<RewardManager>();
 
-        if (script != null)
+        if (rewardManager != null)
         {
-            script.m_utils = goArr;
+            rewardManager.m_utils = goArr;
             foreach (GameObject go in goArr)
             {
                 if (go.GetComponentInChildren<MyUGUIDrag>())
@@ -566,10 +565,10 @@ public class ScrollRectExtends : ScrollRect
                     {
                         Debug.Log("======OnClickCallback");
 
-                        bool isTrue = script.Requeset(go.gameObject, 0, true);
-                        Debug.Log("======request===" + isTrue);
+                        bool handled = rewardManager.Requeset(go.gameObject, 0, true);
+                        Debug.Log("======request===" + handled);
 
-                        if (isTrue)
+                        if (handled)
                         {
                             return false;
                         }
