@@ -97,9 +97,9 @@ namespace Module3_IcecreamScene
 				spriteDrag.GetComponent<SpriteRenderer> ().sortingLayerName = "BackGround";
 				spriteDrag.GetComponent<SpriteRenderer> ().sortingOrder = 50;
 
-				SpriteRenderer[] srArr2 = spriteDrag.GetComponentsInChildren<SpriteRenderer> ();
+				SpriteRenderer[] srArr = spriteDrag.GetComponentsInChildren<SpriteRenderer> ();
 
-				foreach (SpriteRenderer sr in srArr2) {
+				foreach (SpriteRenderer sr in srArr) {
 					if (sr.gameObject.name != "Spoon") {
 						sr.sortingLayerName = itemsortingLayerName;
 						sr.sortingOrder = 51;
@@ -178,9 +178,9 @@ namespace Module3_IcecreamScene
 			// Keeps the spoon from snapping back on release while the pour animation owns it.
 			spoon.GetComponent<MySpriteDrag> ().releaseAutoBack = false;
 			spoon.GetComponent<SpriteRenderer> ().sortingOrder = 200;
-			SpriteRenderer[] srArr2 = spoon.GetComponentsInChildren<SpriteRenderer> ();
+			SpriteRenderer[] srArr = spoon.GetComponentsInChildren<SpriteRenderer> ();
 
-			foreach (SpriteRenderer sr in srArr2) {
+			foreach (SpriteRenderer sr in srArr) {
 				if (sr.gameObject != spoon) {
 					sr.sortingOrder = 201;
 				}
@@ -191,8 +191,8 @@ namespace Module3_IcecreamScene
 				spoon.GetComponent<SpriteRenderer>().sortingLayerName = itemsortingLayerName;
 				spoon.GetComponent<SpriteRenderer>().sortingOrder = 140;
 				AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_pouring_sauce);
-				srArr2 = spoon.GetComponentsInChildren<SpriteRenderer> ();
-				foreach (SpriteRenderer sr in srArr2) {
+				srArr = spoon.GetComponentsInChildren<SpriteRenderer> ();
+				foreach (SpriteRenderer sr in srArr) {
 					if (sr.gameObject != spoon) {
 						sr.sortingOrder = 141;
 						Sequence sequence_a = DOTween.Sequence ();
@@ -282,9 +282,9 @@ namespace Module3_IcecreamScene
 			m_isPourSugar = true;
 			sugar.GetComponent<MySpriteDrag> ().releaseAutoBack = false;
 			sugar.GetComponent<SpriteRenderer> ().sortingOrder = 200;
-			SpriteRenderer[] srArr2 = sugar.GetComponentsInChildren<SpriteRenderer> ();
+			SpriteRenderer[] srArr = sugar.GetComponentsInChildren<SpriteRenderer> ();
 
-			foreach (SpriteRenderer sr in srArr2) {
+			foreach (SpriteRenderer sr in srArr) {
 				if (sr.gameObject != sugar) {
 					sr.sortingOrder = 201;
 				}
@@ -298,8 +298,8 @@ namespace Module3_IcecreamScene
 				sugar.GetComponent<SpriteRenderer>().sortingLayerName = itemsortingLayerName;
 				sugar.GetComponent<SpriteRenderer>().sortingOrder = 80;
 				AudioManager.Instance.PlayMusic(SoundConfig.Sound_pour_cereal);
-				srArr2 = sugar.GetComponentsInChildren<SpriteRenderer> ();
-				foreach (SpriteRenderer sr in srArr2) {
+				srArr = sugar.GetComponentsInChildren<SpriteRenderer> ();
+				foreach (SpriteRenderer sr in srArr) {
 					if (sr.gameObject != sugar) {
 						sr.sortingOrder = 81;
 						Sequence sequence_a = DOTween.Sequence ();
