@@ -229,8 +229,6 @@ namespace Module3_IcecreamScene
 					});
 					mixture2.transform.DOScale (Vector3.one*1.5f, 2).SetEase (Ease.InQuart);
 				}
-
-				Vector2 dir = new Vector2 (0, -1);
 			};
 
 			spoon.GetComponent<PourTool> ().onPourFinish = () => {
