@@ -224,7 +224,7 @@ namespace Module3_IcecreamScene
             {
                 AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_open_close_door);
 
-                nl();
+                FinishStep();
 
             });
         }
@@ -234,7 +234,7 @@ namespace Module3_IcecreamScene
             goStep(7);
         }
 
-        private void nl()
+        private void FinishStep()
         {
             StepEnd();
         }
