@@ -231,8 +231,8 @@ namespace Module3_IcecreamScene
         {
             // CupType is passed to Step9 as SelectMakerNum so the next step shows the same cup.
             // This expects a sibling named "Step9" with a Step9 component.
-            Transform tmp = transform.parent.Find("Step9");
-            tmp.GetComponent<Step9>().SelectMakerNum = CupType;
+            Transform step9_trans = transform.parent.Find("Step9");
+            step9_trans.GetComponent<Step9>().SelectMakerNum = CupType;
             goStep(9);
         }
     }

@@ -785,9 +785,9 @@ namespace Module3_IcecreamScene
 
             // Step10 must be a sibling named "Step10". Its values are set before goStep(10) is
             // called.
-            Transform t = transform.parent.Find("Step10");
-            t.GetComponent<Step10>().SelectMakerNum = SelectMakerNum;
-            t.GetComponent<Step10>().SelectSyrup = m_SelectSyrup;
+            Transform step10_trans = transform.parent.Find("Step10");
+            step10_trans.GetComponent<Step10>().SelectMakerNum = SelectMakerNum;
+            step10_trans.GetComponent<Step10>().SelectSyrup = m_SelectSyrup;
 
             AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_clock_claps);
             AudioManager.Instance.PlaySoundEffect(SoundConfig.Vo_voila_cant_wait_to_try);
