@@ -310,7 +310,7 @@ namespace Module3_IcecreamScene
 
 
             // Only the last Moveout call comes after _moveoutEndAction is set, so StepEnd is tied
-            // to component3's slide-out; moving the assignment below line 284 would leave it unset
+            // to component3's slide-out; moving the assignment below that call would leave it unset
             // when that call is made.
             Moveout(component1, 0.8f, false, 10);
             Moveout(component2, 0.8f, false, 10);
