@@ -273,20 +273,20 @@ namespace Module5_HotdogScene
                 return;
             }
             m_isMoving = true;
-            GameObject tmpGo = null;
+            GameObject slot = null;
 
             if (go == sausage1)
             {
-                tmpGo = pos1;
+                slot = pos1;
             }
             if (go == sausage2)
             {
-                tmpGo = pos2;
+                slot = pos2;
             }
 
             if (go == sausage3)
             {
-                tmpGo = pos3;
+                slot = pos3;
             }
 
             go.GetComponent<MySpriteDrag>().SetDefaultRotation();
@@ -295,8 +295,8 @@ namespace Module5_HotdogScene
             Sequence mySequence = DOTween.Sequence();
             // The sausage first goes one unit above its slot, then drops onto it while its scale
             // grows to the grill size.
-            mySequence.Append(go.transform.DOMove(tmpGo.transform.position + new Vector3(0f, 1f, 0f), 0.5f));
-            mySequence.Append(go.transform.DOMove(tmpGo.transform.position, 1f));
+            mySequence.Append(go.transform.DOMove(slot.transform.position + new Vector3(0f, 1f, 0f), 0.5f));
+            mySequence.Append(go.transform.DOMove(slot.transform.position, 1f));
             mySequence.Join(go.transform.DOScale(new Vector3(1.35f, 1.5f, 1f), 1f));
             mySequence.AppendCallback(() =>
             {
