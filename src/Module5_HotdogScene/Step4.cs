@@ -164,16 +164,16 @@ namespace Module5_HotdogScene
 
 			m_isBreadMoving = true;
 
-			Vector3 tempVec = Vector3.zero;
+			Vector3 riseOffset = Vector3.zero;
 
 			if (go == bread1) {
-				tempVec = new Vector3 (0f, 1f, 0f);
+				riseOffset = new Vector3 (0f, 1f, 0f);
 			}
 			if (go == bread2) {
-				tempVec = new Vector3 (0f, 1f, 0f);
+				riseOffset = new Vector3 (0f, 1f, 0f);
 			}
 			if (go == bread3) {
-				tempVec = new Vector3 (0f, 1f, 0f);
+				riseOffset = new Vector3 (0f, 1f, 0f);
 			}
 
 			go.GetComponent<MySpriteDrag> ().SetDefaultRotation ();
@@ -186,17 +186,17 @@ namespace Module5_HotdogScene
 
 			if (go == bread1) {
 				// Rises to 1 unit above breadPos, then settles 0.1 above it: 1s plus 0.5s.
-				sequence.Append (go.transform.DOMove (breadPos.transform.position + tempVec, 1f, false));
+				sequence.Append (go.transform.DOMove (breadPos.transform.position + riseOffset, 1f, false));
 				sequence.Append (go.transform.DOMove (breadPos.transform.position + new Vector3 (0f, 0.1f, 0f), 0.5f, false));
 			}
 
 			if (go == bread2) {
-				sequence.Append (go.transform.DOMove (breadPos.transform.position + tempVec, 1f, false));
+				sequence.Append (go.transform.DOMove (breadPos.transform.position + riseOffset, 1f, false));
 				sequence.Append (go.transform.DOMove (breadPos.transform.position + new Vector3 (0f, 0.1f, 0f), 0.5f, false));
 			}
 
 			if (go == bread3) {
-				sequence.Append (go.transform.DOMove (breadPos.transform.position + tempVec, 1f, false));
+				sequence.Append (go.transform.DOMove (breadPos.transform.position + riseOffset, 1f, false));
 				sequence.Append (go.transform.DOMove (breadPos.transform.position + new Vector3 (0f, 0.1f, 0f), 0.5f, false));
 			}
 
@@ -241,21 +241,21 @@ namespace Module5_HotdogScene
 
 			m_isMoving = true;
 
-			Vector3 tempVec = Vector3.zero;
+			Vector3 dipOffset = Vector3.zero;
 
 			if( go == sausage1 )
 			{
 				// Dips 1 unit below the bread before settling onto it, so the sausage appears to
 				// drop in from underneath.
-				tempVec = new Vector3( 0f, -1f , 0f );
+				dipOffset = new Vector3( 0f, -1f , 0f );
 			}
 			if( go == sausage2)
 			{
-				tempVec = new Vector3( 0f, -1f , 0f );
+				dipOffset = new Vector3( 0f, -1f , 0f );
 			}
 			if( go == sausage3)
 			{
-				tempVec = new Vector3( 0f, -1f , 0f );
+				dipOffset = new Vector3( 0f, -1f , 0f );
 			}
 
 			go.GetComponent<MySpriteDrag>().SetDefaultRotation();
@@ -266,13 +266,13 @@ namespace Module5_HotdogScene
 
 			if( go == sausage1 )
 			{
-				sequence.Append( go.transform.DOMove( bread1.transform.position + tempVec, 1f, false) );
+				sequence.Append( go.transform.DOMove( bread1.transform.position + dipOffset, 1f, false) );
 				sequence.Append( go.transform.DOMove( bread1.transform.position  + new Vector3( 0f, 0.1f, 0f ) , 0.5f, false).SetEase( Ease.Linear ) );
 			}
 
 			if( go == sausage2 )
 			{
-				sequence.Append( go.transform.DOMove( bread2.transform.position + tempVec, 1f, false) );
+				sequence.Append( go.transform.DOMove( bread2.transform.position + dipOffset, 1f, false) );
 				// Sausages 2 and 3 settle 0.2 below their bread, whereas sausage1 settles 0.1
 				// above.
 				sequence.Append( go.transform.DOMove( bread2.transform.position  + new Vector3( 0f, -0.2f, 0f ) , 0.5f, false).SetEase( Ease.Linear ) );
@@ -280,7 +280,7 @@ namespace Module5_HotdogScene
 
 			if( go == sausage3 )
 			{
-				sequence.Append( go.transform.DOMove( bread3.transform.position + tempVec, 1f, false) );
+				sequence.Append( go.transform.DOMove( bread3.transform.position + dipOffset, 1f, false) );
 				sequence.Append( go.transform.DOMove( bread3.transform.position  + new Vector3( 0f, -0.2f, 0f ) , 0.5f, false).SetEase( Ease.Linear ) );
 			}
 
