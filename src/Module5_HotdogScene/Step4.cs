@@ -326,30 +326,30 @@ namespace Module5_HotdogScene
 
 			sequence.AppendCallback(()=>{
 				AudioManager.Instance.PlaySoundEffect( SoundConfig.Sound_sparkle_pop_bonus, 1f, 0f, true );
-				GameObject pTrue = GameObject.Instantiate( Resources.Load( AppConfigs.Product_Name + "/Prefab/Win" ) ) as GameObject;
+				GameObject win = GameObject.Instantiate( Resources.Load( AppConfigs.Product_Name + "/Prefab/Win" ) ) as GameObject;
 
 				if( go == sausage1 )
 				{
-					pTrue.transform.SetParent(bread1.transform);
+					win.transform.SetParent(bread1.transform);
 				}
 
 				if( go == sausage2 )
 				{
-					pTrue.transform.SetParent(bread2.transform);
+					win.transform.SetParent(bread2.transform);
 				}
 
 				if( go == sausage3 )
 				{
-					pTrue.transform.SetParent(bread3.transform);
+					win.transform.SetParent(bread3.transform);
 				}
 				// The "UI" layer at order 100 keeps the sparkle drawn over the food sprites.
-				pTrue.GetComponent<Particle2DSystem>().sortingLayerName = "UI";
-				pTrue.GetComponent<Particle2DSystem>().sortingOrder = 100;
-				pTrue.GetComponent<Particle2DSystem>().Play();
-				pTrue.GetComponent<Particle2DSystem>().transform.localPosition = Vector3.zero;
+				win.GetComponent<Particle2DSystem>().sortingLayerName = "UI";
+				win.GetComponent<Particle2DSystem>().sortingOrder = 100;
+				win.GetComponent<Particle2DSystem>().Play();
+				win.GetComponent<Particle2DSystem>().transform.localPosition = Vector3.zero;
 				// The local position is reset after parenting so the sparkle centres on the bread;
 				// the 0.02 scale offsets the bread's own scale.
-				pTrue.GetComponent<Particle2DSystem>().transform.localScale = Vector3.one * 0.02f;
+				win.GetComponent<Particle2DSystem>().transform.localScale = Vector3.one * 0.02f;
 			});
 
 			// Holds 1s so the sparkle is visible before the food slides out.
