@@ -15,7 +15,7 @@ namespace Module1_PopCornScene
         private int m_SelectCornType = -1;
         private bool m_isSelectPopcorn;
         private bool m_isNextReady;
-        int PopcornCount = 0;
+        int ClickCount = 0;
         private Vector3 m_originalScale = Vector3.one;
 
         void Start()
@@ -145,14 +145,14 @@ namespace Module1_PopCornScene
             m_prevPopcorn = go;
 
             // Praise voice plays on every second selection.
-            if (PopcornCount >= 1)
+            if (ClickCount >= 1)
             {
-                PopcornCount = 0;
+                ClickCount = 0;
                 AudioManager.Instance.PlaySoundEffect(SoundConfig.Great1_1());
             }
             else
             {
-                PopcornCount++;
+                ClickCount++;
             }
             // The step end fires only on the first selection.
             if (!m_isNextReady)

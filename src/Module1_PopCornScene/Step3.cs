@@ -15,7 +15,7 @@ namespace Module1_PopCornScene
 		public GameObject right2;
 		private int m_selectMachine = 0;
 		private bool m_isTouchMachine = false;
-		private int PopcornCount = 0;
+		private int ClickCount = 0;
 		
 		// Use this for initialization
 		void Start ()
@@ -53,15 +53,15 @@ namespace Module1_PopCornScene
 			}
 			m_isTouchMachine = true;
 			AudioManager.Instance.PlaySoundEffect (SoundConfig.Sound_hit, 1f, 0f);
-			if (PopcornCount >= 1) 
+			if (ClickCount >= 1) 
 			{
-				PopcornCount = 0;
+				ClickCount = 0;
 				AudioManager.Instance.PlaySoundEffect (SoundConfig.Vo_Em_I_konw_what_I_want, 1f, 0f);
 			}
 			else
 			{
 				AudioManager.Instance.PlaySoundEffect (SoundConfig.Vo_great_choice, 1f, 0f);
-				PopcornCount++;
+				ClickCount++;
 			}
 			if (go == machine1)
 			{
