@@ -609,7 +609,7 @@ namespace Module1_PopCornScene
             m_isSelectCandy = true;
             // Item object names must be integer text. The number selects the texture file, and any
             // other name makes int.Parse throw.
-            m_SelectCandy = (int)(int.Parse(go.name));
+            m_SelectCandy = int.Parse(go.name);
 
 
             AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_click_button);
@@ -666,7 +666,7 @@ namespace Module1_PopCornScene
             m_isSelectSyrup = true;
             // Kept in m_SelectSyrup and passed to Step10 as SelectSyrup. It stays -1 if nothing
             // was chosen or after a reset.
-            m_SelectSyrup = (int)(int.Parse(go.name));
+            m_SelectSyrup = int.Parse(go.name);
 
             AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_click_button);
 
@@ -723,7 +723,7 @@ namespace Module1_PopCornScene
             }
             if (m_isSelectFruits) return;
             m_isSelectFruits = true;
-            m_SelectFruits = (int)(int.Parse(go.name));
+            m_SelectFruits = int.Parse(go.name);
 
             AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_click_button);
 
@@ -778,7 +778,7 @@ namespace Module1_PopCornScene
             if (m_isSelectSprincle) return;
             m_isSelectSprincle = true;
 
-            m_SelectSprincle = (int)(int.Parse(go.name));
+            m_SelectSprincle = int.Parse(go.name);
 
             AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_click_button);
 
