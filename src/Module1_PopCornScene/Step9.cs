@@ -106,22 +106,22 @@ namespace Module1_PopCornScene
                 // Every tray must have the hierarchy ViewPoint/Content/<item>, and each item must
                 // have an "item" and a "right" child. Find returns null otherwise, and the next
                 // line then throws.
-                var rrrr = syrupScroll.transform.Find("ViewPoint").Find("Content");
-                for (int i = 0, imax = rrrr.childCount; i < imax; ++i)
+                var content = syrupScroll.transform.Find("ViewPoint").Find("Content");
+                for (int i = 0, imax = content.childCount; i < imax; ++i)
                 {
-                    var goi =
-                        rrrr.GetChild(i);
-                    var d0 = goi.Find("item");
-                    var d1r = goi.Find("right");
-                    d0.GetComponent<DynamicAsset>().url =
+                    var entry =
+                        content.GetChild(i);
+                    var item = entry.Find("item");
+                    var right = entry.Find("right");
+                    item.GetComponent<DynamicAsset>().url =
                      AppConfigs.Product_Name + "/1Rainbow_Popcorn_cut/dec/icon_syrup/"
-                     + goi.name + ".png";
-                    d1r.GetComponent<DynamicAsset>().url =
+                     + entry.name + ".png";
+                    right.GetComponent<DynamicAsset>().url =
                      AppConfigs.Product_Name + "/dec/right.png";
                     // A fresh local in each pass, so every listener captures its own item rather
                     // than the last one.
-                    GameObject go = goi.gameObject;
-                    d0.GetComponent<SpriteTouch>().onClick.AddListener(delegate
+                    GameObject go = entry.gameObject;
+                    item.GetComponent<SpriteTouch>().onClick.AddListener(delegate
                     {
                         SelectSyrup(go);
                     });
@@ -130,19 +130,19 @@ namespace Module1_PopCornScene
 
             if (candyScroll)
             {
-                var rrrr = candyScroll.transform.Find("ViewPoint").Find("Content");
-                for (int i = 0, imax = rrrr.childCount; i < imax; ++i)
+                var content = candyScroll.transform.Find("ViewPoint").Find("Content");
+                for (int i = 0, imax = content.childCount; i < imax; ++i)
                 {
-                    var goi = rrrr.GetChild(i);
-                    var d0 = goi.Find("item");
-                    var d1r = goi.Find("right");
-                    d0.GetComponent<DynamicAsset>().url =
+                    var entry = content.GetChild(i);
+                    var item = entry.Find("item");
+                    var right = entry.Find("right");
+                    item.GetComponent<DynamicAsset>().url =
                      AppConfigs.Product_Name + "/1Rainbow_Popcorn_cut/dec/icon_candy/"
-                     + goi.name + ".png";
-                    d1r.GetComponent<DynamicAsset>().url =
+                     + entry.name + ".png";
+                    right.GetComponent<DynamicAsset>().url =
                      AppConfigs.Product_Name + "/dec/right.png";
-                    GameObject go = goi.gameObject;
-                    d0.GetComponent<SpriteTouch>().onClick.AddListener(delegate
+                    GameObject go = entry.gameObject;
+                    item.GetComponent<SpriteTouch>().onClick.AddListener(delegate
                     {
                         SelectCandy(go);
                     });
@@ -151,19 +151,19 @@ namespace Module1_PopCornScene
 
             if (fruitsScroll)
             {
-                var rrrr = fruitsScroll.transform.Find("ViewPoint").Find("Content");
-                for (int i = 0, imax = rrrr.childCount; i < imax; ++i)
+                var content = fruitsScroll.transform.Find("ViewPoint").Find("Content");
+                for (int i = 0, imax = content.childCount; i < imax; ++i)
                 {
-                    var goi = rrrr.GetChild(i);
-                    var d0 = goi.Find("item");
-                    var d1r = goi.Find("right");
-                    d0.GetComponent<DynamicAsset>().url =
+                    var entry = content.GetChild(i);
+                    var item = entry.Find("item");
+                    var right = entry.Find("right");
+                    item.GetComponent<DynamicAsset>().url =
                      AppConfigs.Product_Name + "/1Rainbow_Popcorn_cut/dec/icon_fruits/"
-                     + goi.name + ".png";
-                    d1r.GetComponent<DynamicAsset>().url =
+                     + entry.name + ".png";
+                    right.GetComponent<DynamicAsset>().url =
                      AppConfigs.Product_Name + "/dec/right.png";
-                    GameObject go = goi.gameObject;
-                    d0.GetComponent<SpriteTouch>().onClick.AddListener(delegate
+                    GameObject go = entry.gameObject;
+                    item.GetComponent<SpriteTouch>().onClick.AddListener(delegate
                     {
                         SelectFruits(go);
                     });
@@ -172,19 +172,19 @@ namespace Module1_PopCornScene
 
             if (sprincleScroll)
             {
-                var rrrr = sprincleScroll.transform.Find("ViewPoint").Find("Content");
-                for (int i = 0, imax = rrrr.childCount; i < imax; ++i)
+                var content = sprincleScroll.transform.Find("ViewPoint").Find("Content");
+                for (int i = 0, imax = content.childCount; i < imax; ++i)
                 {
-                    var goi = rrrr.GetChild(i);
-                    var d0 = goi.Find("item");
-                    var d1r = goi.Find("right");
-                    d0.GetComponent<DynamicAsset>().url =
+                    var entry = content.GetChild(i);
+                    var item = entry.Find("item");
+                    var right = entry.Find("right");
+                    item.GetComponent<DynamicAsset>().url =
                      AppConfigs.Product_Name + "/1Rainbow_Popcorn_cut/dec/icon_sprinkles/"
-                     + goi.name + ".png";
-                    d1r.GetComponent<DynamicAsset>().url =
+                     + entry.name + ".png";
+                    right.GetComponent<DynamicAsset>().url =
                      AppConfigs.Product_Name + "/dec/right.png";
-                    GameObject go = goi.gameObject;
-                    d0.GetComponent<SpriteTouch>().onClick.AddListener(delegate
+                    GameObject go = entry.gameObject;
+                    item.GetComponent<SpriteTouch>().onClick.AddListener(delegate
                     {
                         SelectSprincle(go);
                     });
