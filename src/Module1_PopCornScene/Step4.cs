@@ -589,9 +589,9 @@ namespace Module1_PopCornScene
 
             (olive.GetComponent<SpriteRenderer>()).sortingOrder = 200;
 
-            GameObject go1 = null;
-            GameObject go2 = null;
-            GameObject go3 = null;
+            GameObject drop1 = null;
+            GameObject drop2 = null;
+            GameObject drop3 = null;
 
             olive.transform.DOKill();
             olive.GetComponent<MySpriteDrag>().SetDefaultRotation();
@@ -610,67 +610,67 @@ namespace Module1_PopCornScene
                     // The bottle goes to 13, below the bucket at 15, so the drops seem to fall
                     // into it.
                     olive.GetComponent<SpriteRenderer>().sortingOrder = 13;
-                    go1 = Instantiate(Resources.Load(AppConfigs.Product_Name + "/Prefab/oildrop")) as GameObject;
-                    go2 = Instantiate(Resources.Load(AppConfigs.Product_Name + "/Prefab/oildrop")) as GameObject;
-                    go3 = Instantiate(Resources.Load(AppConfigs.Product_Name + "/Prefab/oildrop")) as GameObject;
-                    go1.transform.SetParent(olive.transform);
+                    drop1 = Instantiate(Resources.Load(AppConfigs.Product_Name + "/Prefab/oildrop")) as GameObject;
+                    drop2 = Instantiate(Resources.Load(AppConfigs.Product_Name + "/Prefab/oildrop")) as GameObject;
+                    drop3 = Instantiate(Resources.Load(AppConfigs.Product_Name + "/Prefab/oildrop")) as GameObject;
+                    drop1.transform.SetParent(olive.transform);
 
-                    go1.GetComponent<SpriteRenderer>().sortingLayerName = olive.GetComponent<SpriteRenderer>().sortingLayerName;
-                    go1.GetComponent<SpriteRenderer>().sortingOrder = bucket.GetComponent<SpriteRenderer>().sortingOrder - 1;
+                    drop1.GetComponent<SpriteRenderer>().sortingLayerName = olive.GetComponent<SpriteRenderer>().sortingLayerName;
+                    drop1.GetComponent<SpriteRenderer>().sortingOrder = bucket.GetComponent<SpriteRenderer>().sortingOrder - 1;
                     // Drops start at zero scale and grow to 1.2 while falling, so they seem to
                     // come out of the bottle.
-                    go1.transform.localScale = Vector3.zero;
+                    drop1.transform.localScale = Vector3.zero;
 
-                    go2.transform.SetParent(olive.transform);
-                    go2.GetComponent<SpriteRenderer>().sortingLayerName = olive.GetComponent<SpriteRenderer>().sortingLayerName;
-                    go2.GetComponent<SpriteRenderer>().sortingOrder = bucket.GetComponent<SpriteRenderer>().sortingOrder - 1;
-                    go2.transform.localScale = Vector3.zero;
+                    drop2.transform.SetParent(olive.transform);
+                    drop2.GetComponent<SpriteRenderer>().sortingLayerName = olive.GetComponent<SpriteRenderer>().sortingLayerName;
+                    drop2.GetComponent<SpriteRenderer>().sortingOrder = bucket.GetComponent<SpriteRenderer>().sortingOrder - 1;
+                    drop2.transform.localScale = Vector3.zero;
 
-                    go3.transform.SetParent(olive.transform);
-                    go3.GetComponent<SpriteRenderer>().sortingLayerName = olive.GetComponent<SpriteRenderer>().sortingLayerName;
-                    go3.GetComponent<SpriteRenderer>().sortingOrder = bucket.GetComponent<SpriteRenderer>().sortingOrder - 1;
-                    go3.transform.localScale = Vector3.zero;
+                    drop3.transform.SetParent(olive.transform);
+                    drop3.GetComponent<SpriteRenderer>().sortingLayerName = olive.GetComponent<SpriteRenderer>().sortingLayerName;
+                    drop3.GetComponent<SpriteRenderer>().sortingOrder = bucket.GetComponent<SpriteRenderer>().sortingOrder - 1;
+                    drop3.transform.localScale = Vector3.zero;
 
-                    go1.transform.position = olive.transform.Find("trigger").transform.position + new Vector3(0f, 0, 0);
-                    go2.transform.position = olive.transform.Find("trigger").transform.position + new Vector3(0f, 0, 0);
-                    go3.transform.position = olive.transform.Find("trigger").transform.position + new Vector3(0f, 0, 0);
+                    drop1.transform.position = olive.transform.Find("trigger").transform.position + new Vector3(0f, 0, 0);
+                    drop2.transform.position = olive.transform.Find("trigger").transform.position + new Vector3(0f, 0, 0);
+                    drop3.transform.position = olive.transform.Find("trigger").transform.position + new Vector3(0f, 0, 0);
 
-                    Vector3 go1pos = go1.transform.position;
+                    Vector3 drop1Pos = drop1.transform.position;
                     // The target keeps the drop's own x and takes only the bucket's y, so each
                     // drop falls straight down.
-                    Vector3 bucketNewPos = new Vector3(go1pos.x, bucket.transform.position.y, 0);
+                    Vector3 bucketNewPos = new Vector3(drop1Pos.x, bucket.transform.position.y, 0);
 
 
                     Sequence seq = DOTween.Sequence();
 
-                    seq.Append(go1.transform.DOMove(bucketNewPos, 0.5f));
-                    seq.Join(go1.transform.DOScale(new Vector3(1.2f, 1.2f, 1.2f), 0.5f));
+                    seq.Append(drop1.transform.DOMove(bucketNewPos, 0.5f));
+                    seq.Join(drop1.transform.DOScale(new Vector3(1.2f, 1.2f, 1.2f), 0.5f));
                     seq.AppendCallback(() =>
                     {
                         AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_water_drop);
                     });
-                    seq.Append(go1.GetComponent<SpriteRenderer>().DOFade(0, 0.2f));
+                    seq.Append(drop1.GetComponent<SpriteRenderer>().DOFade(0, 0.2f));
                     // Join attaches the next drop to this interval, not after it. Drop 1 moves
                     // from 0 to 0.5s and fades from 0.5 to 0.7s, then drop 2 starts moving at
                     // 0.7s, during the 0.2s gap.
                     seq.AppendInterval(0.2f);
 
-                    seq.Join(go2.transform.DOMove(bucketNewPos, 0.5f));
-                    seq.Join(go2.transform.DOScale(new Vector3(1.2f, 1.2f, 1.2f), 0.5f));
+                    seq.Join(drop2.transform.DOMove(bucketNewPos, 0.5f));
+                    seq.Join(drop2.transform.DOScale(new Vector3(1.2f, 1.2f, 1.2f), 0.5f));
                     seq.AppendCallback(() =>
                     {
                         AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_water_drop);
                     });
-                    seq.Append(go2.GetComponent<SpriteRenderer>().DOFade(0, 0.2f));
+                    seq.Append(drop2.GetComponent<SpriteRenderer>().DOFade(0, 0.2f));
                     seq.AppendInterval(0.2f);
 
-                    seq.Join(go3.transform.DOMove(bucketNewPos, 0.5f));
-                    seq.Join(go3.transform.DOScale(new Vector3(1.2f, 1.2f, 1.2f), 0.5f));
+                    seq.Join(drop3.transform.DOMove(bucketNewPos, 0.5f));
+                    seq.Join(drop3.transform.DOScale(new Vector3(1.2f, 1.2f, 1.2f), 0.5f));
                     seq.AppendCallback(() =>
                     {
                         AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_water_drop);
                     });
-                    seq.Append(go3.GetComponent<SpriteRenderer>().DOFade(0, 0.2f));
+                    seq.Append(drop3.GetComponent<SpriteRenderer>().DOFade(0, 0.2f));
                 };
 
                 olive.GetComponent<PourTool>().onPourFinish = () =>
@@ -678,17 +678,17 @@ namespace Module1_PopCornScene
                     AudioManager.Instance.StopMusicByPath(SoundConfig.Sound_water_drop);
                     AudioManager.Instance.PlaySoundEffect(SoundConfig.Vo_wonderful);
 
-                    if (go1 != null)
+                    if (drop1 != null)
                     {
-                        Destroy(go1, 5f);
+                        Destroy(drop1, 5f);
                     }
-                    if (go2 != null)
+                    if (drop2 != null)
                     {
-                        Destroy(go2, 5f);
+                        Destroy(drop2, 5f);
                     }
-                    if (go3 != null)
+                    if (drop3 != null)
                     {
-                        Destroy(go3, 5f);
+                        Destroy(drop3, 5f);
                     }
                     if (menuLayer)
                     {
