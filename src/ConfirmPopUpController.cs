@@ -10,7 +10,7 @@ public static class ConfirmPopUpController
         RectTransform alert = Resources.Load<RectTransform>(AppConfigs.Product_Name + "/Prefab/PopupLayer");
         if (alert)
         {
-            RectTransform layer = (RectTransform)Object.Instantiate(alert);
+            RectTransform layer = Object.Instantiate(alert);
             layer.SetParent(GameObject.Find("/Canvas").transform, false);
             layer.localScale = Vector3.one;
             layer.localPosition = Vector3.zero;

@@ -45,7 +45,7 @@ public class ExitHomePopUp : MonoBehaviour
         RectTransform alert = Resources.Load<RectTransform>(AppConfigs.Product_Name + "/Prefab/ExitHomePopUp");
         if (alert)
         {
-            RectTransform layer = (RectTransform)Instantiate(alert);
+            RectTransform layer = Instantiate(alert);
             layer.SetParent(GameObject.Find("/Canvas").transform, false);
             layer.localScale = Vector3.one;
             layer.localPosition = Vector3.zero;

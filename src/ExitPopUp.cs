@@ -33,7 +33,7 @@ public class ExitPopUp : MonoBehaviour
         RectTransform alert = Resources.Load<RectTransform>(AppConfigs.Product_Name + "/Prefab/ExitPopUp");
         if (alert)
         {
-            RectTransform layer = (RectTransform)Instantiate(alert);
+            RectTransform layer = Instantiate(alert);
             layer.SetParent(GameObject.Find("/Canvas").transform, false);
             layer.localScale = Vector3.one;
             layer.localPosition = Vector3.zero;
