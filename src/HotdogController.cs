@@ -25,15 +25,13 @@ public class HotdogController : ModuleBase
             "Step0", "Step1", "Step2", "Step3", "Step4", "Step5", "Step6", "Step7"
         };
         
-        var tempList = new List<string>();
-        tempList.Add(MenuLayer.hotdogsx3);
-        tempList.Add(MenuLayer.breadsx3);
-        tempList.Add(MenuLayer.meats50g);
-        tempList.Add(MenuLayer.cheese30g);
-        tempList.Add(MenuLayer.veggies50g);
-        tempList.Add(MenuLayer.sauces30ml);
-
-        ingredientsList = tempList;
+        ingredientsList = new List<string>();
+        ingredientsList.Add(MenuLayer.hotdogsx3);
+        ingredientsList.Add(MenuLayer.breadsx3);
+        ingredientsList.Add(MenuLayer.meats50g);
+        ingredientsList.Add(MenuLayer.cheese30g);
+        ingredientsList.Add(MenuLayer.veggies50g);
+        ingredientsList.Add(MenuLayer.sauces30ml);
     }
 
 	protected override void Start()

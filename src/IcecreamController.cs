@@ -23,17 +23,16 @@ public class IcecreamController : ModuleBase {
         // Step6.
         stepNames = new string[] { "Step0", "Step1", "Step2", "Step3", "Step4", "Step5", "Step6", "Step7", "Step8", "Step9", "Step10", "Step11" };
 
-        List<string> list = new List<string>();
-        list.Add(MenuLayer.peanutbutter30g);
-        list.Add(MenuLayer.icingsugar20g);
-        list.Add(MenuLayer.milk100ml);
-        list.Add(MenuLayer.heavycream100ml);
-        list.Add(MenuLayer.peanutbuttercupx3);
-        list.Add(MenuLayer.syrup10g);
-        list.Add(MenuLayer.candies50g);
-        list.Add(MenuLayer.fruits50g);
-        list.Add(MenuLayer.sprincles20g);
-        ingredientsList = list;
+        ingredientsList = new List<string>();
+        ingredientsList.Add(MenuLayer.peanutbutter30g);
+        ingredientsList.Add(MenuLayer.icingsugar20g);
+        ingredientsList.Add(MenuLayer.milk100ml);
+        ingredientsList.Add(MenuLayer.heavycream100ml);
+        ingredientsList.Add(MenuLayer.peanutbuttercupx3);
+        ingredientsList.Add(MenuLayer.syrup10g);
+        ingredientsList.Add(MenuLayer.candies50g);
+        ingredientsList.Add(MenuLayer.fruits50g);
+        ingredientsList.Add(MenuLayer.sprincles20g);
 
 
     }
