@@ -29,7 +29,7 @@ public class LaunchScene : MonoBehaviour
             Debug.Log("==========================receive ads callback!!!!=====================");
             // The home scene loads 5 s after the callback fires. Nothing loads if the callback
             // never comes.
-            StartCoroutine(delayReplaceScene("0_1_HomeScene", 5.0f));
+            StartCoroutine(delayReplaceScene(MySceneManager.HomeScene, 5.0f));
         });
     }
 
