@@ -44,10 +44,10 @@ public class AnimationHelp : MonoBehaviour
     /// <summary>
     /// Stops the run; true also puts the first frame back.
     /// </summary>
-    public void StopAnimation(bool b = false)
+    public void StopAnimation(bool rewind = false)
     {
         m_isPlaying = false;
-        if (b && frames.Count > 0)
+        if (rewind && frames.Count > 0)
         {
             m_frame = 0;
             ShowFrame();
