@@ -77,9 +77,9 @@ namespace Module4_FrappuccinoScene
             {
                 // A true result means the request handles this cup instead, and the selection
                 // stops here.
-                var flag = manager.Requeset(go);
-                Debug.Log("======request==="+ flag);
-                if (flag)
+                var handled = manager.Requeset(go);
+                Debug.Log("======request==="+ handled);
+                if (handled)
                 {
                     return;
                 }
