@@ -174,9 +174,9 @@ namespace Module4_FrappuccinoScene
             // the run.
             model.GetComponent<MySpriteDrag>().enabled = false;
 
-            foreach (var VARIABLE in model.GetComponentsInChildren<SpriteRenderer>())
+            foreach (var spriteRenderer in model.GetComponentsInChildren<SpriteRenderer>())
             {
-                VARIABLE.sortingLayerName = itemsortingLayerName;
+                spriteRenderer.sortingLayerName = itemsortingLayerName;
             }
 
             Vector3 offset = new Vector3(0, -0.3f, 0);
