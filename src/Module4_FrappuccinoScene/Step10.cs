@@ -229,7 +229,6 @@ namespace Module4_FrappuccinoScene
         void NormalBlenderMix()
         {
             if (m_isBlenderFinish) return;
-            Sequence seq = DOTween.Sequence();
             // The first hover only shows the slider and picks the particle; mixing starts from the
             // second hover event.
             if (!m_isBlenderTrigger)
@@ -297,8 +296,7 @@ namespace Module4_FrappuccinoScene
                             AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_magic_effect);
                             m_sliderStar2.SetActive(true);
                         }
-                        string spritestr4 = "galvivex/4galaxy_frappuccino_cut/5/mix2.png";
-                        bowl.transform.Find("food").GetComponent<DynamicAsset>().url = spritestr4;
+                        bowl.transform.Find("food").GetComponent<DynamicAsset>().url = "galvivex/4galaxy_frappuccino_cut/5/mix2.png";
                         AudioManager.Instance.PlaySoundEffect(SoundConfig.Vo_keep_stirring_until_its_nice_and_smooth);
                         m_isBlenderStep2 = true;
                     }
@@ -317,8 +315,7 @@ namespace Module4_FrappuccinoScene
                     {
                         mask.SetActive(false);
                         m_mixFood = bowl.transform.Find("food").gameObject;
-                        string spritestr2 = "galvivex/4galaxy_frappuccino_cut/5/mix1.png";
-                        m_mixFood.GetComponent<DynamicAsset>().url = spritestr2;
+                        m_mixFood.GetComponent<DynamicAsset>().url = "galvivex/4galaxy_frappuccino_cut/5/mix1.png";
                         m_mixFood.SetActive(true);
                         m_isBlenderStep0 = true;
                     }

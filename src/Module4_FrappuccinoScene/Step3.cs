@@ -140,7 +140,6 @@ namespace Module4_FrappuccinoScene
             }
             m_isSelectCup = true;
             AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_slushy_cup);
-            Sequence s = DOTween.Sequence();
             // The last bounce, on whichever cup, is completed first so an unfinished bounce does
             // not leave the wrong scale behind; DOKill on a transform does not reach the tweens
             // inside a sequence.
