@@ -251,7 +251,7 @@ namespace Module4_FrappuccinoScene
 					if (powderincup){
 						powderincup.SetActive(true);
 						// The powder in the cup fades in over 2.5 seconds while the pour runs.
-						DG.Tweening.ShortcutExtensions43.DOFade(powderincup.GetComponent<SpriteRenderer>(),1,2.5f);
+						powderincup.GetComponent<SpriteRenderer>().DOFade(1,2.5f);
 					}
 
 					if (cup){
