@@ -42,17 +42,6 @@ public class RenderTexturePainter : MonoBehaviour
         }
     }
 
-    /// <summary>World points of the strokes since the last Init or ResetCanvas.</summary>
-    internal List<Vector2> strokes
-    {
-        get { return m_strokes; }
-    }
-
-    internal bool isComplete
-    {
-        get { return m_isComplete; }
-    }
-
     /// <summary>Builds the canvas from sourceTexture.</summary>
     public void Init()
     {
