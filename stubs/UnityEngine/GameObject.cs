@@ -1,7 +1,6 @@
 // Part of the stand-in for the Unity engine: GameObject.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine

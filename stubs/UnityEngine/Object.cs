@@ -1,5 +1,4 @@
 // Part of the stand-in for the Unity engine: the base of every engine object.
-using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 

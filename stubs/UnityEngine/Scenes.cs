@@ -1,6 +1,4 @@
 // Part of the stand-in for the Unity engine: scene loading.
-using System;
-
 namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
