@@ -138,7 +138,7 @@ namespace Module2_WafflesScene
             // dragging is switched off below.
             salt.GetComponent<MySpriteDrag>().releaseAutoBack = false;
             salt.GetComponent<SpriteRenderer>().sortingOrder = 200;
-            GameObject obj = null;
+            GameObject particle = null;
             // Any running tween on the shaker is killed first, so it cannot keep moving or scaling
             // while PourTool animates the pour.
             salt.transform.DOKill();
@@ -151,13 +151,13 @@ namespace Module2_WafflesScene
                     AudioManager.Instance.PlayMusic(SoundConfig.Sound_salt_shaker, delay: true);
                     salt.GetComponent<SpriteRenderer>().sortingLayerName = itemsortingLayerName;
                     salt.GetComponent<SpriteRenderer>().sortingOrder = 40;
-                    obj = Instantiate(Resources.Load(AppConfigs.Product_Name + "/Prefab/PourSalt")) as GameObject;
-                    obj.transform.SetParent(salt.transform);
+                    particle = Instantiate(Resources.Load(AppConfigs.Product_Name + "/Prefab/PourSalt")) as GameObject;
+                    particle.transform.SetParent(salt.transform);
                     // The salt particles are placed at the shaker's "trigger" child, so they come
                     // out of the opening rather than the sprite centre.
-                    obj.transform.localPosition = salt.transform.Find("trigger").transform.localPosition + new Vector3(0, 0, 0);
-                    obj.GetComponent<Particle2DSystem>().sortingLayerName = itemsortingLayerName;
-                    obj.GetComponent<Particle2DSystem>().sortingOrder = 40;
+                    particle.transform.localPosition = salt.transform.Find("trigger").transform.localPosition + new Vector3(0, 0, 0);
+                    particle.GetComponent<Particle2DSystem>().sortingLayerName = itemsortingLayerName;
+                    particle.GetComponent<Particle2DSystem>().sortingOrder = 40;
                     string url = "galvivex/1Rainbow_Popcorn_cut/6/bowl_salt.png";
                     bowl.GetComponent<Container>().AddFood(url, null, true, false, 3, new Vector2());
                 };
@@ -170,11 +170,11 @@ namespace Module2_WafflesScene
                     // The particle object is moved off the shaker before it stops, so particles
                     // already emitted can fall while the shaker moves away; it is destroyed 5
                     // seconds later.
-                    obj.transform.SetParent(salt.transform.parent);
-                    obj.GetComponent<Particle2DSystem>().Stop();
-                    if (obj != null)
+                    particle.transform.SetParent(salt.transform.parent);
+                    particle.GetComponent<Particle2DSystem>().Stop();
+                    if (particle != null)
                     {
-                        Destroy(obj, 5f);
+                        Destroy(particle, 5f);
                     }
 
                     if (menuLayer)
@@ -214,7 +214,7 @@ namespace Module2_WafflesScene
             Vector3 startPos = new Vector3();
             Vector3 endPos = new Vector3();
             Vector3 dropOffset = new Vector3();
-            GameObject obj = null;
+            GameObject waterDrop = null;
 
             if (kettle.GetComponent<PourTool>())
             {
@@ -227,27 +227,27 @@ namespace Module2_WafflesScene
                     Sequence sequence = DOTween.Sequence();
                     sequence.AppendCallback(() =>
                     {
-                        obj = Instantiate(Resources.Load(AppConfigs.Product_Name + "/Prefab/waterdrop")) as GameObject;
-                        obj.transform.SetParent(kettle.transform);
-                        obj.GetComponent<SpriteRenderer>().sortingLayerName = itemsortingLayerName;
+                        waterDrop = Instantiate(Resources.Load(AppConfigs.Product_Name + "/Prefab/waterdrop")) as GameObject;
+                        waterDrop.transform.SetParent(kettle.transform);
+                        waterDrop.GetComponent<SpriteRenderer>().sortingLayerName = itemsortingLayerName;
                         // The water stream starts with zero height and grows as it moves down, so
                         // it looks like it leaves the spout.
-                        obj.transform.localScale = new Vector3(1, 0, 1);
-                        obj.transform.position = kettle.transform.Find("trigger").transform.position + new Vector3(0, 0, 0);
+                        waterDrop.transform.localScale = new Vector3(1, 0, 1);
+                        waterDrop.transform.position = kettle.transform.Find("trigger").transform.position + new Vector3(0, 0, 0);
                         dropOffset = bowl.transform.position - kettle.transform.Find("trigger").transform.position;
-                        startPos = obj.transform.position;
+                        startPos = waterDrop.transform.position;
                         //配合canvas中的高度偏移
                         endPos = startPos + new Vector3(0, -0.85f / (referenceCanvas.transform.localScale.y * 100), 0); //水的高度
                         Debug.Log("startPos      " + startPos + "     endPos      " + endPos);
                         AudioManager.Instance.PlayMusic(SoundConfig.Sound_pouring_juice);
-                        obj.GetComponent<AnimationHelp>().PlayAnimation();
+                        waterDrop.GetComponent<AnimationHelp>().PlayAnimation();
                         //倒入碗内的水有一个往下弹动的效果
                         Sequence sequence1 = DOTween.Sequence();
-                        sequence1.Append(obj.transform.DOMoveY(endPos.y, 1f));
+                        sequence1.Append(waterDrop.transform.DOMoveY(endPos.y, 1f));
                         // The stream's y scale is adjusted by the ratio of actual canvas height to
                         // reference height, so the stream reaches the bowl on screens of other
                         // sizes.
-                        sequence1.Join(obj.transform.DOScale(new Vector3(1.2f, 1.3f* (referenceCanvas.GetComponent<RectTransform>().rect.height / referenceCanvas.referenceResolution.y) / (referenceCanvas.transform.localScale.y*100), 1), 1f));
+                        sequence1.Join(waterDrop.transform.DOScale(new Vector3(1.2f, 1.3f* (referenceCanvas.GetComponent<RectTransform>().rect.height / referenceCanvas.referenceResolution.y) / (referenceCanvas.transform.localScale.y*100), 1), 1f));
                         sequence1.AppendCallback(() =>
                             {
                                 bowl.GetComponent<Container>().AddFood("galvivex/2Waffle_Pops/2-6/bowl_water.png", null, true, false, 2.5f, new Vector2(0, 0 * (referenceCanvas.GetComponent<RectTransform>().rect.height / referenceCanvas.referenceResolution.y)), new Vector3(1.5f, 1f,1f)); 
@@ -258,8 +258,8 @@ namespace Module2_WafflesScene
                 };
                 kettle.GetComponent<PourTool>().onPourFinish = () =>
                 {
-                    obj.transform.SetParent(kettle.transform.parent);
-                    obj.GetComponent<AnimationHelp>().StopAnimation(true);
+                    waterDrop.transform.SetParent(kettle.transform.parent);
+                    waterDrop.GetComponent<AnimationHelp>().StopAnimation(true);
                     AudioManager.Instance.StopMusicByPath(SoundConfig.Sound_pouring_juice);
                     AudioManager.Instance.PlaySoundEffect(SoundConfig.Vo_nice);
 
@@ -271,8 +271,8 @@ namespace Module2_WafflesScene
                     Sequence sequence2 = DOTween.Sequence();
                     // After pouring, the stream moves a further 1.2 canvas units down while its
                     // height shrinks to zero, as if the last water drops into the bowl.
-                    sequence2.Append(obj.transform.DOMove(endPos + new Vector3(0, -1.2f / (referenceCanvas.transform.localScale.y * 100), 0), 0.5f));//水滴落下动画
-                    sequence2.Join(obj.transform.DOScale(new Vector3(1, 0, 1), 0.5f));
+                    sequence2.Append(waterDrop.transform.DOMove(endPos + new Vector3(0, -1.2f / (referenceCanvas.transform.localScale.y * 100), 0), 0.5f));//水滴落下动画
+                    sequence2.Join(waterDrop.transform.DOScale(new Vector3(1, 0, 1), 0.5f));
 
 
                 };
@@ -347,7 +347,7 @@ namespace Module2_WafflesScene
             // ButterCount is 1, so the butter shows butter2.png and the bowl gets
             // bowl_butter1.png.
             string url = "galvivex/2Waffle_Pops/2-6/butter" + (ButterCount + 1) + ".png";
-            string burl = "galvivex/2Waffle_Pops/2-6/bowl_butter" + ButterCount + ".png";
+            string bowlUrl = "galvivex/2Waffle_Pops/2-6/bowl_butter" + ButterCount + ".png";
             sequence.AppendCallback(() =>
             {
                 AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_click_button);
@@ -356,7 +356,7 @@ namespace Module2_WafflesScene
                 butter.GetComponent<DynamicAsset>().url = url;
                 //资源碗内添加
                 if (ButterCount < 4) { 
-                    bowl.GetComponent<Container>().AddFood(burl, null, true, false, 0.5f, new Vector2(), new Vector3());
+                    bowl.GetComponent<Container>().AddFood(bowlUrl, null, true, false, 0.5f, new Vector2(), new Vector3());
              
                 }
            
