@@ -18,7 +18,7 @@ namespace Module2_WafflesScene
 		bool m_isSelectMaker = false;
 		bool m_isNextReady = false;
 		int m_SelectMakerType = -1;
-		int MakerCount;
+		int ClickCount;
 
 		void Start()
 		{
@@ -141,11 +141,11 @@ namespace Module2_WafflesScene
 			m_prevMaker = go;
 			AudioManager.Instance.PlaySoundEffect (SoundConfig.Sound_open_close_door, 1, 0, true);
 			// The praise voice plays on every second successful pick.
-			if (MakerCount >= 1) {
-				MakerCount = 0;
+			if (ClickCount >= 1) {
+				ClickCount = 0;
 				AudioManager.Instance.PlaySoundEffect (SoundConfig.Great1_2(), 1, 0, true);
 			} else {
-				MakerCount++;
+				ClickCount++;
 			}
 			// StepEnd runs only on the first pick. Later picks just change the selection.
 			if (m_isNextReady == false) {
