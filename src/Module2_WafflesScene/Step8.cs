@@ -261,7 +261,7 @@ namespace Module2_WafflesScene
                 {
                     smoke2.GetComponent<ParticleSystem>().Play();
                 }
-                rx();
+                OnWaffleShown();
             });
         }
 
@@ -269,13 +269,13 @@ namespace Module2_WafflesScene
         {
             // SelectMakerNum is handed to the sibling Step9 before switching, so Step9's Start
             // loads the matching art. This requires a sibling named "Step9".
-            Transform Step9 = this.transform.parent.Find("Step9");
-            Step9.GetComponent<Step9>().SelectMakerNum = SelectMakerNum;
+            Transform step9 = this.transform.parent.Find("Step9");
+            step9.GetComponent<Step9>().SelectMakerNum = SelectMakerNum;
             goStep(9);
         }
 
         [System.Diagnostics.DebuggerHidden]
-        void rx()
+        void OnWaffleShown()
         {
             StepEnd();
         }
