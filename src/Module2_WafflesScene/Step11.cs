@@ -156,13 +156,13 @@ namespace Module2_WafflesScene {
             // of its pivot.
             Vector3 offset = stick.transform.position - stick.transform.Find("trigger").position + waffle.transform.Find("pos").position;
 
-            Sequence seal = DOTween.Sequence();
+            Sequence seq = DOTween.Sequence();
             // It goes 1.5 units right first, then eases in with an InOutBack overshoot, for a
             // push-in look.
-            seal.Append(stick.transform.DOMove(offset + new Vector3(1.5f, 0f, 0f), 1f));
-            seal.Append(stick.transform.DOMove(offset, 1f).SetEase(Ease.InOutBack));
+            seq.Append(stick.transform.DOMove(offset + new Vector3(1.5f, 0f, 0f), 1f));
+            seq.Append(stick.transform.DOMove(offset, 1f).SetEase(Ease.InOutBack));
 
-            seal.AppendCallback(() => {
+            seq.AppendCallback(() => {
                 AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_bread_fall);
                 AudioManager.Instance.PlaySoundEffect(SoundConfig.Vo_well_done);
 
@@ -222,18 +222,18 @@ namespace Module2_WafflesScene {
 
             stick.GetComponent<MySpriteDrag>().enabled = false;
 
-            Sequence seal = DOTween.Sequence();
+            Sequence seq = DOTween.Sequence();
 
             // The stick moves off-screen to x = 10, and its sprite is swapped while it is out of
             // view.
-            seal.Append(stick.transform.DOMoveX(10f, 1f).SetEase(Ease.InBack));
-            seal.AppendCallback(() => {
+            seq.Append(stick.transform.DOMoveX(10f, 1f).SetEase(Ease.InBack));
+            seq.AppendCallback(() => {
                 stick.GetComponent<DynamicAsset>().url = path;
             });
 
-            seal.Append(stick.transform.DOMove(m_stickPos, 1f).SetEase(Ease.OutBack));
+            seq.Append(stick.transform.DOMove(m_stickPos, 1f).SetEase(Ease.OutBack));
 
-            seal.AppendCallback(() => {
+            seq.AppendCallback(() => {
                 stick.GetComponent<MySpriteDrag>().enabled = true;
                 m_isSelectStick = false;
             });
