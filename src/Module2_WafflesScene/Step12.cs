@@ -90,10 +90,10 @@ namespace Module2_WafflesScene
                     chocolateScroll.transform.Find("ViewPoint").Find("Content").GetChild(i).Find("item").GetComponent<DynamicAsset>().url = AppConfigs.Product_Name + "/2Waffle_Pops/12-14/icon_chocolate" + chocolateScroll.transform.Find("ViewPoint").Find("Content").GetChild(i).name + ".png";
                     chocolateScroll.transform.Find("ViewPoint").Find("Content").GetChild(i).Find("right").GetComponent<DynamicAsset>().url = AppConfigs.Product_Name + "/dec/right.png";
                     //选择巧克力
-                    GameObject o = chocolateScroll.transform.Find("ViewPoint").Find("Content").GetChild(i).gameObject;
+                    GameObject entry = chocolateScroll.transform.Find("ViewPoint").Find("Content").GetChild(i).gameObject;
                     chocolateScroll.transform.Find("ViewPoint").Find("Content").GetChild(i).Find("item").GetComponent<SpriteTouch>().onClick.AddListener(() =>
                     {
-                        SelectChocolate(o);
+                        SelectChocolate(entry);
                     });
 
                 }
@@ -301,16 +301,16 @@ namespace Module2_WafflesScene
             var Seq = DOTween.Sequence();
             string path = "galvivex/2Waffle_Pops/12-14/mix/chocolate/" + m_SelectChocolate + "_" + ChocolateCount + ".png";
             string path1 = "galvivex/2Waffle_Pops/12-14/mix/chocolate" + m_SelectChocolate + "_" + ChocolateCount + ".png";
-            Vector2 po = new Vector2();
+            Vector2 posOffset = new Vector2();
             // Only the pieces with index 1 and 3 get an offset in the pot. Index 0 and 2 land at
             // the zero offset.
             if (ChocolateCount == 1)
             {
-                po = new Vector2(0.4f, 0);
+                posOffset = new Vector2(0.4f, 0);
             }
             if (ChocolateCount == 3)
             {
-                po = new Vector2(0, -0.2f);
+                posOffset = new Vector2(0, -0.2f);
             }
             Seq.AppendCallback(() =>
             {
@@ -326,7 +326,7 @@ namespace Module2_WafflesScene
             {
                 chocolate.transform.Find("crack").gameObject.SetActive(false);
 
-                pot.GetComponent<Container>().AddFood(path1, null, true, false, 0.5f, po);
+                pot.GetComponent<Container>().AddFood(path1, null, true, false, 0.5f, posOffset);
                 // The lock is only released when fewer pieces have landed than needed. After the
                 // last one the bar is destroyed and the heat switch becomes the next target.
                 if (ChocolateCount >= 3)
@@ -556,13 +556,13 @@ namespace Module2_WafflesScene
                         AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_magic_effect, 1f, 0f, true);
                         m_sliderStar3.SetActive(true);
                     }
-                    string f = "galvivex/2Waffle_Pops/12-14/mix/chocolate" + m_SelectChocolate + "_7.png";
-                    Vector2 p = new Vector2() + new Vector2(0, 0);
+                    string foodUrl = "galvivex/2Waffle_Pops/12-14/mix/chocolate" + m_SelectChocolate + "_7.png";
+                    Vector2 posOffset = new Vector2() + new Vector2(0, 0);
                     // Each stage pours out what is in the pot and adds a new food sprite at 1.2
                     // scale. That sprite becomes the m_mixFood that BlenderProgress flips and
                     // wobbles.
                     pot.GetComponent<Container>().PourFood(true, 0.5f);
-                    m_mixFood = pot.GetComponent<Container>().AddFood(f, null, true, false, 0.1f, p, new Vector3(1.2f, 1.2f, 1f));
+                    m_mixFood = pot.GetComponent<Container>().AddFood(foodUrl, null, true, false, 0.1f, posOffset, new Vector3(1.2f, 1.2f, 1f));
 
                     m_isBlenderStep3 = true;
                 }
@@ -575,10 +575,10 @@ namespace Module2_WafflesScene
                         m_sliderStar2.SetActive(true);
                     }
 
-                    string f = "galvivex/2Waffle_Pops/12-14/mix/chocolate" + m_SelectChocolate + "_6.png";
-                    Vector2 p = new Vector2() + new Vector2(0, 0);
+                    string foodUrl = "galvivex/2Waffle_Pops/12-14/mix/chocolate" + m_SelectChocolate + "_6.png";
+                    Vector2 posOffset = new Vector2() + new Vector2(0, 0);
                     pot.GetComponent<Container>().PourFood(true, 0.5f);
-                    m_mixFood = pot.GetComponent<Container>().AddFood(f, null, true, false, 0.1f, p, new Vector3(1.2f, 1.2f, 1f));
+                    m_mixFood = pot.GetComponent<Container>().AddFood(foodUrl, null, true, false, 0.1f, posOffset, new Vector3(1.2f, 1.2f, 1f));
                     //Vo:Keep stirring until it’s nice and smooth.
                     AudioManager.Instance.PlaySoundEffect(SoundConfig.Vo_keep_stirring_until_its_nice_and_smooth, 1f, 0f, true);
                     m_isBlenderStep2 = true;
@@ -591,20 +591,20 @@ namespace Module2_WafflesScene
                         AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_magic_effect, 1f, 0f, true);
                         m_sliderStar1.SetActive(true);
                     }
-                    string f = "galvivex/2Waffle_Pops/12-14/mix/chocolate" + m_SelectChocolate + "_5.png";
-                    Vector2 p = new Vector2() + new Vector2(0, 0);
+                    string foodUrl = "galvivex/2Waffle_Pops/12-14/mix/chocolate" + m_SelectChocolate + "_5.png";
+                    Vector2 posOffset = new Vector2() + new Vector2(0, 0);
                     pot.GetComponent<Container>().PourFood(true, 0.5f);
-                    m_mixFood = pot.GetComponent<Container>().AddFood(f, null, true, false, 0.1f, p, new Vector3(1.2f, 1.2f, 1f));
+                    m_mixFood = pot.GetComponent<Container>().AddFood(foodUrl, null, true, false, 0.1f, posOffset, new Vector3(1.2f, 1.2f, 1f));
                     m_isBlenderStep1 = true;
                 }
                 // The progress is never negative, so on the first stirring hover this block always
                 // runs and sets up the base chocolate mixture.
                 if (m_BlenderProcess >= 0 && !m_isBlenderStep0)
                 {
-                    string f = "galvivex/2Waffle_Pops/12-14/mix/chocolate" + m_SelectChocolate + "_4.png";
-                    Vector2 p = new Vector2() + new Vector2(0, 0);
+                    string foodUrl = "galvivex/2Waffle_Pops/12-14/mix/chocolate" + m_SelectChocolate + "_4.png";
+                    Vector2 posOffset = new Vector2() + new Vector2(0, 0);
                     pot.GetComponent<Container>().PourFood(true, 0.5f);
-                    m_mixFood = pot.GetComponent<Container>().AddFood(f, null, true, false, 0.1f, p, new Vector3(1.2f, 1.2f, 1f));
+                    m_mixFood = pot.GetComponent<Container>().AddFood(foodUrl, null, true, false, 0.1f, posOffset, new Vector3(1.2f, 1.2f, 1f));
                     m_isBlenderStep0 = true;
                 }
                 m_isOnBlenderMix = true;
@@ -638,10 +638,10 @@ namespace Module2_WafflesScene
         //下一步
         void nextButtonClick()
         {
-            Transform obj = this.transform.parent.Find("Step13");
+            Transform step13 = this.transform.parent.Find("Step13");
             // The selected chocolate index has to be set on Step13 before it is activated, because
             // Step13 reads it in Start to build its sprite paths.
-            obj.GetComponent<Step13>().chocolateType = m_SelectChocolate;
+            step13.GetComponent<Step13>().chocolateType = m_SelectChocolate;
             goStep(13);
         }
     }
