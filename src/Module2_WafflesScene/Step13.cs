@@ -159,12 +159,12 @@ namespace Module2_WafflesScene
         //下一步
         void nextButtonClick()
         {
-            Transform obj = this.transform.parent.Find("Step14");
+            Transform step14 = this.transform.parent.Find("Step14");
             // All three selections have to reach Step14 before it starts, in the same way they
             // were handed to this step.
-            obj.GetComponent<Step14>().SelectMakerNum = SelectMakerNum;
-            obj.GetComponent<Step14>().stickType = stickType;
-            obj.GetComponent<Step14>().chocolateType = chocolateType;
+            step14.GetComponent<Step14>().SelectMakerNum = SelectMakerNum;
+            step14.GetComponent<Step14>().stickType = stickType;
+            step14.GetComponent<Step14>().chocolateType = chocolateType;
             goStep(14);
         }
     }
