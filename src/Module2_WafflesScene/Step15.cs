@@ -189,7 +189,7 @@ namespace Module2_WafflesScene
 			if (Input.GetMouseButtonDown(0))//按下鼠标
 			{
 				Collider2D[] cols = null;
-				bool b = false;
+				bool isTouchStart = false;
 				cols = Physics2D.OverlapPointAll(Camera.main.ScreenToWorldPoint(Input.mousePosition), FoodLayerMask);//2d射线检测
 				if (cols != null&&cols.Length>0)
 				{
@@ -197,11 +197,11 @@ namespace Module2_WafflesScene
 					// object; taps that land elsewhere first are ignored.
 					if(cols[0].gameObject == area)
 					{
-						b = true; 
+						isTouchStart = true; 
 					}
 				}
 
-				if (!b)
+				if (!isTouchStart)
 				{
 					return;
 				}
