@@ -122,13 +122,13 @@ public class StepBase : MonoBehaviour
     }
 
     /// <summary>
-    /// Slides go along x by delay (a signed distance; -10 goes left), destroys it if asked, then
+    /// Slides go along x by offsetX (a signed distance; -10 goes left), destroys it if asked, then
     /// runs the _moveoutEndAction set at the time of the call.
     /// </summary>
-    protected void Moveout(GameObject go, float duration = 0.8f, bool destroy = false, float delay = 10f)
+    protected void Moveout(GameObject go, float duration = 0.8f, bool destroy = false, float offsetX = 10f)
     {
         System.Action endAction = _moveoutEndAction;
-        go.transform.DOMoveX(go.transform.position.x + delay, duration).OnComplete(() =>
+        go.transform.DOMoveX(go.transform.position.x + offsetX, duration).OnComplete(() =>
         {
             if (destroy)
             {

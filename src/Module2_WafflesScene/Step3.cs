@@ -378,7 +378,7 @@ namespace Module2_WafflesScene
                     //盘子移出动画   //继续下一步
                     if (plate)
                     {
-                        Moveout(plate, 0.8f, delay: 10);
+                        Moveout(plate, 0.8f, offsetX: 10);
                     }
                     // Each ingredient sets its own finish flag and then checks all three, so
                     // whichever of salt, water or butter completes last is the one that calls
