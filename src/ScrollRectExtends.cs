@@ -507,8 +507,6 @@ public class ScrollRectExtends : ScrollRect
             {
                 decelerationRate = Mathf.Pow(1f / (1f - m_distanceS / velocity.x / Time.unscaledDeltaTime), 1f / Time.unscaledDeltaTime);
             }
-
-            decelerationRate = decelerationRate;
         }
 
         //滚动条初始化的超级滚动效果
