@@ -13,7 +13,6 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public float volume = 1f;
-        public bool mute;
         public float pitch = 1f;
         public bool playOnAwake = true;
 
@@ -51,24 +50,17 @@ namespace UnityEngine
         {
             m_playing = false;
         }
-
-        public void Pause()
-        {
-            m_playing = false;
-        }
     }
 
     public sealed class AudioListener : Behaviour
     {
         public static bool pause { get; set; }
-        public static float volume { get; set; } = 1f;
 
         static AudioListener()
         {
             Host.Resetting += () =>
             {
                 pause = false;
-                volume = 1f;
             };
         }
     }

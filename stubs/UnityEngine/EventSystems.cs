@@ -51,8 +51,6 @@ namespace UnityEngine.EventSystems
         public enum InputButton
         {
             Left,
-            Right,
-            Middle,
         }
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
@@ -61,10 +59,7 @@ namespace UnityEngine.EventSystems
 
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
         public Camera pressEventCamera { get; set; }
-        public GameObject pointerPress { get; set; }
-        public GameObject pointerDrag { get; set; }
         public InputButton button { get; set; }
     }
 }

@@ -16,11 +16,6 @@ namespace UnityEngine.Events
         internal List<Delegate> m_calls = new List<Delegate>();
 
         internal List<Delegate> Calls => m_calls ?? (m_calls = new List<Delegate>());
-
-        public void RemoveAllListeners()
-        {
-            Calls.Clear();
-        }
     }
 
     [Serializable]
@@ -29,11 +24,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call)
         {
             Calls.Add(call);
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            Calls.Remove(call);
         }
 
         public void Invoke()
@@ -51,11 +41,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             Calls.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            Calls.Remove(call);
         }
 
         public void Invoke(T0 arg0)

@@ -51,8 +51,6 @@ namespace UnityEngine
 
         public GameObject gameObject => this;
 
-        public Scene scene => new Scene(m_scene);
-
         public bool activeSelf => m_activeSelf;
 
         // The active flags of this object and its parents, whatever scene it is in.

@@ -104,7 +104,7 @@ namespace UnityEngine
         // Sends a pointer event to the first object, from go up through its parents, that handles it.
         public static void Pointer(GameObject go, PointerEvent kind, Vector2 screen = default(Vector2))
         {
-            PointerEventData data = new PointerEventData(null) { position = screen, pointerPress = go, pointerDrag = go };
+            PointerEventData data = new PointerEventData(null) { position = screen };
             for (Transform t = go.transform; t != null; t = t.parent)
             {
                 bool handled = false;

@@ -5,10 +5,7 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0,
         Escape = 27,
-        Space = 32,
-        Mouse0 = 323,
     }
 
     public static class Input

@@ -13,12 +13,6 @@ namespace UnityEngine
         [SerializeField]
         private int m_Mask;
 
-        public int value
-        {
-            get { return m_Mask; }
-            set { m_Mask = value; }
-        }
-
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
 
         public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
@@ -40,7 +34,6 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
-        public bool isTrigger;
         public Vector2 offset;
 
         static Collider2D()

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -21,7 +20,6 @@ namespace UnityEngine
     public enum NetworkReachability
     {
         NotReachable = 0,
-        ReachableViaCarrierDataNetwork = 1,
         ReachableViaLocalAreaNetwork = 2,
     }
 
@@ -30,7 +28,6 @@ namespace UnityEngine
         private static readonly string s_root = Path.Combine(Path.GetTempPath(), "UnityStandIn");
 
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static bool isEditor => false;
 
         // Set by the host; reachable by default and after a reset.
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -104,7 +101,6 @@ namespace UnityEngine
     {
         public WWW(string url)
         {
-            this.url = url;
             string path = url.StartsWith("file://") ? url.Substring("file://".Length) : null;
             if (path != null && File.Exists(path))
             {
@@ -116,11 +112,9 @@ namespace UnityEngine
             }
         }
 
-        public string url { get; }
         public bool isDone => true;
         public byte[] bytes { get; } = new byte[0];
         public string error { get; }
-        public string text => Encoding.UTF8.GetString(bytes);
 
         // The size comes from a PNG header; other data gives Unity's 8x8 error texture.
         public Texture2D texture
@@ -153,14 +147,6 @@ namespace UnityEngine
         }
 
         public T GetStatic<T>(string fieldName) => Lookup<T>(fieldName);
-
-        public T CallStatic<T>(string methodName, params object[] args) => Lookup<T>(methodName);
-
-        public void CallStatic(string methodName, params object[] args)
-        {
-        }
-
-        public T Call<T>(string methodName, params object[] args) => Lookup<T>(methodName);
 
         public void Call(string methodName, params object[] args)
         {

@@ -23,9 +23,7 @@ namespace UnityEngine
         // Sorting layers rank in the order their names are first set on a renderer, "Default" first.
         private static readonly List<string> s_sortingLayers = new List<string> { "Default" };
 
-        public bool enabled = true;
         public int sortingOrder;
-        public Material material;
         [SerializeField]
         private string m_SortingLayerName = "Default";
 
@@ -71,8 +69,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
-        public bool flipY;
 
         public override Bounds bounds
         {
@@ -120,18 +116,9 @@ namespace UnityEngine
 
         public Texture2D texture => m_texture;
         public Rect rect => m_rect;
-        public Vector2 pivot => m_pivot;
         public float pixelsPerUnit => m_pixelsPerUnit;
 
         public Bounds bounds => new Bounds((m_rect.size / 2f - m_pivot) / m_pixelsPerUnit, m_rect.size / m_pixelsPerUnit);
-    }
-
-    public enum TextureFormat
-    {
-        Alpha8 = 1,
-        RGB24 = 3,
-        RGBA32 = 4,
-        ARGB32 = 5,
     }
 
     public class Texture : Object
@@ -157,10 +144,6 @@ namespace UnityEngine
         {
             this.width = width;
             this.height = height;
-        }
-
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height)
-        {
         }
 
         public void ReadPixels(Rect source, int destX, int destY)
@@ -190,14 +173,12 @@ namespace UnityEngine
 
     public sealed class Material : Object
     {
-        public Color color = Color.white;
         public Texture mainTexture;
     }
 
     public sealed class Light : Behaviour
     {
         public float intensity = 1f;
-        public Color color = Color.white;
     }
 
     // Plays from Play until Stop or, unless it loops, until duration and particle lifetime have passed.
@@ -247,18 +228,6 @@ namespace UnityEngine
         public float value;
         public float inTangent;
         public float outTangent;
-
-        public Keyframe(float time, float value) : this(time, value, 0f, 0f)
-        {
-        }
-
-        public Keyframe(float time, float value, float inTangent, float outTangent)
-        {
-            this.time = time;
-            this.value = value;
-            this.inTangent = inTangent;
-            this.outTangent = outTangent;
-        }
     }
 
     // Hermite segments between keys, clamped outside them.
@@ -269,11 +238,6 @@ namespace UnityEngine
 
         public AnimationCurve()
         {
-        }
-
-        public AnimationCurve(params Keyframe[] keys)
-        {
-            this.keys = keys;
         }
 
         public float Evaluate(float time)
