@@ -1,11 +1,10 @@
-// Stand-in for the RenderTexturePainter paint/erase canvas component: keeps its canvas size, pen and strokes, draws nothing.
-using System.Collections.Generic;
+// Stand-in for the RenderTexturePainter paint/erase canvas component: keeps its canvas size and pen, draws nothing.
 using UnityEngine;
 
 /// <summary>
 /// A painting canvas over the object's area, centred on its position. The canvas is sourceTexture's
-/// size after Init, else canvasSize (local units), else the sprite's size. Each ClickDraw or
-/// Drawing call adds one stroke point (a disc of the pen's radius) until ShowScribbleComplete.
+/// size after Init, else canvasSize (local units), else the sprite's size. Strokes are not kept:
+/// PaintCompleteChecker measures them.
 /// </summary>
 public class RenderTexturePainter : MonoBehaviour
 {
@@ -14,8 +13,6 @@ public class RenderTexturePainter : MonoBehaviour
     private Texture2D m_sourceTexture;
     private Texture m_penTex;
     private RenderTexture m_renderTexture;
-    private readonly List<Vector2> m_strokes = new List<Vector2>();
-    private bool m_isComplete;
 
     public Texture2D sourceTexture
     {
@@ -56,33 +53,19 @@ public class RenderTexturePainter : MonoBehaviour
     /// <summary>Back to the untouched picture.</summary>
     public void ResetCanvas()
     {
-        m_strokes.Clear();
-        m_isComplete = false;
     }
 
     public void ClickDraw(Vector3 screenPos)
     {
-        Draw(screenPos);
     }
 
     public void Drawing(Vector3 screenPos)
     {
-        Draw(screenPos);
     }
 
-    /// <summary>Shows the finished state; later strokes are ignored.</summary>
+    /// <summary>Shows the finished state.</summary>
     public void ShowScribbleComplete()
     {
-        m_isComplete = true;
-    }
-
-    private void Draw(Vector3 screenPos)
-    {
-        if (m_isComplete)
-        {
-            return;
-        }
-        m_strokes.Add(Camera.main.ScreenToWorldPoint(screenPos));
     }
 
     /// <summary>The canvas area in world space (rotation is ignored).</summary>

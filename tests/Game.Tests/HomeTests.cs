@@ -7,26 +7,13 @@ using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.SceneKit;
 
 namespace Game.Tests
 {
     // Home and choose screens, the module buttons, menu, popups and rate us.
     public class HomeTests : EngineTest
     {
-        static GameObject Obj(string name, Transform parent, params Type[] components)
-        {
-            GameObject go = new GameObject(name);
-            if (parent != null)
-            {
-                go.transform.SetParent(parent, false);
-            }
-            foreach (Type t in components)
-            {
-                go.AddComponent(t);
-            }
-            return go;
-        }
-
         static void Click(GameObject go)
         {
             Host.Pointer(go, PointerEvent.Click);
